@@ -1,0 +1,10 @@
+namespace Droid.Controls
+{
+    public enum FontStyle
+    {
+        Book,
+        Light,
+        Medium,
+        Bold
+    }
+}

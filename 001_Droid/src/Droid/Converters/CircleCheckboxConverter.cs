@@ -1,0 +1,15 @@
+using System;
+using System.Globalization;
+using Droid.Resources;
+using MvvmCross.Converters;
+
+namespace Droid.Converters
+{
+    public class CircleCheckboxConverter : MvxValueConverter<bool?>
+    {
+        protected override object Convert(bool? value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value == true ? Resource.Drawable.radiobutton_active : Resource.Drawable.radiobutton_inactive;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Android.App;
+using Android.Content.PM;
+using Droid.Animation;
+using Droid.Views.Base;
+using Melneto.Honeywell.ServiceTool.Localization;
+using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR;
+using System;
+
+namespace Droid.Views
+{
+    [Activity]
+    public class MBRReflashInstallInProgressView : BaseActivityView<MBRReflashInstallInProgressViewModel>
+    {
+        protected override int GetLayoutResource()
+        {
+            return 2131427493;
+        }
+
+        [Obsolete]
+        public override void OnBackPressed()
+        {
+
+        }
+    }
+}

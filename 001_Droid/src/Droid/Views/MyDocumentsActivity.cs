@@ -1,0 +1,9 @@
+namespace Droid.Views
+{
+    public enum DialogButtonType
+    {
+        Negative,
+        Positive,
+        Neutral,
+    }
+}

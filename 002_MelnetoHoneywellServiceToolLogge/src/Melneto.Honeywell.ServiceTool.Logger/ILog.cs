@@ -1,0 +1,7 @@
+namespace Melneto.Honeywell.ServiceTool.Logger
+{
+    public interface ILog
+    {
+        void Log(string msg);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melneto.Xamarin.Infrastructure.Database.Contracts;
+
+public enum TransactionType
+{
+    None,
+    Savepoint
+}

@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.ComboxClient.Model
+{
+    public enum DatabaseRoleStatus
+    {
+        NotRequired,
+        Required
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
+{
+    public class DatabaseConfigurationResult
+    {
+        public int? DatabaseConfiguration { get; set; }
+        public DatabaseConfigurationError? Error { get; set; }
+    }
+}

@@ -1,0 +1,118 @@
+namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
+{
+    /// <summary>
+    /// Unit of measurement
+    /// </summary>
+    public enum ComboxValueTypeUnit
+    {
+        None = 0,
+        Rpm = 1,
+        Hz = 2,
+        Celsius = 3,
+        Bar = 4,
+        LitersPerMinute = 5,
+        Kw = 6,
+        MicroAmper = 7,
+        Percent = 8,
+        MilliSecond = 9,
+        Second = 10,
+        Minute = 11,
+        Hour = 12,
+        CelsiusPerMinute = 13,
+        Volt = 14,
+    }
+
+    public enum ErrorType : byte
+    {
+        UnknownCommand = 0x01,
+        InvalidData = 0x03,
+        InvalidLicenseFile = 0x05,
+        RecipeNotRegistered = 0x06,
+        ConfigurationNotSelected = 0x07,
+        UnsupportedCommand = 0x09,
+        DeregistrationOfAllRecipesInProgress = 0x0C,
+        LongTermProcessing = 0x0D,
+        UncompleteRequest = 0x0E,
+        LoggingRecovery = 0x0F,
+        Timeout = 0x10,
+        UnknowId = 0x11,
+        OutOfRange = 0x12,
+        WriteError = 0x13,
+    }
+
+    public enum ComboxErrorType : byte
+    {
+        Unknown = 0x01,
+        InvalidData = 0x03,
+        InvalidLicenseFile = 0x05,
+        RecipeNotRegistered = 0x06,
+        ConfigurationNotSelected = 0x07,
+        InvalidCommandData = 0x08,
+        UnsupportedCommand = 0x09,
+        DeregistrationOfAllRecipesInProgress = 0x0C,
+        Exception = 0xFD,
+        Limit = 0xFE,
+        OK = 0xFF,
+    }
+
+    /// <summary>
+    /// Type of connection to the device
+    /// </summary>
+    public enum ComboxConnectionType
+    {
+        Disconnected = 0,
+        ComboxConnected = 1,
+        EndDeviceConnected = 2,
+    }
+
+    public enum DatabaseConfigurationError
+    {
+        RolePasswordRequired,
+        InvalidRolePassword
+    }
+
+    public enum DataLoggingOperationStatus
+    {
+        Off = 0,
+        On = 1,
+        Paused = 2,
+        Busy = 3,
+    }
+
+    public enum ComboxPeriodicalConnectionCheckStatus
+    {
+        Idle,
+        Running,
+    }
+
+    public enum ControlLoggingStatus
+    {
+        Off,
+        On,
+        Paused,
+        Busy
+    }
+
+    public enum UploadFileType
+    {
+        ComboxFw,
+        EndDeviceFw,
+    }
+
+    public enum FirmwareUpdateError
+    {
+        Unknown = 0,
+        InvalidState = 1,
+        TimeoutExceeded = 2,
+        FirmwareUpdateFailed = 3,
+        NotReady = 4,
+        FirmwareFileUploadFailed = 5,
+        InvalidFirmwareFile = 6,
+        Busy = 7,
+        FirmwareFileMissing = 8,
+        ButtonBroken = 9,
+        FlashingUnsupported = 10,
+        FirmwareUpdateWarning = 11,
+        ProgrammingInterfaceWarning = 12
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Services
+{
+    public enum BlobStorageMode
+    {
+        ProductFiles,
+        UserFiles
+    }
+}

@@ -1,0 +1,15 @@
+namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Services
+{
+    public interface ISettingsStorageInternalService
+    {
+        T GetValue<T>(string key, T defaultValue = default, bool roaming = false);
+
+        bool AddOrUpdateValue<T>(string key, T value = default, bool roaming = false);
+
+        bool DeleteValue(string key, bool roaming = false);
+
+        bool Contains(string key, bool roaming = false);
+
+        bool ClearAllValues(bool roaming = false);
+    }
+}

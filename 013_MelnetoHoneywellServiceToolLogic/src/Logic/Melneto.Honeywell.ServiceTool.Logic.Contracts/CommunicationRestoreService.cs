@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Melneto.Honeywell.ServiceTool.Logic.Contracts
+{
+    public interface ICommunicationRestoreService
+    {
+        Task RestoreComboxState();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services
+{
+    public interface IDatabaseLocalizedStringService
+    {
+        string GetLocalizedString(string key);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Stores
+{
+    public interface IManualOperationMappingStore
+    {
+        int? GetManualId(int operationTypeId, int boilerTypeId);
+    }
+}

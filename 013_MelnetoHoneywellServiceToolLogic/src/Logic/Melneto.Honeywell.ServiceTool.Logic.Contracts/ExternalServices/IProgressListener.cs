@@ -1,0 +1,7 @@
+namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.ExternalServices
+{
+    public interface IProgressListener
+    {
+        int Progress { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Services
+{
+    public interface IKeysSessionStoreService
+    {
+        string CurrentDbPassword { get; set; }
+
+        string BackupDbPassword { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melneto.Honeywell.ServiceTool.PDFRender;
+
+public class PDFGridCellModel
+{
+    public string Title { get; set; }
+    public string Text { get; set; }
+}

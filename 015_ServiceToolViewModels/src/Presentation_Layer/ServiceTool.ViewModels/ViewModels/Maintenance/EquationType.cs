@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
+{
+  internal enum EquationType
+  {
+    A,
+    B
+  }
+}

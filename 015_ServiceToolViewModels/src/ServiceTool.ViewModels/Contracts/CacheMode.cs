@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Contracts
+{
+    public enum CacheMode
+    {
+        Enabled,
+        Disabled
+    }
+}

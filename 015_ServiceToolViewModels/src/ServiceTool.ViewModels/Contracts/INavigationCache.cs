@@ -1,0 +1,7 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Contracts
+{
+  public interface INavigationCache
+  {
+    CacheMode NavigationCacheMode { get; }
+  }
+}

@@ -1,0 +1,9 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells
+{
+  public enum CheckboxState
+  {
+    Uncheck,
+    Checked,
+    NotResolved
+  }
+}

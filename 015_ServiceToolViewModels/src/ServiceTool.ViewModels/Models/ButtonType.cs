@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Models
+{
+    public enum ButtonType
+    {
+        Blue,
+        Red
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Models
+{
+    public enum SectionGroupSeparatorType
+    {
+        Begin,
+        Middle,
+        End
+    }
+}

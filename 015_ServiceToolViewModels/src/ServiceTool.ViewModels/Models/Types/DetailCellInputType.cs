@@ -1,0 +1,9 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.Types
+{
+  public enum DetailCellInputType
+  {
+    MoreType,
+    PlusType,
+    ChevronType
+  }
+}

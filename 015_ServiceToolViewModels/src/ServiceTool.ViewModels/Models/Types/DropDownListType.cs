@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.Types
+{
+  public enum DropDownListType
+  {
+    Page,
+    DropDownList
+  }
+}

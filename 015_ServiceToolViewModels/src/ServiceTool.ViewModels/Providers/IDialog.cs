@@ -1,0 +1,7 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Providers
+{
+  public interface IDialog
+  {
+    void Close();
+  }
+}

@@ -1,0 +1,8 @@
+namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
+{
+  public enum ErrorCellTypes
+  {
+    Default,
+    Maintenance
+  }
+}
