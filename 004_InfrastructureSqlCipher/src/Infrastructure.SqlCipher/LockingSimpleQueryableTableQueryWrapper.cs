@@ -152,6 +152,11 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
             return new LockingSimpleQueryableTableQueryWrapper<T>(_innerQuery.Where(predicate), _locker);
         }
 
+        public IEnumerator<T> GetEnumerator()
+        {
+            return new LockingEnumeratorWrapper(() => _innerQuery.GetEnumerator(), _locker);
+        }
+
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();

@@ -20,6 +20,20 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
         Hour = 12,
         CelsiusPerMinute = 13,
         Volt = 14,
+        NoUnit = None,
+        Unknown = None,
+        Unspecific = None,
+        Counts = 15,
+        MilliEuroHour = 16,
+        Joule = 17,
+        EuroGram = 18,
+        MemsPulses = 19,
+        CubicCentimeterMinute = 20,
+        PressureOffset = 21,
+        InchInchOfWater = 22,
+        DecipascalDeciPascal = 23,
+        Kilopascal = 24,
+        AngulaDegree = 25,
     }
 
     public enum ErrorType : byte
@@ -38,6 +52,8 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
         UnknowId = 0x11,
         OutOfRange = 0x12,
         WriteError = 0x13,
+        ComboxBadCommand = 0x00,
+        UNKNOWN = UnknowId,
     }
 
     public enum ComboxErrorType : byte
@@ -63,12 +79,20 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
         Disconnected = 0,
         ComboxConnected = 1,
         EndDeviceConnected = 2,
+        Bluetooth = 3,
+        NoConnection = Disconnected,
+        Unknown = Disconnected,
+        Combox = ComboxConnected,
+        ComboxOnlyConnection = ComboxConnected,
+        EndDevice = EndDeviceConnected,
+        ComboxWithEndDeviceConnection = EndDeviceConnected,
     }
 
     public enum DatabaseConfigurationError
     {
         RolePasswordRequired,
-        InvalidRolePassword
+        InvalidRolePassword,
+        NoDatabasePasswordSet
     }
 
     public enum DataLoggingOperationStatus
@@ -77,12 +101,16 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
         On = 1,
         Paused = 2,
         Busy = 3,
+        Idle = Off,
+        Logging = On,
+        InProgress = Busy,
     }
 
     public enum ComboxPeriodicalConnectionCheckStatus
     {
         Idle,
         Running,
+        Stopped,
     }
 
     public enum ControlLoggingStatus
@@ -90,7 +118,9 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
         Off,
         On,
         Paused,
-        Busy
+        Busy,
+        Fast,
+        Slow
     }
 
     public enum UploadFileType
@@ -113,6 +143,28 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
         ButtonBroken = 9,
         FlashingUnsupported = 10,
         FirmwareUpdateWarning = 11,
-        ProgrammingInterfaceWarning = 12
+        ProgrammingInterfaceWarning = 12,
+        ProgrammingInterfaceBroken = 13,
+        NoError = 14,
+        InternalError = 15,
+        LastVerificationFailed = 16,
+        UploadToInstaller_DeviceRestarted = 17,
+        UploadToInstaller_WaitingTooLong = 18,
+        Invalid = InvalidState,
+        InvalidStatus = InvalidState,
+        Timeout = TimeoutExceeded,
+        OtaFailed = FirmwareUpdateFailed,
+        DeviceNotReady = NotReady,
+        UploadFailed = FirmwareFileUploadFailed,
+        InvalidFile = InvalidFirmwareFile,
+        InvalidFirmwareData = InvalidFirmwareFile,
+        DeviceBusy = Busy,
+        DeviceIsBussy = Busy,
+        FirmwareUpdateCancelledDeviceBusy = Busy,
+        FirmwareUpdatedCancelledDeviceBusy = Busy,
+        FileMissing = FirmwareFileMissing,
+        FirmwareFileExchangeButtonBroken = ButtonBroken,
+        UpdateNotSupported = FlashingUnsupported,
+        CommunicationError = ProgrammingInterfaceBroken
     }
 }

@@ -32,6 +32,10 @@ namespace Melneto.Honeywell.ServiceTool.Localization
             return _resourceManager.GetString(key) ?? $"!{key}!";
         }
 
+        public static string Loading => GetString(nameof(Loading));
+
+        public static string NotAvailable => GetString(nameof(NotAvailable));
+
         public static readonly CultureInfo[] SupportedLanguages =
         {
             new CultureInfo("en-US"),

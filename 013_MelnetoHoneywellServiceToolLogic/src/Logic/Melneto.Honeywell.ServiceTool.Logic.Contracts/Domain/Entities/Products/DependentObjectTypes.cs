@@ -4,5 +4,8 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products
     {
         Undefined = 0,
         BoilerType = 1,
+        ManualFile = 2,
+        NetworkTranslationFile = 3,
+        None = Undefined,
     }
 }

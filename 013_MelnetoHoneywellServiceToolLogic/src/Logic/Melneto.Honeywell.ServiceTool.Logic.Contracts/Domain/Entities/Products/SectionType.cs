@@ -21,6 +21,20 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products
         OTCCheck = 16,
         DHWCheck = 17,
         CHCheck = 18,
-		Graph = 19
+		Graph = 19,
+        Dialog = DialogSection,
+        ParameterSetup = ParameterSection,
+        MBRSave = MotherboardReplaceSection,
+        MaintenanceConnect = SkippableConnectionSection,
+        MaintenanceReport = ReportSection,
+        ErrorHistory = ErrorHistorySection,
+        MaintenanceParametrization = MaintenanceParametersSection,
+        MaintenanceDataLogging = DataLoggingSection,
+        MaintenanceCombustionCheck = CombustionCheckSection,
+        MaintenanceDHWCheck = DHWCheck,
+        MaintenanceDHWCheckFlowTempSetpoint = CHCheck,
+        MaintenanceOTCCheck = OTCCheck,
+        MaintenanceErrorHistory = MaintenanceErrorHistorySection,
+        MaintenanceBoilerHistory = MaintenanceBoilerHistorySection
     }
 }
