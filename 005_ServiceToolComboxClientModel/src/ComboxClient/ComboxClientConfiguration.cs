@@ -9,11 +9,15 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
     [AddINotifyPropertyChangedInterface]
     public class ComboxClientConfiguration : IComboxClientConfiguration
     {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
         public bool IsLicenceFileSet => LicenceFile != null;
 
         public bool IsRolePasswordSet => RolePasswordHash != null;
 
         public bool UseDefaultRole { get; set; }
+
+        public string HostUrl { get; set; }
 
         public Contracts.Objects.ComboxRecipe EndDeviceConnectionCheckRecipe { get; set; }
 

@@ -21,7 +21,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Model
             response.DataNotCompleted = cmdResBytes[0].GetBitValue(5);
             if (response.CommandFault)
             {
-                if (System.Enum.IsDefined(typeof(ErrorType), (int)cmdResBytes[1]))
+                if (System.Enum.IsDefined(typeof(ErrorType), cmdResBytes[1]))
                 {
                     response.Error = (ErrorType)cmdResBytes[1];
                 }

@@ -27,7 +27,6 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
     [AddINotifyPropertyChangedInterface]
     public class ComboxClient : IComboxClient
     {
-        public event PropertyChangedEventHandler PropertyChanged;
         public event EventHandler UnauthorizedComboxDetected;
 
         private void OnUnauthorizedComboxDetected()
@@ -73,13 +72,13 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
             _recipeRegistrationSemaphore?.Dispose();
         }
 
-        public async Task<(T ReadValue, ErrorType? Error)> GetValueByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
+        public async Task<(T, ErrorType?)> GetValueByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
         {
             (IEnumerable<T> value, ErrorType? error) = await GetValuesByRecipe<T>(comRecipe, cancellationToken);
             return (value?.FirstOrDefault(), error);
         }
 
-        public async Task<(IList<T> ReadValues, ErrorType? Error)> GetValuesByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
+        public async Task<(IList<T> result, ErrorType? error)> GetValuesByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
         {
             try
             {
@@ -102,13 +101,13 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
             }
         }
 
-        public async Task<(T ReadValue, ErrorType? Error)> GetRequestedValueByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
+        public async Task<(T, ErrorType?)> GetRequestedValueByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
         {
             (IEnumerable<T> value, ErrorType? error) = await GetRequestedValuesByRecipe<T>(comRecipe, cancellationToken);
             return (value?.FirstOrDefault(), error);
         }
 
-        public async Task<(IList<T> ReadValues, ErrorType? Error)> GetRequestedValuesByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
+        public async Task<(IList<T>, ErrorType?)> GetRequestedValuesByRecipe<T>(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken)) where T : ComboxValue
         {
             try
             {

@@ -16,6 +16,11 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts
 
         bool UseDefaultRole { get; set; }
 
+        /// <summary>
+        /// Address of the Combox, absolute with a trailing slash, e.g. http://127.0.0.1:8080/
+        /// </summary>
+        string HostUrl { get; set; }
+
         void SetLicenceFile(byte[] licenceFileData);
 
         void LicenceFileWasSend();

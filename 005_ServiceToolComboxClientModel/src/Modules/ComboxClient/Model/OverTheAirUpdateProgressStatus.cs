@@ -37,5 +37,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Model
         ProgrammingInterfaceWarning = 105,
 
         FirmwareUpdateWarning = 106,
+
+        NoUpdatePending = ReadyForNewUpdate,
     }
 }

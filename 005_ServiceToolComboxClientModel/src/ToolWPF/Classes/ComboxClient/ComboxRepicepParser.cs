@@ -1,6 +1,7 @@
 using System;
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects;
+using Melneto.Honeywell.ServiceTool.ComboxClient.Extensions;
 using Melneto.Honeywell.ServiceTool.ComboxClient.Model.Responses;
 
 namespace Melneto.Honeywell.ServiceTool.ComboxClient
