@@ -303,7 +303,8 @@ namespace ComboxDevice
             using var buffer = new MemoryStream();
             request.InputStream.CopyTo(buffer);
             byte[] body = buffer.ToArray();
-            string boundary = MediaTypeHeaderValue.Parse(request.ContentType).Parameters.FirstOrDefault(p => p.Name == "boundary")?.Value?.Trim('"');
+            MediaTypeHeaderValue.TryParse(request.ContentType, out MediaTypeHeaderValue contentType);
+            string boundary = contentType?.Parameters.FirstOrDefault(p => p.Name == "boundary")?.Value?.Trim('"');
             int start = body.AsSpan().IndexOf("\r\n\r\n"u8);
             int length = start < 0 || boundary == null ? -1 : body.AsSpan(start + 4).IndexOf(Encoding.ASCII.GetBytes("\r\n--" + boundary));
             return length < 0 ? null : body.AsSpan(start + 4, length).ToArray();
@@ -311,7 +312,16 @@ namespace ComboxDevice
 
         private static string Hex(DateTime time) => ((long)(time - DateTime.UnixEpoch).TotalSeconds).ToString("X");
 
-        private static JsonObject Ok(JsonObject data) => new JsonObject { ["cmdres"] = "00000000", ["data"] = data };
+        private static JsonObject Ok(JsonObject data)
+        {
+            var response = new JsonObject { ["cmdres"] = "00000000" };
+            if (data != null)
+            {
+                response["data"] = data;
+            }
+
+            return response;
+        }
 
         private static JsonObject Fault(int error) => new JsonObject { ["cmdres"] = $"80{error:X2}0000" };
 
