@@ -13,6 +13,13 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
         private readonly LockingRefreshableSqliteConnectionWrapper _connection;
         private readonly IDatabaseFileAccess _databaseFileAccess;
 
+        static LockingDbConnectionManager()
+        {
+            // sqlite-net sets the plain SQLite engine when it first starts: the ciphering engine is set after it.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(SQLiteConnection).TypeHandle);
+            SQLitePCL.Batteries_V2.Init();
+        }
+
         public LockingDbConnectionManager(IDatabaseFileAccess databaseFileAccess)
         {
             _databaseFilePath = System.IO.Path.Combine(databaseFileAccess.DatabaseFolderLocation, DatabaseFilename);

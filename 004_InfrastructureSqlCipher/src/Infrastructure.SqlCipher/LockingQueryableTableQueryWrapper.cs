@@ -1,6 +1,7 @@
 using Melneto.Xamarin.Infrastructure.Database.Contracts;
 using SQLite;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
@@ -115,5 +116,9 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
         {
             return new LockingQueryableTableQueryWrapper<T>(_innerQuery.Where(predicate), _locker);
         }
+
+        public IEnumerator<T> GetEnumerator() => ToList().GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

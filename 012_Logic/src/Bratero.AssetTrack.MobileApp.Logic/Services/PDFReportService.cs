@@ -121,7 +121,7 @@ public class PDFReportService : IPDFReportService
 
 		if (_scopedStorageService.UseScopedStorage())
 		{
-			var uriFolder = await _scopedStorageService.GetDocumentTree(androidSdkHandle: false);
+			var uriFolder = await _scopedStorageService.GetDocumentTree(existingOnly: false);
 			if (uriFolder is null)
 				return;
 
@@ -189,7 +189,7 @@ public class PDFReportService : IPDFReportService
 	{
 		if (_scopedStorageService.UseScopedStorage())
 		{
-			var uriFolder = await _scopedStorageService.GetDocumentTree(androidSdkHandle: false);
+			var uriFolder = await _scopedStorageService.GetDocumentTree(existingOnly: false);
 			return uriFolder != null && _fileSystemService.IsFileExists(uriFolder, fileName);
 		}
 
@@ -691,7 +691,7 @@ public class PDFReportService : IPDFReportService
 
 	public async Task<string> GetPDFReportUri(string fileName)
 	{
-		var uriFolder = await _scopedStorageService.GetDocumentTree(androidSdkHandle: false);
+		var uriFolder = await _scopedStorageService.GetDocumentTree(existingOnly: false);
 		if (uriFolder != null)
 		{
 			return _fileSystemService.GetFileUri(uriFolder, fileName);

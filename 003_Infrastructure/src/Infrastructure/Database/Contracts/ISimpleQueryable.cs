@@ -2,7 +2,7 @@ using System.Linq.Expressions;
 
 namespace Melneto.Xamarin.Infrastructure.Database.Contracts;
 
-public interface ISimpleQueryable<T>
+public interface ISimpleQueryable<T> : IEnumerable<T>
 {
     int Count();
     int Count(Expression<Func<T, bool>> predicate);

@@ -1,6 +1,5 @@
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Systems;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using System.IO.Compression;

@@ -1,4 +1,3 @@
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Model;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using System;
@@ -26,7 +25,9 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Services
             switch (blobStorageMode)
             {
                 case BlobStorageMode.AppData:
-                    return _fileSystemService.GetPath(SystemFolderType.Documents, path);
+                    return _fileSystemService.GetPath(SystemFolderType.ProductDatabaseFiles, path);
+                case BlobStorageMode.UserFiles:
+                    return _fileSystemService.GetPath(SystemFolderType.UserDatabaseFiles, path);
                 case BlobStorageMode.Temp:
                     return _fileSystemService.GetPath(SystemFolderType.Cache, path);
                 default:
