@@ -20,17 +20,18 @@ namespace SQLiteNetExtensions.Extensions
     public static class ReadOperations
     {
         public static void GetChildren<T>(this SQLiteConnection conn, T element, bool recursive = false)
-            => LoadChildren(conn, element, recursive, new HashSet<object>(ReferenceEqualityComparer.Instance));
+            => LoadChildren(conn, element, recursive, new HashSet<object>());
 
         public static void GetChild<T>(this SQLiteConnection conn, T element, Expression<Func<T, object>> propertyExpression, bool recursive = false)
             => conn.GetChild(element, propertyExpression.GetProperty(), recursive);
 
         public static void GetChild<T>(this SQLiteConnection conn, T element, PropertyInfo relationshipProperty, bool recursive = false)
-            => LoadChild(conn, element, relationshipProperty, recursive, new HashSet<object>(ReferenceEqualityComparer.Instance));
+            => LoadChild(conn, element, relationshipProperty, recursive, new HashSet<object>());
 
         private static void LoadChildren(SQLiteConnection conn, object element, bool recursive, HashSet<object> loaded)
         {
-            if (element == null || !loaded.Add(element))
+            // a row is loaded once per call (by table and primary key), so relations that lead back end there
+            if (element == null || !loaded.Add((element.GetType(), conn.GetMapping(element.GetType()).PK?.GetValue(element) ?? element)))
             {
                 return;
             }
