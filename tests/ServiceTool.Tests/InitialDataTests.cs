@@ -1,5 +1,10 @@
 using System.Text;
+using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Domain.Providers;
+using MvvmCross.IoC;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.OpenSsl;
@@ -10,6 +15,43 @@ namespace ServiceTool.Tests;
 
 public class InitialDataTests
 {
+    [Fact]
+    public async Task TheInitialDataFillTheDatabaseUnderTheComboxDatabasePassword()
+    {
+        using var combox = new ComboxDeviceFixture();
+        using var client = combox.CreateClient();
+        var ioc = await StartWithInitialData(client, ComboxDeviceFixture.DatabasePassword);
+        var initializeData = ioc.Resolve<IInitializeDataService>();
+
+        await initializeData.DecryptAndInitializeDatabase(0);
+
+        var storage = ioc.Resolve<IServiceToolDomainStorage>();
+        Assert.Equal("Test brand", Assert.Single(storage.Boilers.GetBrandsWithTypes()).Name);
+        Assert.False(storage.DatabaseConfigurationProperties.GetDatabaseConfigurationProperties(0).HasReducedInformations);
+        Assert.False(initializeData.IsUpdateInitialDataNeeded());
+    }
+
+    [Fact]
+    public async Task InitialDataEncryptedUnderAnotherPasswordAreRefused()
+    {
+        using var combox = new ComboxDeviceFixture();
+        using var client = combox.CreateClient();
+        var ioc = await StartWithInitialData(client, "another password");
+
+        await Assert.ThrowsAnyAsync<Exception>(() => ioc.Resolve<IInitializeDataService>().DecryptAndInitializeDatabase(0));
+        Assert.True(ioc.Resolve<IInitializeDataService>().IsUpdateInitialDataNeeded());
+    }
+
+    /// <summary>The app after its password was set (SetPasswordViewModel), the archive extracted, the Combox at hand.</summary>
+    private static async Task<IMvxIoCProvider> StartWithInitialData(IComboxClient comboxClient, string archivePassword)
+    {
+        var ioc = TestApp.Start();
+        ioc.RegisterSingleton(comboxClient);
+        ioc.Resolve<ISecurityService>().UnlockDatabase("app password");
+        await InitialDataArchive.Write(ioc.Resolve<IFileSystemService>(), archivePassword);
+        return ioc;
+    }
+
     [Fact]
     public void ASignedDatabaseFileIsAcceptedAndATamperedOneRefused()
     {

@@ -1,3 +1,4 @@
+using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
 using Melneto.Honeywell.ServiceTool.Database.Domain;
 using Melneto.Honeywell.ServiceTool.Database.Storage;
 using Melneto.Honeywell.ServiceTool.Database.Storage.Contracts;
@@ -5,6 +6,7 @@ using Melneto.Honeywell.ServiceTool.Logger;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Providers;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.ExternalServices;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Domain.Providers;
@@ -24,7 +26,7 @@ namespace ServiceTool.Tests;
 
 /// <summary>
 /// The app's services registered as 001's App.Initialize registers them, over a temporary app folder and database
-/// folder, until 001 is in the build.
+/// folder, until 001 is in the build. The test registers the IComboxClient that InitializeDataService needs.
 /// </summary>
 public static class TestApp
 {
@@ -42,6 +44,10 @@ public static class TestApp
         ioc.RegisterSingleton(serviceToolDbContext);
         ioc.RegisterType<IServiceToolDomainStorage>(() => new ServiceToolDomainStorage(serviceToolDbContext, new StoreFactory()));
         ioc.LazyConstructAndRegisterSingleton<IBlobStoreService, BlobStoreService>();
+        ioc.LazyConstructAndRegisterSingleton<IInitializeDataService>(() => new InitializeDataService(serviceToolDbContext,
+            ioc.Resolve<IEncryptionDecryptionProvider>(), ioc.Resolve<ICompressService>(), ioc.Resolve<IComboxClient>(),
+            ioc.Resolve<ISettingsStorageService>(), ioc.Resolve<IFileSystemService>(), ioc.Resolve<ISecurityService>(),
+            ioc.Resolve<ILicenseService>(), dbConnectionManager));
         typeof(DomainServiceBase).Assembly.CreatableTypes().EndingWith("Service").AsInterfaces().RegisterAsDynamic();
         typeof(ServiceToolDomainStorage).Assembly.CreatableTypes().EndingWith("Store").AsInterfaces().RegisterAsDynamic();
         return ioc;
