@@ -27,6 +27,7 @@ public class InitialDataTests
 
         var storage = ioc.Resolve<IServiceToolDomainStorage>();
         Assert.Equal("Test brand", Assert.Single(storage.Boilers.GetBrandsWithTypes()).Name);
+        Assert.Equal(new[] { "Test boiler", "Test boiler 2" }, storage.Boilers.GetTypes(1).Select(t => t.Name));
         Assert.False(storage.DatabaseConfigurationProperties.GetDatabaseConfigurationProperties(0).HasReducedInformations);
         Assert.False(initializeData.IsUpdateInitialDataNeeded());
     }
