@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.DomainStorage;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.Localization;
-using Melneto.Honeywell.ServiceTool.Localization.Interfaces;
 using Melneto.Honeywell.ServiceTool.ViewModels.Collections;
 using Melneto.Honeywell.ServiceTool.ViewModels.Messages;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
@@ -21,7 +19,6 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 
-using ServiceTool.Tools;
 using Melneto.Honeywell.ServiceTool.ViewModels.Contracts;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 

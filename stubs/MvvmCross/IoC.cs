@@ -22,6 +22,7 @@ namespace MvvmCross.IoC
         void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
         void RegisterType<T>(Func<T> constructor) where T : class;
         void RegisterSingleton(Type serviceType, object instance);
+        void RegisterSingleton(Type serviceType, Func<object> constructor);
         void RegisterSingleton<T>(T instance) where T : class;
         void RegisterSingleton<T>(Func<T> constructor) where T : class;
         void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface;
@@ -111,6 +112,8 @@ namespace MvvmCross.IoC
 
         public void RegisterSingleton(Type serviceType, object instance) => Register(serviceType, () => instance);
 
+        public void RegisterSingleton(Type serviceType, Func<object> constructor) => Register(serviceType, Lazy(constructor));
+
         public void RegisterSingleton<T>(T instance) where T : class => RegisterSingleton(typeof(T), instance);
 
         public void RegisterSingleton<T>(Func<T> constructor) where T : class => Register(typeof(T), Lazy(constructor));
@@ -158,6 +161,18 @@ namespace MvvmCross.IoC
                 foreach (var serviceType in pair.ServiceTypes)
                 {
                     Mvx.IoCProvider.RegisterType(serviceType, pair.ImplementationType);
+                }
+            }
+        }
+
+        public static void RegisterAsLazySingleton(this IEnumerable<ServiceTypeAndImplementationTypePair> pairs)
+        {
+            foreach (var pair in pairs)
+            {
+                var instance = new Lazy<object>(() => Mvx.IoCProvider.IoCConstruct(pair.ImplementationType));
+                foreach (var serviceType in pair.ServiceTypes)
+                {
+                    Mvx.IoCProvider.RegisterSingleton(serviceType, () => instance.Value);
                 }
             }
         }

@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using MvvmCross.IoC;
+using MvvmCross.Navigation;
 
 namespace MvvmCross.ViewModels
 {
@@ -161,5 +162,20 @@ namespace MvvmCross.ViewModels
         }
 
         protected IEnumerable<Type> CreatableTypes(Assembly assembly) => assembly.CreatableTypes();
+
+        /// <summary>Makes the view model the first screen that IMvxAppStart shows.</summary>
+        protected void RegisterAppStart<TViewModel>() where TViewModel : IMvxViewModel
+            => Mvx.IoCProvider.RegisterSingleton<IMvxAppStart>(new MvxAppStart<TViewModel>());
+    }
+
+    /// <summary>Shows the first screen of the app; the host calls it once the app is initialized.</summary>
+    public interface IMvxAppStart
+    {
+        Task StartAsync(object hint = null);
+    }
+
+    public class MvxAppStart<TViewModel> : IMvxAppStart where TViewModel : IMvxViewModel
+    {
+        public Task StartAsync(object hint = null) => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<TViewModel>();
     }
 }

@@ -11,7 +11,6 @@ using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Helpers;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.ExternalServices;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Extensions;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.ReportGenerator;
 using Melneto.Honeywell.ServiceTool.ViewModels.Collections;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.RuntimeErrorCells;

@@ -12,7 +12,6 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Collections;
 using Melneto.Honeywell.ServiceTool.ViewModels.Messages;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.Types;
-using Logger;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Base;
-using ComboxClient = Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
+using ComboxContracts = Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
 using Providers = Melneto.Honeywell.ServiceTool.ViewModels.Providers;
 using Services = Melneto.Honeywell.ServiceTool.ViewModels.Services;
 using MvvmCross;
@@ -17,7 +17,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
         private string _errorMessage;
         private bool _isError;
 
-        private readonly ComboxClient.IComboxClient _comboxClient;
+        private readonly ComboxContracts.IComboxClient _comboxClient;
         private readonly Providers.IUserInteractionProvider _userInteractionProvider;
 
         public string Password
@@ -88,7 +88,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             }
         }
 
-        public DatabasePasswordViewModel(ComboxClient.IComboxClient comboxClient, Providers.IUserInteractionProvider userInteractionProvider)
+        public DatabasePasswordViewModel(ComboxContracts.IComboxClient comboxClient, Providers.IUserInteractionProvider userInteractionProvider)
         {
             _comboxClient = comboxClient;
             _userInteractionProvider = userInteractionProvider;

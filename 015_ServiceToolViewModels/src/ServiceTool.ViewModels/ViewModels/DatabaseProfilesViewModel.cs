@@ -4,7 +4,7 @@ using System;
 using System.Threading.Tasks;
 using System.IO;
 
-using Services = Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
+using DomainServices = Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Core = Melneto.Honeywell.ServiceTool.Logic.Contracts;
 
 using Melneto.Honeywell.ServiceTool.ViewModels.Collections;
@@ -33,10 +33,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
         private readonly Core.Services.IFileSystemBrowserService _fileSystemBrowserService;
         private readonly Providers.IUserInteractionProvider _userInteractionProvider;
-        private readonly Services.ISecurityService _securityService;
-        private readonly Services.ISettingsStorageService _settingsStorageService;
+        private readonly DomainServices.ISecurityService _securityService;
+        private readonly DomainServices.ISettingsStorageService _settingsStorageService;
         private readonly Core.Domain.Providers.IEncryptionDecryptionProvider _encryptionDecryptionProvider;
-        private readonly Services.IInitializeDataService _initializeDataService;
+        private readonly DomainServices.IInitializeDataService _initializeDataService;
         private readonly Core.Services.IFileSystemService _fileSystemService;
         private readonly Services2.IDatabaseImportService _databaseImportService;
 
@@ -139,10 +139,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
         public DatabaseProfilesViewModel(Core.Services.IFileSystemBrowserService fileSystemBrowserService, 
                                          Providers.IUserInteractionProvider userInteractionProvider,
-                                         Services.ISecurityService securityService,
-                                         Services.ISettingsStorageService settingsStorageService,
+                                         DomainServices.ISecurityService securityService,
+                                         DomainServices.ISettingsStorageService settingsStorageService,
                                          Core.Domain.Providers.IEncryptionDecryptionProvider encryptionDecryptionProvider,
-                                         Services.IInitializeDataService initializeDataService,
+                                         DomainServices.IInitializeDataService initializeDataService,
                                          Core.Services.IFileSystemService fileSystemService,
                                          Services2.IDatabaseImportService databaseImportService)
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Services.Update;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Providers;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;

@@ -11,6 +11,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
     public class SettingsStorageService : ISettingsStorageService
     {
         public const string DefaultLanguage = "en-US";
+        public const string DefaultComboxHostUrl = "http://127.0.0.1:8080/";
         private const char separator = ';';
 
         private readonly ISettingsStorageInternalService _settings;
@@ -190,6 +191,18 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
             set
             {
                 _settings.AddOrUpdateValue(nameof(DatabaseConfigurationId), value);
+            }
+        }
+
+        public string ComboxHostUrl
+        {
+            get
+            {
+                return _settings.GetValue<string>(nameof(ComboxHostUrl), DefaultComboxHostUrl);
+            }
+            set
+            {
+                _settings.AddOrUpdateValue(nameof(ComboxHostUrl), value);
             }
         }
 

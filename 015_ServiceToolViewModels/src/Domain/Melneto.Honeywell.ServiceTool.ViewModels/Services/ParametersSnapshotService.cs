@@ -6,7 +6,6 @@ using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Helpers;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.ExternalServices;
 using Melneto.Honeywell.ServiceTool.ViewModels.Exceptions;
-using Melneto.Honeywell.ServiceTool.ViewModels.Models.ParametersCells;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
-using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Extensions;
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Extensions;

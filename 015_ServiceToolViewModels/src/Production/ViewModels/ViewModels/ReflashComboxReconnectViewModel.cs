@@ -1,6 +1,5 @@
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
 using Melneto.Honeywell.ServiceTool.Logger;
-using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Computers;
 using Melneto.Honeywell.ServiceTool.ViewModels.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Base;
 using System;

@@ -5,6 +5,7 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Helpers;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.RuntimeErrorCells;
 using Newtonsoft.Json;
+using Action = Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products.Action;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.Providers
 {

@@ -17,7 +17,6 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Services;
 using MvvmCross.Commands;
 using MvvmCross;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products.BoilerParameter;
 using Newtonsoft.Json;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
 

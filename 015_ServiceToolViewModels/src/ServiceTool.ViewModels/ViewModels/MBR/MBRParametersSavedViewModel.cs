@@ -5,7 +5,6 @@ using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services.Configs;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
 using Melneto.Honeywell.ServiceTool.ViewModels.Providers;
 using MvvmCross.Commands;

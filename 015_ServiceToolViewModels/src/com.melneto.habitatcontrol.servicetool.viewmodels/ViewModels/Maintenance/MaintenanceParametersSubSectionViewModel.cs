@@ -1,4 +1,3 @@
-using Melneto.Honeywell.ServiceTool.Contracts.Models;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.Localization;

@@ -5,7 +5,6 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
 using Melneto.Honeywell.ServiceTool.ViewModels.Providers;
-using Logger;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;

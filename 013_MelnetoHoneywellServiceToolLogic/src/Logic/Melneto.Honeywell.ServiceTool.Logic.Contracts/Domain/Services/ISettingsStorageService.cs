@@ -27,6 +27,8 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services
 
         int DatabaseConfigurationId { get; set; }
 
+        string ComboxHostUrl { get; set; }
+
         SerializableSettings GetSetttingsData();
 
         void SetAllData(SerializableSettings settings);

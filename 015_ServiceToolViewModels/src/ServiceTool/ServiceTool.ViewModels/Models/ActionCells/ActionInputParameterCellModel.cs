@@ -6,9 +6,7 @@ using Melneto.Honeywell.ServiceTool.Localization;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.ViewModels.Helpers;
 using System;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Extensions;
 using Action = Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products.Action;
-using ActionType = Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products.ActionType;
 using Newtonsoft.Json;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;

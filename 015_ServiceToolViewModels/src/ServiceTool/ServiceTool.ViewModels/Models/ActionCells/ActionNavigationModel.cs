@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;

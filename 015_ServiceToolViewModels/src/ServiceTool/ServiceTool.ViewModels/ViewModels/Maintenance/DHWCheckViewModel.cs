@@ -1,6 +1,5 @@
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Enums;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.ExternalServices;
 using Melneto.Honeywell.ServiceTool.Logic.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Collections;

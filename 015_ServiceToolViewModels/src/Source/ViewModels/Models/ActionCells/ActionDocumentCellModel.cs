@@ -1,3 +1,4 @@
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;

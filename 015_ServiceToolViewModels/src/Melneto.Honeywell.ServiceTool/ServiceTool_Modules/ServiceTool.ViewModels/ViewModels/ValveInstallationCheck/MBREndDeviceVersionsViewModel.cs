@@ -14,7 +14,6 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
 using Melneto.Honeywell.ServiceTool.ViewModels.Providers;
 using Melneto.Honeywell.ServiceTool.ViewModels.Reflash.EndDevice;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Operations;
 using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR

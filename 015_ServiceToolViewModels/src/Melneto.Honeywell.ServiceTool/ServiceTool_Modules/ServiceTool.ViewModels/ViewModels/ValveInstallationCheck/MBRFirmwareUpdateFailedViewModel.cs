@@ -1,15 +1,11 @@
 using System;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Enums;
-using Melneto.Honeywell.ServiceTool.ViewModels.Constants;
-using Melneto.Honeywell.ServiceTool.ViewModels.Enums;
 using Melneto.Honeywell.ServiceTool.ViewModels.Extensions;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
 using Melneto.Honeywell.ServiceTool.ViewModels.Providers;
 using Melneto.Honeywell.ServiceTool.ViewModels.Reflash.EndDevice;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Operations;
 using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR

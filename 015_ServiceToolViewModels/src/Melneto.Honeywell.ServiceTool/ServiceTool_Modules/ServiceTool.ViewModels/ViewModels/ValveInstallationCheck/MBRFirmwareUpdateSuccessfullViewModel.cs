@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Operations;
 using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
