@@ -248,6 +248,13 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
         {
             await base.Close();
         }
+
+        /// <summary>
+        /// Whether the parameter of the cell already has the value it is compared with, so that it can leave the list
+        /// </summary>
+        protected static bool EqualCells(BaseCellModel cell)
+            => cell is ActionResetParameterCellModel resetCell && resetCell.ComparingValue.HasValue && resetCell.CurrentValue?.Value == resetCell.ComparingValue;
+
         async void OnMessageReceived(NavigationBackMessage<Comment> obj)
         {
             if (obj.Sender is Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance.CommentAndPhotoViewModel)

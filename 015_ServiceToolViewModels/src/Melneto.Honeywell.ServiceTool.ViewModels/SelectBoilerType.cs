@@ -23,5 +23,10 @@ public enum SelectBoilerType
     /// <summary>
     /// Praca instalacji
     /// </summary>
-    InstalledBoilerOperation = 2
+    InstalledBoilerOperation = 2,
+
+    /// <summary>
+    /// Ewidencja kotłów
+    /// </summary>
+    Evidence = 3
 }

@@ -25,7 +25,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
     Task Initialize(ComRecipe actualErrorReadRecipe,
       List<HistoryErrorRecipePair> historyRecipes,
       OperationContextRequestBy2 context,
-      IProgressBatchListener listener,
+      IProgressBatchListener listener = null,
       ErrorCellTypes errorCellType = ErrorCellTypes.Default);
 
     void Cancel();

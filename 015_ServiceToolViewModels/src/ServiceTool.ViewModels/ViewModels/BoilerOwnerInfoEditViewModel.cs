@@ -213,7 +213,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 var countryCode = _boilerModel.BoilerDetail.ClientAddressCountry;
                 if (countryCode != null)
                 {
-                    _clientAddressCountryDDL.SelectedItem = new CountryCodeViewModel(countryCode.Id, countryCode.Name, countryCode.Code, isCountryCodeVisible: false);
+                    _clientAddressCountryDDL.SelectedItem = new CountryCodeViewModel(countryCode.Id, countryCode.Name, countryCode.Code, isCodeVisible: false);
                 }
                 else
                 {
@@ -224,7 +224,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 var phoneCountryCodeEntity = _boilerModel.BoilerDetail.ClientPhoneCountry;
                 if (phoneCountryCodeEntity != null)
                 {
-                    _clientPhoneCountryCodeDDL.SelectedItem = new CountryCodeViewModel(phoneCountryCodeEntity.Id, phoneCountryCodeEntity.Name, phoneCountryCodeEntity.Code, isCountryCodeVisible: true);
+                    _clientPhoneCountryCodeDDL.SelectedItem = new CountryCodeViewModel(phoneCountryCodeEntity.Id, phoneCountryCodeEntity.Name, phoneCountryCodeEntity.Code, isCodeVisible: true);
                 }
                 else
                 {

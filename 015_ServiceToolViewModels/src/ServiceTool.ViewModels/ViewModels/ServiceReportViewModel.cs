@@ -301,7 +301,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             _cancellationTokenSource = new CancellationTokenSource();
 
             int? selectedOption = await _userInteractionProvider.RadioButtonsDialogAsync(
-                new() { new(LocalizedStrings.GetString("SaveDataBeforeFinishReport")), new(LocalizedStrings.GetString("FinishReport")) },
+                new List<RadioItem> { new(LocalizedStrings.GetString("SaveDataBeforeFinishReport")), new(LocalizedStrings.GetString("FinishReport")) },
                 LocalizedStrings.GetString("Ok"),
                 LocalizedStrings.GetString("Cancel"),
                 LocalizedStrings.GetString("FinishConfirm"));

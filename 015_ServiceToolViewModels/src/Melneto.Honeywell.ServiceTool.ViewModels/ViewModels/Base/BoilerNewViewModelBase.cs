@@ -61,7 +61,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Base
 
         protected void InsertServiceReport(int boilerId, SelectBoilerType boilerType)
         {
-            var serviceId = DomainStorage.ServiceReports.InsertServiceReport(new ServiceReport()
+            DomainStorage.ServiceReports.InsertServiceReport(new ServiceReport()
             {
                 CreatedAt = DateTime.UtcNow,
                 BoilerId = boilerId,

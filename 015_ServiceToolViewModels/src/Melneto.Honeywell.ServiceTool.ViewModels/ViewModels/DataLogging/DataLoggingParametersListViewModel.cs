@@ -77,7 +77,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
             {
                 case ListPageType.Graph:
                     parameters = DomainStorage.ServiceReports.GetActions(JsonConvert.DeserializeObject<IList<int>>(_parametersActionIds))
-                        .Select(x => ActionCellFactory.GetActionCell(new ActionParameterCellInitializer(x, DomainStorage, ParameterSectionType.Commissioning), isEditable: true) as ActionInputParameterCellModel)
+                        .Select(x => ActionCellFactory.GetActionCell(new ActionParameterCellInitializer(x, DomainStorage, ParameterSectionType.Commissioning), editable: true) as ActionInputParameterCellModel)
                         .Where(x => x != null)
                         .ToList();
                     selectedParameters = DomainStorage.GraphParameters.GetSelectedParameterIds(_operationLogId);
@@ -85,7 +85,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
                 case ListPageType.DataLogging:
                 default:
                     parameters = DomainStorage.DataLoggings.GetActions(JsonConvert.DeserializeObject<IList<int>>(_parametersActionIds))
-                        .Select(x => ActionCellFactory.GetActionCell(new ActionParameterCellInitializer(x, DomainStorage, ParameterSectionType.Commissioning), isEditable: true) as ActionInputParameterCellModel)
+                        .Select(x => ActionCellFactory.GetActionCell(new ActionParameterCellInitializer(x, DomainStorage, ParameterSectionType.Commissioning), editable: true) as ActionInputParameterCellModel)
                         .Where(x => x != null)
                         .ToList();
                     selectedParameters = DomainStorage.DataLoggings.GetSelectedParameterIds(_operationLogId);

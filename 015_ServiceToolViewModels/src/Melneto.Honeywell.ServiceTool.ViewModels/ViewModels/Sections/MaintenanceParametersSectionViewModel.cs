@@ -435,7 +435,7 @@ public class  MaintenanceParametersSectionViewModel : SectionViewModel, IComboxC
                                                                                       choices.Select(x =>
                                                                                                  GetDatabaseLocalizedText(x.NameLocalizedStringKey)).ToList(),
                                                                                       choices.IndexOf(choices.FirstOrDefault(x =>
-                                                                                                          x.DefaultChoiceFlag == DefaultFlag)),
+                                                                                                          x.Value == selectedCell.CurrentValue.Value)),
                                                                                       selectedCell.Title);
 
             if (selected.SelectedIndex.HasValue)

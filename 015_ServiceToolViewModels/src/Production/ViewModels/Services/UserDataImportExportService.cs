@@ -166,7 +166,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
 
                 _settingsStorageService.SetAllData(settings);
 
-                IEnumerable<Configuration> allConfigurationInDb = _domainStorage.UserData.GetAllConfigurations();
+                ICollection<Configuration> allConfigurationInDb = _domainStorage.UserData.GetAllConfigurations();
                 _domainStorage.UserData.DeleteUserData();
                 _domainStorage.UserData.RestoreUserData(userData, allConfigurationInDb);
 

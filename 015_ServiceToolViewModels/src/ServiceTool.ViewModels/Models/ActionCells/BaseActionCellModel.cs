@@ -50,6 +50,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells
             }
         }
 
+        protected BaseActionCellModel() : base(null)
+        {
+        }
+
         public BaseActionCellModel(string title, Action action) : base(title)
         {
             Action = action;

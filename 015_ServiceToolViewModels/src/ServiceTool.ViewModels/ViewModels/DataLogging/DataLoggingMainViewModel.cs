@@ -19,6 +19,7 @@ using MvvmCross;
 using MvvmCross.Commands;
 using Newtonsoft.Json;
 using Action = Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products.Action;
+using DataLoggingStatus = Melneto.Honeywell.ServiceTool.ViewModels.Services.DataLoggingStatus;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
 {

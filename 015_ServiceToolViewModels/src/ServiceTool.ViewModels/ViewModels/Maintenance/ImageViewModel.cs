@@ -17,7 +17,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
         private string _thumbnailName;
         private string _path;
 
-        public ImageViewModel(MediaFile image, EventHandler deleteImage)
+        public ImageViewModel(MediaFile image, EventHandler deleteImage = null)
         {
             _name = image.Name;
             _image = image.Data;

@@ -13,7 +13,7 @@ using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
 {
-    public class DataLoggingLogDetailViewModel : OperationViewModel
+    public class DataLoggingLogDetailViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<DataLoggingLogDetailViewModel.Parameter>
     {
         public class Parameter
         {

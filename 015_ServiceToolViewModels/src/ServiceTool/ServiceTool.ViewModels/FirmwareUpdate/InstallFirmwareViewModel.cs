@@ -8,7 +8,7 @@ using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.FirmwareUpdate
 {
-    public class InstallFirmwareViewModel : OperationViewModel
+    public class InstallFirmwareViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<InstallFirmwareViewModel.Parameter>
     {
         public class Parameter
         {

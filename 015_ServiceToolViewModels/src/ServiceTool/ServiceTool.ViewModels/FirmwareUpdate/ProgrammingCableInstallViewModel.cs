@@ -10,7 +10,7 @@ using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.FirmwareUpdate
 {
-    public class ProgrammingCableInstallViewModel : OperationViewModel
+    public class ProgrammingCableInstallViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
     {
         private IMvxAsyncCommand _closeCommand;
         private IMvxAsyncCommand _installCommand;

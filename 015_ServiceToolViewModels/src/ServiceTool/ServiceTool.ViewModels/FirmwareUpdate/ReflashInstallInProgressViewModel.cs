@@ -9,7 +9,7 @@ using MvvmCross;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.FirmwareUpdate
 {
-    public class ReflashInstallInProgressViewModel : OperationViewModel, IProgressListener
+    public class ReflashInstallInProgressViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>, IProgressListener
     {
         private int _progress;
         public int Progress

@@ -165,7 +165,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
                     _settingStorageService.JsonDbFilePath = null;
                     _settingStorageService.DatabaseInitialized = false;
-                    _comboxClient.Configuration.SetRolePassword(null);
+                    _comboxClient.Configuration.SetRolePassword((byte[])null);
                     _settingStorageService.DatabaseUpgradeInProgress = true;
                     _settingStorageService.DatabaseUpgradeUserFilePath = userDataFilePath;
 

@@ -4,6 +4,6 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services
 {
     public interface IDatabaseLocalizedString2DService
     {
-        string GetLocalizedString(string key,DependentObjectTypes depObjType, int depObjId);
+        string GetLocalizedString(string key, DependentObjectTypes depObjType = DependentObjectTypes.None, int depObjId = 0);
     }
 }

@@ -543,7 +543,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                     string toWrite = realValue.ToString().Replace(",", ".");
                     if (columnParameter.ParameterValueEnum != null)
                     {
-                        string localizedString = columnParameter.ParameterValueEnum?.ParameterValueEnumChoices?.SingleOrDefault((x) => double.Parse(x.Value).Equals(realValue))?.NameLocalizedStringKey;
+                        string localizedString = columnParameter.ParameterValueEnum?.ParameterValueEnumChoices?.SingleOrDefault((x) => x.Value.Equals(realValue))?.NameLocalizedStringKey;
                         if (localizedString != null)
                         {
                             logFileWriter.Write(this._localizationService.GetLocalizedString(localizedString));

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.FirmwareUpdate;
 
-public class EndDeviceVersionsViewModel : OperationViewModel
+public class EndDeviceVersionsViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 {
 		private Section _sectionModel;
 

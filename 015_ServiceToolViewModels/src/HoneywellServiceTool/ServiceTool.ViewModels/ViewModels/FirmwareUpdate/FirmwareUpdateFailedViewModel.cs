@@ -5,7 +5,7 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Reflash.EndDevice;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.FirmwareUpdate;
 
-public class FirmwareUpdateFailedViewModel : OperationViewModel
+public class FirmwareUpdateFailedViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 {
 	private IMvxAsyncCommand _sendEmailCommand;
 	private IMvxAsyncCommand _closeCommand;

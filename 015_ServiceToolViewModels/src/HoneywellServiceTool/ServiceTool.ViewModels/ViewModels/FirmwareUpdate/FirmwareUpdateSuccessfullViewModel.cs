@@ -3,7 +3,7 @@ using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.FirmwareUpdate;
 
-public class FirmwareUpdateSuccessfullViewModel : OperationViewModel
+public class FirmwareUpdateSuccessfullViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 {
 	private IMvxAsyncCommand _closeCommand;
 

@@ -475,7 +475,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 _settingsStorageService.JsonDbFilePath = null;
                 _settingsStorageService.DatabaseInitialized = false;
 
-                _comboxClient.Configuration.SetRolePassword(null);
+                _comboxClient.Configuration.SetRolePassword((byte[])null);
 
                 var bundle = new MvxBundle(new Dictionary<string, string>()
                 {

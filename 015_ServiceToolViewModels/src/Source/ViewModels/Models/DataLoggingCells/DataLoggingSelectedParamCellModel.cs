@@ -30,7 +30,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.DataLoggingCells
             }
             CurrentValue = value;
             var unit = value.Unit == ComboxValueTypeUnit.NoUnit ? string.Empty : LocalizedStrings.GetString($"Unit_{value.Unit}");
-            var localizedKey = Parameter.ParameterValueEnum?.ParameterValueEnumChoices?.SingleOrDefault(def => def.DefaultValue.Equals(value.Value))?.NameLocalizedStringKey;
+            var localizedKey = Parameter.ParameterValueEnum?.ParameterValueEnumChoices?.SingleOrDefault(def => def.Value.Equals(value.Value))?.NameLocalizedStringKey;
             Subtitle = string.IsNullOrEmpty(localizedKey) ? 
                 string.Format(LocalizedStrings.GetString("CurrentValue"), value.Value, unit) : 
                 string.Format(LocalizedStrings.GetString("CurrentValue"), GetDatabaseLocalizedText(localizedKey), string.Empty);

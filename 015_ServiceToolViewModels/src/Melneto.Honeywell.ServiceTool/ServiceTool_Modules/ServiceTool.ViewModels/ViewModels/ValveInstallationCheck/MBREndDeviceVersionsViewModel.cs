@@ -18,7 +18,7 @@ using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 {
-	public class MBREndDeviceVersionsViewModel : OperationViewModel
+	public class MBREndDeviceVersionsViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 	{
 		private IMvxAsyncCommand _skipCommand;
 		public IMvxAsyncCommand SkipCommand

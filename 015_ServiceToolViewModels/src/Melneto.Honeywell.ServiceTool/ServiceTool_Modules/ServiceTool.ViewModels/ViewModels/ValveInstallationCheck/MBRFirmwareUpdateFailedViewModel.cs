@@ -10,7 +10,7 @@ using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 {
-	public class MBRFirmwareUpdateFailedViewModel : OperationViewModel
+	public class MBRFirmwareUpdateFailedViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 	{	
 		private IMvxAsyncCommand _sendEmailCommand;
 

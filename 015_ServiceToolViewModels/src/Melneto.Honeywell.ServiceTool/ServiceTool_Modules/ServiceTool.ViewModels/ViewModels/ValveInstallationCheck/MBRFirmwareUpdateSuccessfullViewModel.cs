@@ -5,7 +5,7 @@ using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 {
-	public class MBRFirmwareUpdateSuccessfullViewModel : OperationViewModel
+	public class MBRFirmwareUpdateSuccessfullViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 	{
 		private IMvxAsyncCommand _closeCommand;
 		public IMvxAsyncCommand CloseCommand => _closeCommand ??= new MvxAsyncCommand(async () => await Close());
