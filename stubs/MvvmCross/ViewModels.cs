@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross's view-model layer (MvvmCross is not served): property change notification,
-// view models with their Prepare/Initialize lifecycle, bundles, requests and the application class.
+// view models with their Prepare/Initialize lifecycle, bundles, requests, the application class and its app start.
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Reflection;

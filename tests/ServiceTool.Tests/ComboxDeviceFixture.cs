@@ -16,14 +16,14 @@ public sealed class ComboxDeviceFixture : IDisposable
 {
     public const string DatabasePassword = "combox-db-password";
 
-    public ComboxDeviceFixture()
+    public ComboxDeviceFixture(string rolePassword = null)
     {
         MvxIoCProvider.Initialize().RegisterSingleton<ILog>(new NoLog());
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        Device = new ComboxDeviceServer(port, DatabasePassword);
+        Device = new ComboxDeviceServer(port, DatabasePassword, rolePassword);
     }
 
     public ComboxDeviceServer Device { get; }

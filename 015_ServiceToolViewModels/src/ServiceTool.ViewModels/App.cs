@@ -34,8 +34,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels
         }
 
         /// <summary>
-        /// Points the Combox client at the Combox of the settings, gives it the role password saved there
-        /// (and saves it there when it changes) and starts watching the connection
+        /// Points the Combox client at the Combox of the settings and gives it the role password saved there
+        /// (and saves it there when it changes). The client watches the connection from its construction on:
+        /// a second start right after it could cancel that check.
         /// </summary>
         protected void SetUpIComboxClient(ISettingsStorageService settingsStorageService)
         {
@@ -62,8 +63,6 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels
                     };
                 }
             };
-
-            comboxClient.StartPeriodicalConnectionCheck();
         }
     }
 }
