@@ -6,13 +6,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Melneto.Honeywell.ServiceTool.Localization;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Contexts;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Inputs;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Extensions;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.ExternalServices;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.ParameterSetups;
 using Melneto.Honeywell.ServiceTool.ViewModels.Collections;
 using Melneto.Honeywell.ServiceTool.ViewModels.Contracts;
 using Melneto.Honeywell.ServiceTool.ViewModels.Exceptions;
@@ -438,7 +435,7 @@ public class  MaintenanceParametersSectionViewModel : SectionViewModel, IComboxC
                                                                                       choices.Select(x =>
                                                                                                  GetDatabaseLocalizedText(x.NameLocalizedStringKey)).ToList(),
                                                                                       choices.IndexOf(choices.FirstOrDefault(x =>
-                                                                                                          x.DefaultChoiceFlag == DefaultFlag)),
+                                                                                                          x.Value == selectedCell.CurrentValue.Value)),
                                                                                       selectedCell.Title);
 
             if (selected.SelectedIndex.HasValue)

@@ -1,12 +1,11 @@
 using System;
 using System.Threading.Tasks;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Operations;
 using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 {
-	public class MBRFirmwareUpdateSuccessfullViewModel : OperationViewModel
+	public class MBRFirmwareUpdateSuccessfullViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 	{
 		private IMvxAsyncCommand _closeCommand;
 		public IMvxAsyncCommand CloseCommand => _closeCommand ??= new MvxAsyncCommand(async () => await Close());
