@@ -14,12 +14,11 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
 using Melneto.Honeywell.ServiceTool.ViewModels.Providers;
 using Melneto.Honeywell.ServiceTool.ViewModels.Reflash.EndDevice;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Operations;
 using MvvmCross.Commands;
 
 namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 {
-	public class MBREndDeviceVersionsViewModel : OperationViewModel
+	public class MBREndDeviceVersionsViewModel : OperationViewModel, MvvmCross.ViewModels.IMvxViewModel<OperationContextRequestBy2>
 	{
 		private IMvxAsyncCommand _skipCommand;
 		public IMvxAsyncCommand SkipCommand
