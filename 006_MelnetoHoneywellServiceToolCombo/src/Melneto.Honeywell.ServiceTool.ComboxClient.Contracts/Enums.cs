@@ -23,6 +23,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects
         NoUnit = None,
         Unknown = None,
         Unspecific = None,
+        Point = None,
         Counts = 15,
         MilliEuroHour = 16,
         Joule = 17,

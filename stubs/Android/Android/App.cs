@@ -145,6 +145,7 @@ namespace Android.App
             {
                 _attachedToWindow = true;
                 OnAttachedToWindow();
+                Window.DecorView.DispatchAttachedToWindow();
             }
 
             CreateOptionsMenu();

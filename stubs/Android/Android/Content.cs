@@ -71,6 +71,9 @@ namespace Android.Content
         public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionChooser = "android.intent.action.CHOOSER";
+        public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
+        public const string ActionCreateDocument = "android.intent.action.CREATE_DOCUMENT";
+        public const string ActionOpenDocumentTree = "android.intent.action.OPEN_DOCUMENT_TREE";
         public const string ExtraStream = "android.intent.extra.STREAM";
         public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraIntent = "android.intent.extra.INTENT";
@@ -263,6 +266,10 @@ namespace Android.Content.PM
 
         public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
             => new() { SourceDir = Installed(packageName).SourceDir };
+
+        /// <summary>The user grants what the app's manifest asks for.</summary>
+        public Permission CheckPermission(string permName, string packageName)
+            => Installed(packageName).Permissions.Contains(permName) ? Permission.Granted : Permission.Denied;
 
         private AndroidPackage Installed(string packageName)
             => packageName == _package.Name ? _package : throw new PackageManager.NameNotFoundException(packageName);

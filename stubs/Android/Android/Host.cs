@@ -279,7 +279,7 @@ namespace Android.App
 namespace Android
 {
     /// <summary>The installed app, read from the files beside its assembly: AndroidManifest.xml (package, versionName,
-    /// versionCode) and the layouts under Resources/layout; its package file (base.apk) is written in the data folder.</summary>
+    /// versionCode, uses-permission) and the layouts under Resources/layout; its package file (base.apk) is written in the data folder.</summary>
     internal sealed class AndroidPackage
     {
         private static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
@@ -292,6 +292,7 @@ namespace Android
             Name = (string)manifest?.Attribute("package") ?? assembly.GetName().Name.ToLowerInvariant();
             VersionName = (string)manifest?.Attribute(AndroidNs + "versionName") ?? assembly.GetName().Version?.ToString(3);
             VersionCode = (int?)manifest?.Attribute(AndroidNs + "versionCode") ?? 1;
+            Permissions = manifest?.Elements("uses-permission").Select(p => (string)p.Attribute(AndroidNs + "name")).ToHashSet() ?? new HashSet<string>();
             Table = new ResourceTable(assembly, Path.Combine(directory, "Resources", "layout"));
 
             // the package file holds the app's code as classes.dex, dated when the app was built
@@ -304,6 +305,7 @@ namespace Android
         public string Name { get; }
         public string VersionName { get; }
         public int VersionCode { get; }
+        public ISet<string> Permissions { get; }
         public string SourceDir { get; }
         public ResourceTable Table { get; }
     }

@@ -5,6 +5,16 @@ using Java.Lang;
 
 namespace Android
 {
+    public static class Manifest
+    {
+        public static class Permission
+        {
+            public const string Camera = "android.permission.CAMERA";
+            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
+            public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+        }
+    }
+
     /// <summary>The framework's resource ids.</summary>
     public static class Resource
     {

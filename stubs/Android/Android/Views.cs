@@ -106,6 +106,18 @@ namespace Android.Views
         {
         }
 
+        internal bool IsAttachedToWindow { get; private set; }
+
+        /// <summary>The window shows the view (its activity's first resume, or added to a shown view).</summary>
+        internal virtual void DispatchAttachedToWindow()
+        {
+            if (!IsAttachedToWindow)
+            {
+                IsAttachedToWindow = true;
+                OnAttachedToWindow();
+            }
+        }
+
         protected virtual void OnDraw(Canvas canvas)
         {
         }
@@ -165,6 +177,16 @@ namespace Android.Views
             _children.Add(child);
             child.Parent = this;
             _hierarchyChangeListener?.OnChildViewAdded(this, child);
+            if (IsAttachedToWindow)
+            {
+                child.DispatchAttachedToWindow();
+            }
+        }
+
+        internal override void DispatchAttachedToWindow()
+        {
+            base.DispatchAttachedToWindow();
+            _children.ToList().ForEach(c => c.DispatchAttachedToWindow());
         }
 
         public void RemoveView(View child)

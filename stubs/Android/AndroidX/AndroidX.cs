@@ -1,4 +1,4 @@
-// Stand-in for the Android host: AndroidX.Core, .DrawerLayout, .RecyclerView, .ViewPager and .DocumentFile
+// Stand-in for the Android host: AndroidX.Core (with the nested scroll view), .DrawerLayout, .RecyclerView, .ViewPager and .DocumentFile
 // (document files over file: URIs) (plain classes, only the members 001_Droid calls).
 using Android.Content;
 using Android.Content.Res;
@@ -17,6 +17,9 @@ namespace AndroidX.Core.Content
         public static int GetColor(Context context, int id) => unchecked((int)0xFF000000);
 
         public static ColorStateList GetColorStateList(Context context, int id) => new();
+
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission)
+            => context.PackageManager.CheckPermission(permission, context.PackageName);
     }
 
     /// <summary>Shares a file by its file: URI (this host has no content providers).</summary>
@@ -48,10 +51,28 @@ namespace AndroidX.Core.View
     }
 }
 
+namespace AndroidX.Core.Widget
+{
+    public class NestedScrollView : Android.Widget.FrameLayout
+    {
+        public NestedScrollView(Context context) : base(context)
+        {
+        }
+
+        public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+}
+
 namespace AndroidX.Core.App
 {
     public class ActivityCompat : Java.Lang.Object
     {
+        /// <summary>The user answers at once: the activity gets the result of each permission.</summary>
+        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode)
+            => activity.OnRequestPermissionsResult(requestCode, permissions,
+                permissions.Select(p => Content.ContextCompat.CheckSelfPermission(activity, p)).ToArray());
     }
 }
 

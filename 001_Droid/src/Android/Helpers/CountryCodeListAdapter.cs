@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Melneto.Honeywell.ServiceTool.ViewModels.Collections;
-using Droid.Resources;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.Views;

@@ -103,7 +103,7 @@ namespace Droid.Controls
 
             foreach (var cell in ItemsSource)
                 if (IsExpanded)
-                    cell.Start();
+                    cell.OnResume();
                 else
                     cell.OnPause();
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Droid.Resources;
 using MvvmCross.Converters;
 
 namespace Droid.Converters

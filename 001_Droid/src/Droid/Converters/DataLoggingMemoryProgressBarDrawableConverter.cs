@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Android.Views;
 using AndroidX.AppCompat.Widget;
-using Droid.Resources;
 using Melneto.Honeywell.ServiceTool.ViewModels.Services;
 using MvvmCross;
 using MvvmCross.Converters;

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Droid.Resources;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
 using MvvmCross.Converters;
 

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using MvvmCross.Converters;
-using Droid.Resources;
 
 namespace Droid.Converters
 {

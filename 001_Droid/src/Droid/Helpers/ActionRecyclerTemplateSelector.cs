@@ -1,4 +1,3 @@
-using Droid.Resources;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.DataLoggingCells;

@@ -1,4 +1,3 @@
-using Droid.Resources;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.OperationCells;
 
 namespace Droid.Helpers

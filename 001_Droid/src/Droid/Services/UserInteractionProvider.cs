@@ -422,6 +422,22 @@ namespace Droid.Services
             return tcs.Task;
         }
 
+        public async Task<DatabasePasswordInputResult> DatabasePasswordInput()
+        {
+            var result = await DialogInputAsync(new InputDialogInitializer
+            {
+                Title = LocalizedStrings.GetString("DatabasePasswordViewModel.EnterDatabasePassword"),
+                Placeholder = LocalizedStrings.GetString("DatabasePasswordViewModel.PasswordHint"),
+                OkButtonTitle = LocalizedStrings.GetString("DatabasePasswordViewModel.Continue"),
+                CancelButtonTitle = LocalizedStrings.GetString("DatabasePasswordViewModel.ContinueWithoutPassword"),
+                IsValueValidCallback = text => !string.IsNullOrEmpty(text)
+            });
+
+            return result.Ok
+                ? new DatabasePasswordInputResult { Password = result.Text }
+                : new DatabasePasswordInputResult { SkippedWithDefault = true };
+        }
+
         public Task<InputDialogResult> ComboxValueDialogInputAsync(ComboxValue comboxValue, string title = null)
         {
             var tcs = new TaskCompletionSource<InputDialogResult>();

@@ -6,7 +6,6 @@ using Android.Views;
 using Droid.Controls;
 using Droid.Controls.RecyclerViewItemDecoration;
 using Droid.Views.Base;
-using Melneto.Honeywell.ServiceTool.Device.Contracts;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using MvvmCross;
 using MvvmCross.DroidX.RecyclerView;

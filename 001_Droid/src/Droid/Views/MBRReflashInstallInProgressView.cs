@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content.PM;
-using Droid.Animation;
 using Droid.Views.Base;
 using Melneto.Honeywell.ServiceTool.Localization;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR;

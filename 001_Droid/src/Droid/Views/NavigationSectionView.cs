@@ -59,7 +59,7 @@ namespace Droid.Views
                 {
                     return;
                 }
-                var viewPager = args.Fragment.View.FindViewById<SectionsViewPager>(Resource.Id.ViewPager);
+                var viewPager = args.Fragment.View.FindViewById<SectionsViewPager>(Resource.Id.pager_container);
                 if (viewPager != null)
                 {
                     _toolbarTabLayout.SetupWithViewPager(viewPager, true);

@@ -1,7 +1,6 @@
 using System;
 using Android.App;
 using Android.Content.PM;
-using Droid.Animation;
 using Droid.Views.Base;
 using Melneto.Honeywell.ServiceTool.Localization;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.FirmwareUpdate;

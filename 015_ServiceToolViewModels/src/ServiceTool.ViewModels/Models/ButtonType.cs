@@ -3,6 +3,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models
     public enum ButtonType
     {
         Blue,
-        Red
+        Red,
+        Secondary = Blue,
+        Special = Red
     }
 }

@@ -4,6 +4,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models
     {
         Begin,
         Middle,
-        End
+        End,
+        FromBeginOfSection = Begin,
+        MiddleBetweenSection = Middle,
+        ToEndOfSection = End
     }
 }

@@ -1,7 +1,6 @@
 using Android.App;
 using AndroidX.AppCompat.Widget;
 using Droid.Controls;
-using Droid.Fragments;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance;
 using MvvmCross.DroidX.RecyclerView;
 

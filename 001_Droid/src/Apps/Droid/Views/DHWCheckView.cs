@@ -5,7 +5,6 @@ using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance;
 using AndroidX.AppCompat.Widget;
 using Droid.Controls;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using Droid.Fragments;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Views.Base;
 using Droid.Controls.RecyclerViewItemDecoration;
@@ -27,7 +26,7 @@ namespace Droid.Views
             {
                 Recycler.SetLayoutManager(new NoPredictiveItemAnimationsLinearLayoutManager(Context));
                 Recycler.ItemTemplateSelector = new ActionRecyclerTemplateSelector();
-                Recycler.AddItemDecoration(new SectionSolidColorDividerItemDecoration(Context, 0.0f, Resource.Color.colorPrimaryDark, 1));
+                Recycler.AddItemDecoration(new SectionSolidColorDividerItemDecoration(Context, 0, Resource.Color.colorPrimaryDark, 1));
             }
 
             return view;

@@ -31,7 +31,7 @@ namespace Droid.Views
             {
                 profilesRecycler.SetLayoutManager(new NoPredictiveItemAnimationsLinearLayoutManager(this));
                 profilesRecycler.ItemTemplateSelector = new GeneralRecyclerTemplateSelector { ShowBeginAndEndSeparators = false };
-                profilesRecycler.AddItemDecoration(new SolidColorDividerItemDecoration(this, 72.0f, DividerLastItemMode.Show, Resource.Color.colorPrimaryDark));
+                profilesRecycler.AddItemDecoration(new SolidColorDividerItemDecoration(this, 72, DividerLastItemMode.Show, Resource.Color.colorPrimaryDark));
             }
 
             ViewModel.PropertyChanged += ViewModelPropertyChanged;

@@ -28,7 +28,7 @@ namespace Droid.Views
             {
                 Recycler.SetLayoutManager(new NoPredictiveItemAnimationsLinearLayoutManager(Context));
                 Recycler.ItemTemplateSelector = new ActionRecyclerTemplateSelector();
-                Recycler.AddItemDecoration(new SectionSolidColorDividerItemDecoration(Context, 0.0f, Resource.Color.colorPrimaryDark, 1));
+                Recycler.AddItemDecoration(new SectionSolidColorDividerItemDecoration(Context, 0, Resource.Color.colorPrimaryDark, 1));
             }
 
             return view;

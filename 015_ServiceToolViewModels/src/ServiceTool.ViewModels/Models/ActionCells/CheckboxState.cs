@@ -4,6 +4,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells
   {
     Uncheck,
     Checked,
-    NotResolved
+    NotResolved,
+    Unchecked = Uncheck,
+    Undefined = NotResolved
   }
 }

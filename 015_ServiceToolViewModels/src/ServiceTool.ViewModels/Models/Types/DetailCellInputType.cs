@@ -4,6 +4,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.Types
   {
     MoreType,
     PlusType,
-    ChevronType
+    ChevronType,
+    DateTimeUpdateInput,
+    DateTimeInput,
+    IPConfigInput
   }
 }

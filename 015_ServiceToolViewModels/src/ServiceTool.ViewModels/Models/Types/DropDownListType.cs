@@ -3,6 +3,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.Types
   public enum DropDownListType
   {
     Page,
-    DropDownList
+    DropDownList,
+    LanguageTypePicker,
+    CountryCodePicker
   }
 }

@@ -4,6 +4,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.Types
   {
     Text,
     Number,
-    Email
+    Email,
+    Password
   }
 }

@@ -12,7 +12,6 @@ using Droid.Views.Base;
 using Melneto.Honeywell.ServiceTool.Localization;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Base;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Property;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views;

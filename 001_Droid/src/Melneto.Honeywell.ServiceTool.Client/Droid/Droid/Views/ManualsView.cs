@@ -6,7 +6,6 @@ using AndroidX.RecyclerView.Widget;
 using Droid.Controls;
 using Droid.Controls.RecyclerViewItemDecoration;
 using Droid.Helpers;
-using Droid.MvvmCross;
 using Droid.Views.Base;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using MvvmCross.DroidX.RecyclerView;

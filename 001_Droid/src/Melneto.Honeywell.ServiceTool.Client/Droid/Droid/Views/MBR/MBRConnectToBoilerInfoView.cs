@@ -11,7 +11,6 @@ using Android.Graphics;
 using MvvmCross.Converters;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Droid.Controls.RecyclerViewItemDecoration;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Property;
 
 namespace Droid.Views
 {

@@ -1,4 +1,3 @@
-using Droid.MvvmCross;
 using Droid.Views.Base;
 using Android.App;
 using Android.Content.PM;
@@ -21,8 +20,6 @@ using Droid.Services;
 using AndroidX.Core.Content;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
-using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Property;
-using Droid.MvxBindings;
 using MvvmCross.Binding.Extensions;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using AndroidX.Fragment.App;

@@ -1,7 +1,6 @@
 using Droid.Controls;
 using Droid.Controls.RecyclerViewItemDecoration;
 using Droid.Helpers;
-using Droid.MvvmCross;
 using Droid.Views;
 using Droid.Views.Base;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR;

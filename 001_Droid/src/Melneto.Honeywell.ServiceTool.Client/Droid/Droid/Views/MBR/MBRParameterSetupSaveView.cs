@@ -17,7 +17,6 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Views;
 using Android.Widget;
 using Android.Content;
-using Droid.MvxBindings;
 using MvvmCross.Binding.Extensions;
 
 namespace Droid.Views

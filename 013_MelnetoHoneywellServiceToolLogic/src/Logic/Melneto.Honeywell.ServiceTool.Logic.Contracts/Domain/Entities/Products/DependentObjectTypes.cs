@@ -6,6 +6,8 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products
         BoilerType = 1,
         ManualFile = 2,
         NetworkTranslationFile = 3,
+        Control = 4,
+        LoginKit = 5,
         None = Undefined,
     }
 }

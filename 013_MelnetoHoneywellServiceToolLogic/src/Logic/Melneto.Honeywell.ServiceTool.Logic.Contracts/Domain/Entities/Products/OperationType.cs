@@ -42,10 +42,25 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products
         Iguana = 37,
         HydraulicScheme = 38,
         Errors = 39,
+        ProgramMenu = 40,
+        Operation = 41,
+        Action = 42,
+        OperationProgramLog = 43,
+        Snapshot = 44,
+        ManualOverwrite = 45,
+        WebQuery = 46,
+        CSVExport = 47,
+        Domena = 48,
+        ListMenu = 49,
+        Operations = 50,
+        Navigation = 51,
+        ServiceReport = 52,
         Check = FirmwareUpdate,
         RepairVisit = ManualRepair,
         RuntimeValueReset = Runtime,
         Commission = Commissioning,
-        CommissioningAndTest = Commissioning
+        CommissioningAndTest = Commissioning,
+        Charts = Graphs,
+        RuntimeErrors = RuntimeError
     }
 }

@@ -1,0 +1,86 @@
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
+using MvvmCross.Platforms.Android;
+using MvvmCross.Platforms.Android.Views.Base;
+
+namespace Droid.Services
+{
+    /// <summary>
+    /// Android 11 and later keep apps out of the shared storage: the user picks the files and the folder (document
+    /// tree) the app reads and writes there, which come back as content URIs. The folder is kept in the settings
+    /// </summary>
+    public class ScopedStorageService : MvxAndroidTask, IScopedStorageService
+    {
+        private const int PickActivityRequestCode = 50;
+        private const string DocumentTreeKey = "ScopedStorageDocumentTree";
+
+        private readonly ISettingsStorageInternalService _settings;
+        private TaskCompletionSource<string> _taskCompletionSource;
+
+        public ScopedStorageService(ISettingsStorageInternalService settings)
+        {
+            _settings = settings;
+        }
+
+        public bool UseScopedStorage()
+        {
+            return Build.VERSION.SdkInt > BuildVersionCodes.Q;
+        }
+
+        public Task<string> LoadDatabaseFile()
+        {
+            return Pick(new Intent(Intent.ActionOpenDocument).SetType("*/*"));
+        }
+
+        public Task<string> LoadUserDataFile()
+        {
+            return Pick(new Intent(Intent.ActionOpenDocument).SetType("application/zip"));
+        }
+
+        public Task<string> SaveUserDataFile(string fileNameSuggestion)
+        {
+            return Pick(new Intent(Intent.ActionCreateDocument).SetType("application/zip").PutExtra(Intent.ExtraTitle, fileNameSuggestion));
+        }
+
+        public async Task<string> GetDocumentTree(bool existingOnly = false)
+        {
+            var documentTree = _settings.GetValue<string>(DocumentTreeKey);
+            if (documentTree == null && !existingOnly)
+            {
+                await ChangeDocumentTree();
+                documentTree = _settings.GetValue<string>(DocumentTreeKey);
+            }
+
+            return documentTree;
+        }
+
+        public async Task ChangeDocumentTree()
+        {
+            var documentTree = await Pick(new Intent(Intent.ActionOpenDocumentTree));
+            if (documentTree != null)
+            {
+                _settings.AddOrUpdateValue(DocumentTreeKey, documentTree);
+            }
+        }
+
+        private Task<string> Pick(Intent intent)
+        {
+            _taskCompletionSource = new TaskCompletionSource<string>();
+            StartActivityForResult(PickActivityRequestCode, intent);
+            return _taskCompletionSource.Task;
+        }
+
+        protected override void ProcessMvxIntentResult(MvxIntentResultEventArgs result)
+        {
+            if (result.RequestCode != PickActivityRequestCode)
+            {
+                return;
+            }
+
+            _taskCompletionSource?.TrySetResult(result.ResultCode == Result.Ok ? result.Data?.Data?.ToString() : null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Android.App;
+
+namespace Droid;
+
+/// <summary>
+/// The app's icon: shows the first screen of the App
+/// </summary>
+[Activity(MainLauncher = true, NoHistory = true)]
+public class SplashScreen : MvxSplashScreenActivity
+{
+}
