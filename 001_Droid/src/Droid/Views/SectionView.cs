@@ -11,7 +11,12 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace Droid.Views
 {
-    public class SectionView : BaseFragment<SectionViewModel>
+    public class SectionView : SectionView<SectionViewModel>
+    {
+    }
+
+    public abstract class SectionView<T> : BaseFragment<T>
+        where T : SectionViewModel
     {
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
