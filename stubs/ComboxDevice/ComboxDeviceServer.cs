@@ -132,8 +132,15 @@ namespace ComboxDevice
                 }
             }
 
-            context.Response.OutputStream.Write(body);
-            context.Response.Close();
+            try
+            {
+                context.Response.OutputStream.Write(body);
+                context.Response.Close();
+            }
+            catch (HttpListenerException)
+            {
+                // the client stopped waiting for the answer
+            }
         }
 
         private JsonObject Command(string rawUrl, out bool reboot)

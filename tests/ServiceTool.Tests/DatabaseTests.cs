@@ -3,6 +3,8 @@ using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
+using Melneto.Xamarin.Infrastructure.SqlCipher;
+using MvvmCross;
 using Xunit;
 
 namespace ServiceTool.Tests;
@@ -12,12 +14,13 @@ public class DatabaseTests
     [Fact]
     public void TheDomainStorageCreatesTheDatabaseAndItsStoresReadAndWrite()
     {
-        var ioc = TestApp.Start();
+        AppHost.Start();
+        var ioc = Mvx.IoCProvider;
         ioc.Resolve<ISecurityService>().UnlockDatabase("app password");
         var storage = ioc.Resolve<IServiceToolDomainStorage>();
         storage.MigrateDatabase();
 
-        var context = ioc.Resolve<ServiceToolDbContext>();
+        var context = new ServiceToolDbContext(ioc.Resolve<LockingDbConnectionManager>().GetConnection());
         context.CountryCodes.Insert(new CountryCode { Id = 1, Name = "Czechia", Code = "+420" });
         context.BoilerBrands.Insert(new BoilerBrand { Id = 2, Name = "Brand" });
         context.BoilerTypes.Insert(new BoilerType { Id = 3, Name = "Type", BoilerBrandId = 2 });

@@ -1,9 +1,9 @@
 using System.Text;
-using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Domain.Providers;
+using MvvmCross;
 using MvvmCross.IoC;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
@@ -19,8 +19,7 @@ public class InitialDataTests
     public async Task TheInitialDataFillTheDatabaseUnderTheComboxDatabasePassword()
     {
         using var combox = new ComboxDeviceFixture();
-        using var client = combox.CreateClient();
-        var ioc = await StartWithInitialData(client, ComboxDeviceFixture.DatabasePassword);
+        var ioc = await StartWithInitialData(combox.Device.HostUrl, ComboxDeviceFixture.DatabasePassword);
         var initializeData = ioc.Resolve<IInitializeDataService>();
 
         await initializeData.DecryptAndInitializeDatabase(0);
@@ -35,18 +34,17 @@ public class InitialDataTests
     public async Task InitialDataEncryptedUnderAnotherPasswordAreRefused()
     {
         using var combox = new ComboxDeviceFixture();
-        using var client = combox.CreateClient();
-        var ioc = await StartWithInitialData(client, "another password");
+        var ioc = await StartWithInitialData(combox.Device.HostUrl, "another password");
 
         await Assert.ThrowsAnyAsync<Exception>(() => ioc.Resolve<IInitializeDataService>().DecryptAndInitializeDatabase(0));
         Assert.True(ioc.Resolve<IInitializeDataService>().IsUpdateInitialDataNeeded());
     }
 
     /// <summary>The app after its password was set (SetPasswordViewModel), the archive extracted, the Combox at hand.</summary>
-    private static async Task<IMvxIoCProvider> StartWithInitialData(IComboxClient comboxClient, string archivePassword)
+    private static async Task<IMvxIoCProvider> StartWithInitialData(string comboxHostUrl, string archivePassword)
     {
-        var ioc = TestApp.Start();
-        ioc.RegisterSingleton(comboxClient);
+        AppHost.Start(comboxHostUrl);
+        var ioc = Mvx.IoCProvider;
         ioc.Resolve<ISecurityService>().UnlockDatabase("app password");
         await InitialDataArchive.Write(ioc.Resolve<IFileSystemService>(), archivePassword);
         return ioc;

@@ -1,6 +1,7 @@
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
+using MvvmCross;
 using Xunit;
 
 namespace ServiceTool.Tests;
@@ -10,7 +11,8 @@ public class SecurityServiceTests
     [Fact]
     public void TheAppPasswordLocksAndUnlocksTheEncryptedDatabase()
     {
-        var ioc = TestApp.Start();
+        AppHost.Start();
+        var ioc = Mvx.IoCProvider;
         var security = ioc.Resolve<ISecurityService>();
         var settings = ioc.Resolve<ISettingsStorageService>();
         var storage = ioc.Resolve<IServiceToolDomainStorage>();
@@ -30,7 +32,8 @@ public class SecurityServiceTests
     [Fact]
     public async Task DeletingTheUserFilesKeepsTheProductionFiles()
     {
-        var ioc = TestApp.Start();
+        AppHost.Start();
+        var ioc = Mvx.IoCProvider;
         ioc.Resolve<ISecurityService>().UnlockDatabase("app password");
         var blobs = ioc.Resolve<IBlobStoreService>();
         await blobs.WriteAllBytes(BlobStorageMode.ManualFiles, "manual.pdf", new byte[] { 1 });

@@ -3,6 +3,7 @@ using Melneto.Xamarin.Infrastructure;
 using Melneto.Xamarin.Infrastructure.Database;
 using Melneto.Xamarin.Infrastructure.Database.Contracts;
 using Melneto.Xamarin.Infrastructure.SqlCipher;
+using MvvmCross;
 using Xunit;
 
 namespace ServiceTool.Tests;
@@ -11,7 +12,8 @@ public class StorageTests
 {
     private static LockingDbConnectionManager OpenDatabase()
     {
-        var manager = new LockingDbConnectionManager(new TempDatabaseFileAccess());
+        AppHost.Start();
+        var manager = Mvx.IoCProvider.Resolve<LockingDbConnectionManager>();
         manager.UnlockDatabase("password", "''");
         var management = (ISqlManagementConnection)manager.GetConnection();
         management.CreateTable<Operation>();

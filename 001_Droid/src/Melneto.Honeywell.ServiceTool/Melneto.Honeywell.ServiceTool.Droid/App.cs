@@ -138,6 +138,7 @@ public class App : ViewModels.App
 
         Mvx.IoCProvider.LazyConstructAndRegisterSingleton<EndDeviceReflashStore, EndDeviceReflashStore>();
         Mvx.IoCProvider.LazyConstructAndRegisterSingleton<EndDeviceReflashService, EndDeviceReflashService>();
+        Mvx.IoCProvider.LazyConstructAndRegisterSingleton<SettingsUpdater, SettingsUpdater>();
 
         Mvx.IoCProvider.RegisterType<IFileSystemBrowserService, FileSystemBrowserService>();
 
