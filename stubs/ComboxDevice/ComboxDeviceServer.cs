@@ -59,6 +59,9 @@ namespace ComboxDevice
         /// <summary>Uploaded files by endpoint name (license_file, ST_FW_file, ED_FW_file).</summary>
         public ConcurrentDictionary<string, byte[]> Files { get; } = new ConcurrentDictionary<string, byte[]>();
 
+        /// <summary>How often the database password was asked for (GetDbPassword).</summary>
+        public int DatabasePasswordRequests { get; private set; }
+
         public void Dispose()
         {
             _logSampler.Dispose();
@@ -194,6 +197,7 @@ namespace ComboxDevice
                                 | 0x10 | (_configurationSelected ? 0x20 : 0);
                     return Ok(new JsonObject { ["status"] = flags.ToString("X2") + "000000", ["version"] = FirmwareVersion.ToString("X") });
                 case 0x40000008:
+                    DatabasePasswordRequests++;
                     var hash = new JsonArray(Encoding.UTF8.GetBytes(_databasePassword).Select(b => (JsonNode)b.ToString("X2")).ToArray());
                     return Ok(new JsonObject { ["hash"] = hash, ["role"] = _roleHash == null ? "0" : "1" });
                 case 0x9:

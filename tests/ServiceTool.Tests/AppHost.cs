@@ -1,6 +1,11 @@
 using Android.App;
 using Droid;
+using MvvmCross.Views;
 using Newtonsoft.Json.Linq;
+using Xunit;
+
+// Mvx.IoCProvider is one for the whole process: tests that start the app run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ServiceTool.Tests;
 
@@ -11,16 +16,40 @@ namespace ServiceTool.Tests;
 /// </summary>
 public static class AppHost
 {
+    private static string _folder;
+
     public static Activity Start(string comboxHostUrl = null)
     {
-        var folder = Directory.CreateTempSubdirectory("servicetool-app").FullName;
+        _folder = Directory.CreateTempSubdirectory("servicetool-app").FullName;
         if (comboxHostUrl != null)
         {
-            var settings = Directory.CreateDirectory(Path.Combine(folder, "files")).FullName;
+            var settings = Directory.CreateDirectory(Path.Combine(_folder, "files")).FullName;
             File.WriteAllText(Path.Combine(settings, "settings.json"), new JObject { ["ComboxHostUrl"] = comboxHostUrl }.ToString());
         }
 
-        AndroidHost.StartApplication<MainApplication>(folder);
+        return Restart();
+    }
+
+    /// <summary>Starts the program again in the same folder, as the user does who opens the app again.</summary>
+    public static Activity Restart()
+    {
+        AndroidHost.StartApplication<MainApplication>(_folder);
         return AndroidHost.StartLauncher();
+    }
+
+    /// <summary>The view model of the screen shown (the top activity's), once it is one of this type (10 s at most).</summary>
+    public static async Task<TViewModel> WaitForScreen<TViewModel>()
+    {
+        for (var waited = 0; waited < 100; waited++)
+        {
+            if ((AndroidHost.TopActivity as IMvxView)?.ViewModel is TViewModel viewModel)
+            {
+                return viewModel;
+            }
+
+            await Task.Delay(100);
+        }
+
+        throw new TimeoutException($"{typeof(TViewModel).Name} was not shown");
     }
 }

@@ -1,10 +1,8 @@
 using System.Text;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Domain.Providers;
 using MvvmCross;
-using MvvmCross.IoC;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.OpenSsl;
@@ -16,39 +14,16 @@ namespace ServiceTool.Tests;
 public class InitialDataTests
 {
     [Fact]
-    public async Task TheInitialDataFillTheDatabaseUnderTheComboxDatabasePassword()
-    {
-        using var combox = new ComboxDeviceFixture();
-        var ioc = await StartWithInitialData(combox.Device.HostUrl, ComboxDeviceFixture.DatabasePassword);
-        var initializeData = ioc.Resolve<IInitializeDataService>();
-
-        await initializeData.DecryptAndInitializeDatabase(0);
-
-        var storage = ioc.Resolve<IServiceToolDomainStorage>();
-        Assert.Equal("Test brand", Assert.Single(storage.Boilers.GetBrandsWithTypes()).Name);
-        Assert.Equal(new[] { "Test boiler", "Test boiler 2" }, storage.Boilers.GetTypes(1).Select(t => t.Name));
-        Assert.False(storage.DatabaseConfigurationProperties.GetDatabaseConfigurationProperties(0).HasReducedInformations);
-        Assert.False(initializeData.IsUpdateInitialDataNeeded());
-    }
-
-    [Fact]
     public async Task InitialDataEncryptedUnderAnotherPasswordAreRefused()
     {
         using var combox = new ComboxDeviceFixture();
-        var ioc = await StartWithInitialData(combox.Device.HostUrl, "another password");
+        AppHost.Start(combox.Device.HostUrl);
+        var ioc = Mvx.IoCProvider;
+        ioc.Resolve<ISecurityService>().UnlockDatabase("app password"); // as the password screen does
+        await InitialDataArchive.Write(ioc.Resolve<IFileSystemService>(), "another password");
 
         await Assert.ThrowsAnyAsync<Exception>(() => ioc.Resolve<IInitializeDataService>().DecryptAndInitializeDatabase(0));
         Assert.True(ioc.Resolve<IInitializeDataService>().IsUpdateInitialDataNeeded());
-    }
-
-    /// <summary>The app after its password was set (SetPasswordViewModel), the archive extracted, the Combox at hand.</summary>
-    private static async Task<IMvxIoCProvider> StartWithInitialData(string comboxHostUrl, string archivePassword)
-    {
-        AppHost.Start(comboxHostUrl);
-        var ioc = Mvx.IoCProvider;
-        ioc.Resolve<ISecurityService>().UnlockDatabase("app password");
-        await InitialDataArchive.Write(ioc.Resolve<IFileSystemService>(), archivePassword);
-        return ioc;
     }
 
     [Fact]

@@ -1,5 +1,7 @@
 using System.Security.Cryptography;
 using System.Text;
+using Android.App;
+using Android.Content;
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects;
 using Melneto.Honeywell.ServiceTool.Database.Storage;
@@ -9,7 +11,6 @@ using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Helpers;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Objects;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.ExternalServices;
-using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.Exceptions;
 using Melneto.Honeywell.ServiceTool.ViewModels.Helpers;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
@@ -19,7 +20,8 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Providers;
 using Melneto.Honeywell.ServiceTool.ViewModels.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance;
-using MvvmCross.ViewModels;
+using Melneto.Xamarin.Infrastructure.SqlCipher;
+using MvvmCross;
 using Xunit;
 using Action = Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Products.Action;
 
@@ -32,52 +34,38 @@ public class ViewModelsJobsTests
     private static readonly ComRecipe Temperature = new() { Key = "T", RcpId = "0001002A", Snifit = "9", JsonData = "{}" };
 
     [Fact]
-    public async Task OnAFirstStartTheEulaLeadsToTheComboxOfTheSettingsAndThenToThePassword()
-    {
-        using var combox = new ComboxDeviceFixture();
-        var app = ViewModelsTestApp.Start(combox.Device.HostUrl);
-        await InitialDataArchive.Write(app.Ioc.Resolve<IFileSystemService>(), ComboxDeviceFixture.DatabasePassword);
-
-        await app.Ioc.Resolve<IMvxAppStart>().StartAsync();
-        var eula = (EulaViewModel)((MvxViewModelInstanceRequest)await app.WaitForScreen<EulaViewModel>()).ViewModelInstance;
-        await eula.AgreeTermsCommand.ExecuteAsync();
-
-        await app.WaitForScreen<ConnectToComboxViewModel>();
-        await app.WaitForScreen<SetPasswordViewModel>();
-        Assert.Equal(new byte[] { 0 }, combox.Device.Files["license_file"]);
-    }
-
-    [Fact]
     public async Task AComboxThatRefusesTheSavedRolePasswordSendsToTheComboxLoginWhichKeepsTheRightOne()
     {
         using var combox = new ComboxDeviceFixture(rolePassword: "installer");
-        var app = ViewModelsTestApp.Start(combox.Device.HostUrl, new DatabasePasswordConfiguration { DatabasePasswordHash = Sha256("old") });
-        var client = app.Ioc.Resolve<IComboxClient>();
+        AppHost.Start(combox.Device.HostUrl);
+        Mvx.IoCProvider.Resolve<ISettingsStorageService>().DatabasePasswordConfiguration = new DatabasePasswordConfiguration { DatabasePasswordHash = Sha256("old") };
+        AppHost.Restart();
+        var client = Mvx.IoCProvider.Resolve<IComboxClient>();
         client.Configuration.InitialConfigurationValue = 1; // LoginViewModel sets the configuration of the settings
-        var passwordService = app.Ioc.Resolve<IComboxPasswordService>();
+        var passwordService = Mvx.IoCProvider.Resolve<IComboxPasswordService>();
         passwordService.SubscribePasswordCheck();
 
         client.Configuration.SetLicenceFile(new byte[] { 0 });
 
-        var login = await app.WaitForScreen<ComboxLoginViewModel>();
-        Assert.Equal(NavigationRequestBy.ClearBackStack, login.PresentationValues[NavigationRequestBy.NavigationMode]);
+        await AppHost.WaitForScreen<ComboxLoginViewModel>();
+        Assert.True(AndroidHost.TopActivity.Intent.Flags.HasFlag(ActivityFlags.ClearTask));
         Assert.False(await passwordService.SetNewPassword("wrong"));
         Assert.True(await passwordService.SetNewPassword("installer"));
-        Assert.Equal(Sha256("installer"), app.Ioc.Resolve<ISettingsStorageService>().DatabasePasswordConfiguration.DatabasePasswordHash);
+        Assert.Equal(Sha256("installer"), Mvx.IoCProvider.Resolve<ISettingsStorageService>().DatabasePasswordConfiguration.DatabasePasswordHash);
     }
 
     [Fact]
     public async Task TheParametersSnapshotReadsTheBoilerInOrderAndFailsOnAnUnknownParameterUnlessToldToSkipIt()
     {
         using var combox = new ComboxDeviceFixture();
-        var (app, context) = StartWithDatabase(combox);
+        var context = StartWithDatabase(combox);
         context.ComRecipes.InsertRange(new[] { Temperature, new ComRecipe { Key = "U", RcpId = "0001002B", Snifit = "9", JsonData = "{}" } });
         var read = new Parameter { Id = 1, ComRecipeKey = "T" };
         var separator = new Parameter { Id = 2, IsSeparator = true };
         var unknown = new Parameter { Id = 3, ComRecipeKey = "U" };
         combox.Device.Values[Temperature.RcpId] = "000000D7";
-        var snapshots = app.Ioc.Resolve<IParametersSnapshotService>();
-        var listener = app.Ioc.Resolve<IProgressBatchListener>();
+        var snapshots = Mvx.IoCProvider.Resolve<IParametersSnapshotService>();
+        var listener = Mvx.IoCProvider.Resolve<IProgressBatchListener>();
 
         var snapshot = await snapshots.TakeParametersSnapshot(new[] { separator, read }, listener, default, serviceReportId: 5);
 
@@ -92,7 +80,7 @@ public class ViewModelsJobsTests
     public async Task TheRuntimeErrorsShowTheBoilersActualErrorAndItsErrorHistoryFromTheDatabaseCodes()
     {
         using var combox = new ComboxDeviceFixture();
-        var (app, context) = StartWithDatabase(combox);
+        var context = StartWithDatabase(combox);
         var actual = new ComRecipe { Key = "A", RcpId = "00010001", Snifit = "6", JsonData = "{}" };
         var history = new HistoryErrorRecipePair
         {
@@ -105,7 +93,7 @@ public class ViewModelsJobsTests
         combox.Device.Values[actual.RcpId] = "0000001F";
         combox.Device.Values[history.ErrorRecipe.RcpId] = "00000020";
         combox.Device.Values[history.DurationRecipe.RcpId] = "00000005";
-        var runtimeErrors = app.Ioc.Resolve<IRuntimeErrorService>();
+        var runtimeErrors = Mvx.IoCProvider.Resolve<IRuntimeErrorService>();
 
         await runtimeErrors.Initialize(actual, new List<HistoryErrorRecipePair> { history }, new OperationContextRequestBy2 { BoilerTypeId = 4 });
 
@@ -120,7 +108,7 @@ public class ViewModelsJobsTests
     public void TheCellFactoryMakesTheCellOfEachActionTypeAndNamesTheValuesOfEnumParameters()
     {
         using var combox = new ComboxDeviceFixture();
-        var (app, context) = StartWithDatabase(combox);
+        var context = StartWithDatabase(combox);
         context.ComRecipes.Insert(Temperature);
         context.ParameterValueEnums.Insert(new ParameterValueEnum { Id = 1 });
         context.ParameterValueEnumChoices.InsertRange(new[]
@@ -130,7 +118,7 @@ public class ViewModelsJobsTests
         });
         context.LocalizedStrings.Insert(new LocalizedString { Key = "ON", Language = "en", Value = "On" });
         context.Parameters.InsertRange(new[] { new Parameter { Id = 1, ComRecipeKey = "T" }, new Parameter { Id = 2, ComRecipeKey = "T", ParameterValueEnumId = 1 } });
-        var storage = app.Ioc.Resolve<IServiceToolDomainStorage>();
+        var storage = Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>();
         ActionParameterCellInitializer Cell(string type, int parameterId = 1, DefaultParameterSet defaults = null)
             => new(new Action { Type = type, Data = $"{{\"ParameterId\":{parameterId}}}" }, storage, ParameterSectionType.Default, defaultSet: defaults);
 
@@ -148,12 +136,12 @@ public class ViewModelsJobsTests
         Assert.Equal("Default value: On ", reset.DefaultValueDescription);
     }
 
-    private static (ViewModelsTestApp App, ServiceToolDbContext Context) StartWithDatabase(ComboxDeviceFixture combox)
+    private static ServiceToolDbContext StartWithDatabase(ComboxDeviceFixture combox)
     {
-        var app = ViewModelsTestApp.Start(combox.Device.HostUrl);
-        app.Ioc.Resolve<ISecurityService>().UnlockDatabase("app password");
-        app.Ioc.Resolve<IServiceToolDomainStorage>().MigrateDatabase();
-        return (app, app.Ioc.Resolve<ServiceToolDbContext>());
+        AppHost.Start(combox.Device.HostUrl);
+        Mvx.IoCProvider.Resolve<ISecurityService>().UnlockDatabase("app password");
+        Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>().MigrateDatabase();
+        return new ServiceToolDbContext(Mvx.IoCProvider.Resolve<LockingDbConnectionManager>().GetConnection());
     }
 
     private static byte[] Sha256(string password) => SHA256.HashData(Encoding.UTF8.GetBytes(password));

@@ -93,7 +93,7 @@ namespace AndroidX.Fragment.App
 
         internal FragmentActivity Activity => _activity;
 
-        internal List<Fragment> Fragments { get; } = new();
+        public List<Fragment> Fragments { get; } = new();
 
         public FragmentTransaction BeginTransaction() => new(this);
 
