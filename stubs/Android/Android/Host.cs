@@ -17,7 +17,7 @@ namespace Android.App
     {
         private static readonly object Sync = new();
         private static readonly List<Activity> ActivityStack = new();
-        private static readonly List<Java.Lang.Object> ShownWindows = new();
+        private static readonly List<(Java.Lang.Object Window, Activity Owner)> ShownWindows = new();
         private static readonly List<Intent> OtherApps = new();
         private static (Activity Activity, int RequestCode)? _pendingResult;
         private static string _folder;
@@ -54,7 +54,7 @@ namespace Android.App
             {
                 lock (Sync)
                 {
-                    return ShownWindows.ToList();
+                    return ShownWindows.Select(w => w.Window).ToList();
                 }
             }
         }
@@ -115,10 +115,17 @@ namespace Android.App
             return activity.PerformOptionsItemSelected(item);
         }
 
-        /// <summary>The back key: cancels a cancelable dialog, dismisses a popup, else goes back from the top activity.</summary>
+        /// <summary>The back key acts on the top activity: cancels its newest dialog (if cancelable), dismisses its
+        /// newest popup, else goes back from it.</summary>
         public static void PressBack()
         {
-            switch (Windows.LastOrDefault())
+            Java.Lang.Object window;
+            lock (Sync)
+            {
+                window = ShownWindows.LastOrDefault(w => w.Owner == ActivityStack.LastOrDefault()).Window;
+            }
+
+            switch (window)
             {
                 case Dialog dialog:
                     if (dialog.Cancelable)
@@ -150,7 +157,7 @@ namespace Android.App
         {
             lock (Sync)
             {
-                ShownWindows.Add(window);
+                ShownWindows.Add((window, ActivityStack.LastOrDefault())); // a window belongs to the activity it is shown over
             }
         }
 
@@ -158,7 +165,7 @@ namespace Android.App
         {
             lock (Sync)
             {
-                return ShownWindows.Remove(window);
+                return ShownWindows.RemoveAll(w => w.Window == window) > 0;
             }
         }
 
@@ -172,7 +179,8 @@ namespace Android.App
         }
 
         /// <summary>Creates and resumes the intent's activity over the current one (ClearTask/ClearTop finish
-        /// activities first, a NoHistory activity goes when another covers it); an action goes to another app.</summary>
+        /// activities first, a NoHistory activity goes when another covers it); a SingleTask activity in the task
+        /// comes back instead: the activities above it finish and it resumes. An action goes to another app.</summary>
         internal static void StartActivity(Intent intent)
         {
             lock (Sync)
@@ -183,7 +191,10 @@ namespace Android.App
                     return;
                 }
 
+                var existing = AttributeOf(intent.ActivityType)?.LaunchMode == LaunchMode.SingleTask
+                    ? ActivityStack.FirstOrDefault(a => a.GetType() == intent.ActivityType) : null;
                 var clearFrom = intent.Flags.HasFlag(ActivityFlags.ClearTask) ? 0
+                    : existing != null ? ActivityStack.IndexOf(existing) + 1
                     : intent.Flags.HasFlag(ActivityFlags.ClearTop) ? ActivityStack.FindIndex(a => a.GetType() == intent.ActivityType) : -1;
                 if (clearFrom >= 0)
                 {
@@ -191,6 +202,12 @@ namespace Android.App
                     {
                         Destroy(finished);
                     }
+                }
+
+                if (existing != null && ActivityStack.Contains(existing))
+                {
+                    existing.PerformResume(); // keeps its view model: the new intent's is not shown
+                    return;
                 }
 
                 var previous = ActivityStack.LastOrDefault();
@@ -245,10 +262,13 @@ namespace Android.App
         {
             ActivityStack.Remove(activity);
             activity.PerformDestroy();
+            ShownWindows.RemoveAll(w => w.Owner == activity); // its windows are gone with it
         }
 
-        private static bool IsNoHistory(Activity activity)
-            => activity.GetType().GetCustomAttributes(typeof(ActivityAttribute), true).Cast<ActivityAttribute>().Any(a => a.NoHistory);
+        private static bool IsNoHistory(Activity activity) => AttributeOf(activity.GetType())?.NoHistory == true;
+
+        private static ActivityAttribute AttributeOf(Type activityType)
+            => activityType.GetCustomAttributes(typeof(ActivityAttribute), true).Cast<ActivityAttribute>().FirstOrDefault();
 
         /// <summary>The context the application wraps: the installed package on this host.</summary>
         private sealed class PackageContext : Context

@@ -426,7 +426,7 @@ namespace MvvmCross.Platforms.Android.Presenters.Attributes
 namespace MvvmCross.Platforms.Android.Presenters
 {
     /// <summary>Shows a view model request by starting the activity that shows it, or by replacing the fragment in
-    /// its host activity's container (the host is started first when not shown), and closes them again.</summary>
+    /// its host activity's container (the host is started first when it is not the top activity), and closes them again.</summary>
     public class MvxAndroidViewPresenter : IMvxViewPresenter
     {
         protected MvxAndroidViewsContainer ViewsContainer => Mvx.IoCProvider.Resolve<MvxAndroidViewsContainer>();
@@ -464,12 +464,14 @@ namespace MvvmCross.Platforms.Android.Presenters
         {
             var attribute = fragmentType.GetCustomAttribute<MvxFragmentPresentationAttribute>(true)
                             ?? throw new InvalidOperationException($"{fragmentType.Name} has no [MvxFragmentPresentation]");
-            var host = HostOf(attribute.ActivityHostViewModelType);
+            var host = HostOnTop(attribute.ActivityHostViewModelType);
             if (host == null)
             {
+                // the request waits while the host is started (its intent as the views container adjusts it); the
+                // start runs through the host's resume, then the fragment goes into it
                 ShowActivity(new MvxViewModelRequest(attribute.ActivityHostViewModelType) { PresentationValues = request.PresentationValues });
-                host = HostOf(attribute.ActivityHostViewModelType)
-                       ?? throw new InvalidOperationException($"No activity shows {attribute.ActivityHostViewModelType?.Name}");
+                host = HostOnTop(attribute.ActivityHostViewModelType)
+                       ?? throw new InvalidOperationException($"No activity on top shows {attribute.ActivityHostViewModelType?.Name}");
             }
 
             var fragment = (Fragment)Activator.CreateInstance(fragmentType);
@@ -477,12 +479,13 @@ namespace MvvmCross.Platforms.Android.Presenters
                                              ?? Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
             var transaction = host.SupportFragmentManager.BeginTransaction();
             OnFragmentChanging(transaction, fragment, attribute, request);
-            transaction.Replace(attribute.FragmentContentId, fragment, attribute.Tag ?? fragmentType.Name).Commit();
+            transaction.Replace(attribute.FragmentContentId, fragment, attribute.Tag ?? fragmentType.Name);
             OnFragmentChanged(transaction, fragment, attribute, request);
+            transaction.Commit(); // on Android the commit runs after the hooks, so the fragment's lifecycle comes after them
         }
 
-        private static FragmentActivity HostOf(Type viewModelType)
-            => AndroidHost.Activities.OfType<FragmentActivity>().LastOrDefault(a => (a as IMvxView)?.ViewModel?.GetType() == viewModelType);
+        private static FragmentActivity HostOnTop(Type viewModelType)
+            => AndroidHost.TopActivity is FragmentActivity top && (top as IMvxView)?.ViewModel?.GetType() == viewModelType ? top : null;
 
         protected virtual void OnFragmentChanging(FragmentTransaction ft, Fragment fragment, MvxFragmentPresentationAttribute attribute, MvxViewModelRequest request)
         {
