@@ -1,5 +1,7 @@
 // Stand-in for SQLiteNetExtensions' read extensions (not served): GetChild/GetChildren load the related rows
-// of an entity through its foreign keys with sqlite-net-pcl; "recursive" also loads the CascadeRead relations of those rows.
+// of an entity through its foreign keys with sqlite-net-pcl (GetChild the relationship asked for, GetChildren all of
+// the entity's) and set the inverse side of OneToMany and OneToOne relations; "recursive" also loads the CascadeRead
+// relations of the rows loaded. Within a call each row (type, primary key) is one instance, loaded once.
 using System.Collections;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -20,32 +22,56 @@ namespace SQLiteNetExtensions.Extensions
     public static class ReadOperations
     {
         public static void GetChildren<T>(this SQLiteConnection conn, T element, bool recursive = false)
-            => LoadChildren(conn, element, recursive, new HashSet<object>());
+            => LoadChildren(conn, element, recursive, NewCache(conn, element), all: true);
 
         public static void GetChild<T>(this SQLiteConnection conn, T element, Expression<Func<T, object>> propertyExpression, bool recursive = false)
             => conn.GetChild(element, propertyExpression.GetProperty(), recursive);
 
         public static void GetChild<T>(this SQLiteConnection conn, T element, PropertyInfo relationshipProperty, bool recursive = false)
-            => LoadChild(conn, element, relationshipProperty, recursive, new HashSet<object>());
+            => LoadChild(conn, element, relationshipProperty, recursive, NewCache(conn, element));
 
-        private static void LoadChildren(SQLiteConnection conn, object element, bool recursive, HashSet<object> loaded)
+        private static Dictionary<(Type, object), object> NewCache(SQLiteConnection conn, object element)
+            => element == null ? new() : new() { [Key(conn, element)] = element };
+
+        private static (Type, object) Key(SQLiteConnection conn, object row)
+            => (row.GetType(), conn.GetMapping(row.GetType()).PK?.GetValue(row) ?? row);
+
+        // the row's instance of this call: a row met again is the instance met first (its relations are loaded there)
+        private static object Known(SQLiteConnection conn, object row, Dictionary<(Type, object), object> cache, List<object> added)
         {
-            // a row is loaded once per call (by table and primary key), so relations that lead back end there
-            if (element == null || !loaded.Add((element.GetType(), conn.GetMapping(element.GetType()).PK?.GetValue(element) ?? element)))
+            if (row == null)
+            {
+                return null;
+            }
+
+            var key = Key(conn, row);
+            if (cache.TryAdd(key, row))
+            {
+                added.Add(row);
+            }
+
+            return cache[key];
+        }
+
+        private static void LoadChildren(SQLiteConnection conn, object element, bool recursive, Dictionary<(Type, object), object> cache, bool all)
+        {
+            if (element == null)
             {
                 return;
             }
 
-            foreach (var property in element.GetType().GetProperties().Where(p => p.GetCustomAttribute<RelationshipAttribute>() != null))
+            foreach (var property in element.GetType().GetProperties().Where(p => p.GetCustomAttribute<RelationshipAttribute>() is { } r
+                && (all || r.CascadeOperations.HasFlag(CascadeOperation.CascadeRead))))
             {
-                LoadChild(conn, element, property, recursive, loaded);
+                LoadChild(conn, element, property, recursive, cache);
             }
         }
 
-        private static void LoadChild(SQLiteConnection conn, object element, PropertyInfo property, bool recursive, HashSet<object> loaded)
+        private static void LoadChild(SQLiteConnection conn, object element, PropertyInfo property, bool recursive, Dictionary<(Type, object), object> cache)
         {
             var relationship = property.GetCustomAttribute<RelationshipAttribute>();
             var type = element.GetType();
+            var added = new List<object>();
             object value;
 
             if (relationship is OneToManyAttribute)
@@ -53,14 +79,11 @@ namespace SQLiteNetExtensions.Extensions
                 var childType = property.PropertyType.IsArray
                     ? property.PropertyType.GetElementType()
                     : property.PropertyType.GetGenericArguments()[0];
-                var children = FindByForeignKey(conn, childType, ForeignKeyOf(childType, type, relationship.ForeignKey), PrimaryKeyValue(conn, element));
+                var children = FindByForeignKey(conn, childType, ForeignKeyOf(childType, type, relationship.ForeignKey), PrimaryKeyValue(conn, element))
+                    .Select(c => Known(conn, c, cache, added)).ToList();
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(childType));
-                children.ForEach(c => list.Add(c));
+                children.ForEach(c => list.Add(SetInverse(c, relationship, type, element)));
                 value = list;
-                if (recursive && relationship.CascadeOperations.HasFlag(CascadeOperation.CascadeRead))
-                {
-                    children.ForEach(c => LoadChildren(conn, c, true, loaded));
-                }
             }
             else
             {
@@ -76,13 +99,28 @@ namespace SQLiteNetExtensions.Extensions
                     value = FindByForeignKey(conn, targetType, ForeignKeyOf(targetType, type, null), PrimaryKeyValue(conn, element)).FirstOrDefault();
                 }
 
-                if (recursive && value != null && relationship.CascadeOperations.HasFlag(CascadeOperation.CascadeRead))
+                value = Known(conn, value, cache, added);
+                if (relationship is OneToOneAttribute && value != null)
                 {
-                    LoadChildren(conn, value, true, loaded);
+                    SetInverse(value, relationship, type, element);
                 }
             }
 
             property.SetValue(element, value);
+            if (recursive)
+            {
+                added.ForEach(row => LoadChildren(conn, row, true, cache, all: false));
+            }
+        }
+
+        // the inverse side: the property named in the attribute, else the relationship of the row's type back to the element's type
+        private static object SetInverse(object row, RelationshipAttribute relationship, Type type, object element)
+        {
+            var inverse = relationship.InverseProperty != null
+                ? row.GetType().GetProperty(relationship.InverseProperty)
+                : row.GetType().GetProperties().FirstOrDefault(p => p.PropertyType == type && p.GetCustomAttribute<RelationshipAttribute>() != null);
+            inverse?.SetValue(row, element);
+            return row;
         }
 
         private static object PrimaryKeyValue(SQLiteConnection conn, object element)
