@@ -3,18 +3,17 @@
 // App.Initialize), starts the launcher activity as a tap on the app's icon does and prints the screen shown:
 //   dotnet run --project stubs/AndroidHost -- <app folder> [<initial_setup.json> <database password>]
 // Given initial data, it first writes what the licence archive's extraction would have written (InitialDataArchive.cs).
-// Then it acts for the user, a line at a time: the name of a command of the screen runs it, Name=value sets a field
-// of the screen (Password=secret), the text of a dialog's button presses it; the end of the input ends it.
+// Then it acts for the user, a line at a time (README "Start the app"; Screen.cs reads the screen and taps it):
+//   Command | Command n | list[n].Command | list[n].Field=value | Field=value | the text of a dialog's button, a radio
+//   choice or a popup item | back | menu <id>|home | tap <view id> | result <file: URI>|cancel | wait <seconds>
+// The end of the input ends it.
+using System.Text.RegularExpressions;
 using Android.App;
-using Android.Content;
-using AndroidX.Fragment.App;
+using Android.Widget;
 using Droid;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using MvvmCross;
-using MvvmCross.Commands;
 using MvvmCross.ViewModels;
-using MvvmCross.Views;
-using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 if (args.Length is not (1 or 3))
 {
@@ -29,65 +28,108 @@ if (args.Length == 3)
 }
 
 AndroidHost.StartLauncher();
-var running = Task.CompletedTask;
+var started = Task.CompletedTask; // the work of the last line
+var running = new List<Task>(); // the commands started that have not ended
+var intents = 0; // the intents to other apps printed
 while (true)
 {
-    // the app works (the command given, the screen's Initialize) until it is done or a dialog asks the user
-    while (Dialog() == null && !(running.IsCompleted && ViewModels().All(v => (v as MvxViewModel)?.InitializeTask?.IsCompleted != false)))
+    // the app works (the line's command, the screen's Initialize) until it is done, asks the user (a dialog, a popup),
+    // hands an intent to another app or 10 seconds have passed
+    var waited = 0;
+    while (waited++ < 100 && !Screen.Asks() && AndroidHost.OtherAppIntents.Count == intents
+           && (!started.IsCompleted || Screen.ViewModels().Any(v => (v as MvxViewModel)?.InitializeTask?.IsCompleted == false)))
     {
         await Task.Delay(100);
     }
 
-    var viewModels = ViewModels().ToList();
-    Console.WriteLine(string.Join(", ", Views().Select(v => $"{v.GetType().Name} shows {((IMvxView)v).ViewModel.GetType().Name}")));
-    foreach (var failure in viewModels.Select(v => (v as MvxViewModel)?.InitializeTask?.Exception).Append(running.Exception).Where(e => e != null))
+    Screen.Print();
+    if (waited > 100)
     {
-        Console.WriteLine($"failed: {failure.InnerException?.Message}");
+        Console.WriteLine("(still working: wait <seconds>)");
     }
 
-    running = Task.CompletedTask;
-    var dialog = Dialog();
-    var buttons = new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral }
-        .Select(b => dialog?.GetButton((int)b)).Where(b => b != null).ToList();
-    // the commands a tap runs (those of a list's rows take the row)
-    var commands = viewModels.SelectMany(v => v.GetType().GetProperties(), (v, p) => (Name: p.Name, Command: p.GetValue(v) as IMvxCommand))
-        .Where(c => c.Command != null).ToList();
-    Console.WriteLine(dialog != null
-        ? $"dialog: {dialog.Message} [{string.Join("] [", buttons.Select(b => b.Text))}]"
-        : $"commands: {string.Join(", ", commands.Select(c => c.Name))}");
+    foreach (var intent in AndroidHost.OtherAppIntents.Skip(intents))
+    {
+        Console.WriteLine($"other app: {Screen.Describe(intent)}");
+    }
+
+    intents = AndroidHost.OtherAppIntents.Count;
+    foreach (var failure in Screen.ViewModels().Select(v => (v as MvxViewModel)?.InitializeTask).Concat(running).Where(t => t?.IsFaulted == true))
+    {
+        Console.WriteLine($"failed: {failure.Exception.InnerException?.Message}");
+    }
+
+    running.RemoveAll(t => t.IsCompleted);
     var line = Console.ReadLine();
     if (line == null)
     {
         return 0;
     }
 
+    started = Task.CompletedTask;
     try
     {
-        if (dialog != null)
+        var row = Regex.Match(line, @"^(\w+)\[(\d+)\]\.(\w+)(=(.*))?$");
+        var choice = AndroidHost.Windows.Reverse().SelectMany(Screen.Choices).FirstOrDefault(c => c.Text == line);
+        switch (line.Split(' ', 2))
         {
-            buttons.First(b => b.Text == line).PerformClick();
-        }
-        else if (line.Split('=', 2) is [var name, var value])
-        {
-            var field = viewModels.Select(v => (ViewModel: v, Property: v.GetType().GetProperty(name))).First(f => f.Property?.CanWrite == true);
-            field.Property.SetValue(field.ViewModel, value);
-        }
-        else
-        {
-            var command = commands.First(c => c.Name == line).Command;
-            running = command is IMvxAsyncCommand asyncCommand ? asyncCommand.ExecuteAsync() : Task.Run(command.Execute);
+            case var _ when choice.Tap != null:
+                choice.Tap();
+                break;
+            case ["back"]:
+                AndroidHost.PressBack();
+                break;
+            case ["menu", var id]:
+                AndroidHost.SelectOptionsItem(id == "home" ? Android.Resource.Id.Home : int.Parse(id));
+                break;
+            case ["tap", var id]:
+                (Screen.Find(id) ?? throw new ArgumentException($"No view {id}")).PerformClick();
+                break;
+            case ["result", var uri]:
+                Screen.Answer(uri);
+                break;
+            case ["wait", var seconds]:
+                await Task.Delay(TimeSpan.FromSeconds(double.Parse(seconds)));
+                break;
+            case var _ when row.Success:
+                var rows = Screen.Lists().LastOrDefault(l => l.Name == row.Groups[1].Value).Rows ?? throw new ArgumentException($"No list {row.Groups[1].Value}");
+                var item = rows[int.Parse(row.Groups[2].Value)];
+                if (row.Groups[4].Success)
+                {
+                    Screen.Set(item, row.Groups[3].Value, row.Groups[5].Value);
+                }
+                else
+                {
+                    started = Screen.RunOnRow(item, row.Groups[3].Value);
+                }
+
+                break;
+            case var _ when line.Split('=', 2) is [var name, var value]:
+                // an edit box of the dialog shown, else a field of the screen
+                if (Screen.Find(name, true) is TextView text)
+                {
+                    text.Text = value;
+                }
+                else
+                {
+                    Screen.Set(Screen.ViewModels().LastOrDefault(v => v.GetType().GetProperty(name)?.SetMethod?.IsPublic == true) ?? throw new ArgumentException($"No field {name}"), name, value);
+                }
+
+                break;
+            case [var name, .. var number]:
+                var command = Screen.Commands().LastOrDefault(c => c.Name == name).Command ?? throw new ArgumentException($"No command {name}");
+                var type = Screen.ParameterType(command);
+                var parameter = number.Length == 1
+                    ? (Screen.Lists().LastOrDefault(l => type != null && l.Rows.Any(type.IsInstanceOfType)).Rows ?? throw new ArgumentException($"No list of {type?.Name} rows"))[int.Parse(number[0])]
+                    : null;
+                started = Screen.Run(command, parameter);
+                break;
         }
     }
     catch (Exception e)
     {
         Console.WriteLine($"failed: {e.Message}");
     }
+
+    running.Add(started);
 }
-
-// the screen shown: the top activity and its fragments
-static IEnumerable<Java.Lang.Object> Views()
-    => new Java.Lang.Object[] { AndroidHost.TopActivity }.Concat((AndroidHost.TopActivity as FragmentActivity)?.SupportFragmentManager.Fragments ?? new());
-
-static IEnumerable<IMvxViewModel> ViewModels() => Views().Select(v => ((IMvxView)v).ViewModel);
-
-static AlertDialog Dialog() => AndroidHost.Windows.OfType<AlertDialog>().LastOrDefault();
