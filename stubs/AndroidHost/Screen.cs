@@ -21,16 +21,9 @@ using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
 
 public static class Screen
 {
-    /// <summary>The top activity, its fragments and the dialog fragment it shows (which the activity holds: the
-    /// stand-in's DialogFragment.Show does not add it to the fragments).</summary>
+    /// <summary>The top activity and its fragments (a dialog fragment it shows among them).</summary>
     public static IEnumerable<IMvxView> Views()
-    {
-        var activity = AndroidHost.TopActivity;
-        var dialogs = activity?.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
-            .Select(f => f.GetValue(activity)).OfType<DialogFragment>().Where(d => d.Dialog?.IsShowing == true);
-        return new Java.Lang.Object[] { activity }.Concat((activity as FragmentActivity)?.SupportFragmentManager.Fragments ?? new())
-            .Concat(dialogs ?? []).OfType<IMvxView>();
-    }
+        => new Java.Lang.Object[] { AndroidHost.TopActivity }.Concat((AndroidHost.TopActivity as FragmentActivity)?.SupportFragmentManager.Fragments ?? new()).OfType<IMvxView>();
 
     /// <summary>The views' view models and the section a NavigationSectionViewModel shows.</summary>
     public static List<IMvxViewModel> ViewModels() => Views().Select(v => v.ViewModel)
@@ -139,8 +132,7 @@ public static class Screen
         }
 
         Console.WriteLine($"commands: {string.Join(", ", Commands().Select(c => c.Name + (ParameterType(c.Command) is { } t ? $"({t.Name})" : "")).Distinct())}");
-        // the options menu (the stand-in keeps it internal)
-        if (typeof(Activity).GetProperty("OptionsMenu", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(AndroidHost.TopActivity) is IMenu { } menu && menu.Size() > 0)
+        if (AndroidHost.OptionsMenu is { } menu && menu.Size() > 0)
         {
             Console.WriteLine($"menu: {string.Join(", ", Enumerable.Range(0, menu.Size()).Select(menu.GetItem).Select(i => $"{i.ItemId} {i.Title}"))}");
         }

@@ -106,6 +106,9 @@ namespace Android.App
             return TopActivity;
         }
 
+        /// <summary>The top activity's options menu, as the action bar shows it.</summary>
+        public static IMenu OptionsMenu => TopActivity?.OptionsMenu;
+
         /// <summary>Taps the options menu item with this id (or the toolbar's home button: Android.Resource.Id.Home).</summary>
         public static bool SelectOptionsItem(int itemId)
         {

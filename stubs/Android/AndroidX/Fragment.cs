@@ -186,11 +186,14 @@ namespace AndroidX.Fragment.App
 
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new(Activity);
 
-        /// <summary>Creates the dialog over the manager's activity and shows it.</summary>
+        /// <summary>Adds the fragment to the manager and shows its dialog over the manager's activity; the fragment
+        /// leaves the manager when its dialog is dismissed.</summary>
         public void Show(FragmentManager manager, string tag)
         {
             Activity = manager.Activity;
             Dialog = OnCreateDialog(null);
+            manager.Fragments.Add(this);
+            Dialog.DismissEvent += (_, _) => manager.Fragments.Remove(this);
             Dialog.Show();
         }
 
