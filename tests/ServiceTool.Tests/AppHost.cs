@@ -1,5 +1,9 @@
 using Android.App;
+using AndroidX.Fragment.App;
 using Droid;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
+using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
+using MvvmCross;
 using MvvmCross.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -16,6 +20,8 @@ namespace ServiceTool.Tests;
 /// </summary>
 public static class AppHost
 {
+    public const string AppPassword = "app password";
+
     private static string _folder;
 
     public static Activity Start(string comboxHostUrl = null)
@@ -51,5 +57,27 @@ public static class AppHost
         }
 
         throw new TimeoutException($"{typeof(TViewModel).Name} was not shown");
+    }
+
+    /// <summary>The first start as the user taps through it, behind the licence check (InitialDataArchive), the
+    /// Combox's database configuration skipped: it ends on Home.</summary>
+    public static async Task FirstStart(ComboxDeviceFixture combox)
+    {
+        Start(combox.Device.HostUrl);
+        await InitialDataArchive.Write(Mvx.IoCProvider.Resolve<IFileSystemService>(), ComboxDeviceFixture.DatabasePassword);
+        await (await WaitForScreen<EulaViewModel>()).AgreeTermsCommand.ExecuteAsync();
+        await (await WaitForScreen<ConnectToComboxViewModel>()).InitializeTask;
+        var password = await WaitForScreen<SetPasswordViewModel>();
+        password.Password = password.RepeatPassword = AppPassword;
+        await password.ContinueCommand.ExecuteAsync();
+        await (await WaitForScreen<DatabasePasswordViewModel>()).SkipCommand.ExecuteAsync();
+        await (await WaitForScreen<InitialSetupViewModel>()).InitializeTask;
+    }
+
+    /// <summary>The view model of the fragment that the main screen shows.</summary>
+    public static async Task<object> ShownInMain()
+    {
+        await WaitForScreen<MainViewModel>();
+        return ((IMvxView)Assert.Single(((FragmentActivity)AndroidHost.TopActivity).SupportFragmentManager.Fragments)).ViewModel;
     }
 }
