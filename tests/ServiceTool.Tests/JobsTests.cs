@@ -24,7 +24,7 @@ public class JobsTests
         await FirstStart(combox);
 
         Assert.IsType<HomeViewModel>(await ShownInMain());
-        Assert.Equal(new[] { "Test boiler", "Test boiler 2" }, Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>().Boilers.GetTypes().Select(t => t.Name));
+        Assert.Equal(new[] { "Test boiler", "Test boiler 2", "Other boiler" }, Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>().Boilers.GetTypes().Select(t => t.Name));
         Assert.True(Mvx.IoCProvider.Resolve<ISettingsStorageService>().DatabaseInitialized);
         Assert.Equal(1, combox.Device.DatabasePasswordRequests);
         Assert.Equal(new byte[] { 0 }, combox.Device.Files["license_file"]);
