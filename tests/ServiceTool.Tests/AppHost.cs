@@ -2,6 +2,8 @@ using Android.App;
 using AndroidX.Fragment.App;
 using Droid;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
+using Melneto.Honeywell.ServiceTool.ViewModels.Models;
+using Melneto.Honeywell.ServiceTool.ViewModels.Models.Types;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using MvvmCross;
 using MvvmCross.Views;
@@ -79,5 +81,34 @@ public static class AppHost
     {
         await WaitForScreen<MainViewModel>();
         return ((IMvxView)Assert.Single(((FragmentActivity)AndroidHost.TopActivity).SupportFragmentManager.Fragments)).ViewModel;
+    }
+
+    /// <summary>From Home: the home button given (0 Commissioning, 1 Maintenance, 2 Installed boiler operation), a new
+    /// boiler of the brand and type given (rows of their lists) named Kitchen, its owner info saved as it stands. The
+    /// app then goes on by itself to the new report (and its operation: SelectBoilerViewModel.GoToNextStep).</summary>
+    public static async Task NewBoiler(int homeButton, int brand = 0, int type = 0)
+    {
+        var home = (HomeViewModel)await ShownInMain();
+        await home.RowSelectedCommand.ExecuteAsync(home.HomescreenButtons[homeButton]);
+        var select = await WaitForScreen<SelectBoilerViewModel>();
+        await select.InitializeTask;
+        await select.Cells.OfType<DropDownListCellModel>().First().OnClickCommand.ExecuteAsync(); // the brand
+        var brands = await WaitForScreen<BoilerBrandNameListViewModel>();
+        await brands.InitializeTask;
+        await brands.SelectCommand.ExecuteAsync(brands.ItemsSource[brand]);
+        await (await WaitForScreen<SelectBoilerViewModel>()).Cells.OfType<DropDownListCellModel>().Last().OnClickCommand.ExecuteAsync(); // the type
+        var types = await WaitForScreen<BoilerTypeListViewModel>();
+        await types.InitializeTask;
+        await types.SelectCommand.ExecuteAsync(types.ItemsSource[type]);
+        var nickname = (await WaitForScreen<SelectBoilerViewModel>()).Cells.OfType<TextCellModel>().First();
+        nickname.Value = "Kitchen";
+        nickname.TextChangedCommand.Execute(); // the typing ends: the list offers the new boiler (after a short delay)
+        for (var waited = 0; waited < 100 && select.Cells.OfType<DetailCellModel>().All(c => c.InputType != DetailCellInputType.PlusType); waited++)
+        {
+            await Task.Delay(100);
+        }
+
+        await select.Cells.OfType<DetailCellModel>().First(c => c.InputType == DetailCellInputType.PlusType).OnClickCommand.ExecuteAsync();
+        await (await WaitForScreen<BoilerOwnerInfoViewModel>()).SaveCommand.ExecuteAsync();
     }
 }
