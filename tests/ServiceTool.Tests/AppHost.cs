@@ -1,4 +1,5 @@
 using Android.App;
+using Android.Content;
 using AndroidX.Fragment.App;
 using Droid;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
@@ -110,5 +111,35 @@ public static class AppHost
 
         await select.Cells.OfType<DetailCellModel>().First(c => c.InputType == DetailCellInputType.PlusType).OnClickCommand.ExecuteAsync();
         await (await WaitForScreen<BoilerOwnerInfoViewModel>()).SaveCommand.ExecuteAsync();
+    }
+
+    /// <summary>Taps the button, radio choice or popup item with this text once a dialog or popup shows it (10 s at
+    /// most), as the host example does.</summary>
+    public static async Task Tap(string text)
+    {
+        for (var waited = 0; waited < 100; waited++)
+        {
+            var choice = AndroidHost.Windows.Reverse().SelectMany(Screen.Choices).FirstOrDefault(c => c.Text == text);
+            if (choice.Tap != null)
+            {
+                choice.Tap();
+                return;
+            }
+
+            await Task.Delay(100);
+        }
+
+        throw new TimeoutException($"{text} was not shown");
+    }
+
+    /// <summary>The other app that the app asks with this action (the gallery, the folder picker) returns this file.</summary>
+    public static async Task Answer(string action, string path)
+    {
+        for (var waited = 0; waited < 100 && AndroidHost.OtherAppIntents.LastOrDefault()?.Action != action; waited++)
+        {
+            await Task.Delay(100);
+        }
+
+        AndroidHost.SetActivityResult(Result.Ok, new Intent(null, Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)));
     }
 }

@@ -18,11 +18,11 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Services
         LocalCache = ProductFiles,
         MachineSpecific = ProductFiles,
         ReadWrite = ProductFiles,
-        Documents = ProductFiles,
 
         // the technician's own files (photos, videos, thumbnails)
         UsersFiles = UserFiles,
         Local = UserFiles,
+        Documents = UserFiles,
         MaintenanceThumbnailImages = UserFiles
     }
 }

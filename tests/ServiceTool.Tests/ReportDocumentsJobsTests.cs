@@ -1,0 +1,196 @@
+using System.Text;
+using Android.App;
+using Android.Content;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
+using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
+using Melneto.Honeywell.ServiceTool.ViewModels.Models;
+using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
+using Melneto.Honeywell.ServiceTool.ViewModels.Models.OperationCells;
+using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
+using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance;
+using MvvmCross;
+using MvvmCross.Commands;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using Xunit;
+
+namespace ServiceTool.Tests;
+
+/// <summary>Comments and photos, documents, finishing a report with its PDF and manuals, from the program's start.</summary>
+[Collection(nameof(ComboxDeviceFixture))]
+public class ReportDocumentsJobsTests
+{
+    // a 3x2 PNG picture: the PDF's only image of that size (the page header's logo is 202x24)
+    private static readonly byte[] Picture = Convert.FromHexString(
+        "89504E470D0A1A0A0000000D49484452000000030000000208020000001216F14D0000001049444154789C63F8CFC000410C70160041D205FB87F0B9480000000049454E44AE426082");
+
+    [Fact]
+    public async Task ACommentAndAPictureSavedOnAChecklistActionComeBackWhenTheOperationIsOpenedAgain()
+    {
+        using var combox = new ComboxDeviceFixture();
+        var report = await NewReport(combox);
+        var action = (await AddOperation(report, "Controller check")).Cells.OfType<ActionTextCellModel>().First();
+        var comment = await AddComment(action);
+
+        var empty = comment.DoneCommand.ExecuteAsync();
+        await AppHost.Tap("OK"); // "Add a comment or photo first."
+        await empty;
+        Assert.Same(comment, await AppHost.WaitForScreen<CommentAndPhotoViewModel>());
+        Assert.Null(Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>().ServiceReports.GetActionLogWithComment(action.ActionLogModel.Id).Comment);
+
+        await Enter(comment, "Flue clean");
+        await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
+        await report.SelectCommand.ExecuteAsync(report.Cells.OfType<OperationBaseCellModel>().Single(c => c.Title == "Controller check"));
+        var again = await AddComment((await Shown<SectionViewModel>()).Cells.OfType<ActionTextCellModel>().First());
+
+        Assert.Equal("Flue clean", again.Comment);
+        var picture = Assert.Single(again.Images);
+        Assert.Equal(Picture, await Mvx.IoCProvider.Resolve<IBlobStoreService>().ReadAllBytes(BlobStorageMode.UsersFiles, picture.Name));
+    }
+
+    [Fact]
+    public async Task FinishingTheReportWritesItsPdfWithTheOwnerTheChecklistAndThePictureWhichTheReportsListHandsToTheViewer()
+    {
+        using var combox = new ComboxDeviceFixture();
+        var report = await NewReport(combox);
+        await report.EditCommand.ExecuteAsync();
+        var owner = await AppHost.WaitForScreen<BoilerOwnerInfoEditViewModel>();
+        await owner.InitializeTask;
+        owner.Cells.OfType<TextCellModel>().Single(c => c.Title == "Name").Value = "Jan Novak";
+        await owner.SaveCommand.ExecuteAsync();
+        await Enter(await AddComment((await AddOperation(report, "Controller check")).Cells.OfType<ActionTextCellModel>().First()), "Flue clean");
+        await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
+
+        var pdf = await Finish(report);
+
+        var (text, pictures) = Read(pdf);
+        Assert.Contains("(Jan Novak)", text);
+        Assert.Contains("(Check the flue)", text);
+        Assert.Contains("(Flue clean)", text);
+        Assert.Equal(1, pictures);
+        var reports = await Shown<ReportsViewModel>();
+        await reports.ItemSelectedCommand.ExecuteAsync(reports.Cells.OfType<ReportCellModel>().Single());
+        Assert.Equal(pdf, Viewed());
+
+        // a PDF that is gone is written again from the report's rows
+        File.Delete(pdf);
+        await reports.ItemSelectedCommand.ExecuteAsync(reports.Cells.OfType<ReportCellModel>().Single());
+        Assert.Equal(pdf, Viewed());
+        Assert.Equal(1, Read(pdf).Pictures);
+    }
+
+    [Fact]
+    public async Task ADocumentWithAPictureAddedInTheDocumentsOperationGoesIntoTheFinishedReportsPdf()
+    {
+        using var combox = new ComboxDeviceFixture();
+        var report = await NewReport(combox);
+        var documents = (DocumentsViewModel)await AddOperation(report, "Documents");
+        await documents.AddDocumentCommand.ExecuteAsync();
+        var document = await AppHost.WaitForScreen<CommentAndPhotoViewModel>();
+        await document.InitializeTask;
+        await Enter(document, "Invoice");
+        Assert.Equal("Invoice", Assert.Single(documents.Cells.OfType<DocumentCellModel>()).Title);
+        await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
+
+        var (text, pictures) = Read(await Finish(report));
+
+        Assert.Contains("(Invoice)", text);
+        Assert.Equal(1, pictures);
+    }
+
+    [Fact]
+    public async Task TheManualOpenedFromTheManualsMenuReachesTheViewerAsTheManualsPdf()
+    {
+        using var combox = new ComboxDeviceFixture();
+        await AppHost.FirstStart(combox);
+        var main = await AppHost.WaitForScreen<MainViewModel>();
+
+        await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems.Single(m => m.Title == "Manuals"));
+        var manuals = await Shown<ManualsViewModel>();
+        await manuals.ItemSelectedCommand.ExecuteAsync(manuals.Cells.OfType<ManualCellModel>().Single(m => m.Title == "Installation manual"));
+
+        Assert.Equal(File.ReadAllBytes("Data/installation_manual.pdf"), File.ReadAllBytes(Viewed()));
+    }
+
+    /// <summary>From the program's start: a new boiler's maintenance report, shown.</summary>
+    private static async Task<ServiceReportViewModel> NewReport(ComboxDeviceFixture combox)
+    {
+        await AppHost.FirstStart(combox);
+        await AppHost.NewBoiler(1);
+        await AppHost.WaitForScreen<NavigationSectionViewModel>();
+        AndroidHost.PressBack();
+        return await AppHost.WaitForScreen<ServiceReportViewModel>();
+    }
+
+    /// <summary>The operation of this name added to the report through its "add operation" dialog: its first section.</summary>
+    private static async Task<SectionViewModel> AddOperation(ServiceReportViewModel report, string name)
+    {
+        AndroidHost.TopActivity.FindViewById(Droid.Resource.Id.fab).PerformClick();
+        var dialog = await Shown<ServiceReportDialogViewModel>();
+        await ((IMvxAsyncCommand<ServiceReportDialogItemViewModel>)dialog.ItemSelectedCommand).ExecuteAsync(dialog.Items.Single(i => i.Name == name));
+        return await Shown<SectionViewModel>();
+    }
+
+    /// <summary>"Add comment" of a checklist action's menu: the comment and photo screen.</summary>
+    private static async Task<CommentAndPhotoViewModel> AddComment(ActionTextCellModel action)
+    {
+        var more = Screen.RunOnRow(action, nameof(action.MoreCommand));
+        await AppHost.Tap("Add comment");
+        await more;
+        var comment = await AppHost.WaitForScreen<CommentAndPhotoViewModel>();
+        await comment.InitializeTask;
+        return comment;
+    }
+
+    /// <summary>Types the comment, picks the picture from the gallery and taps Done.</summary>
+    private static async Task Enter(CommentAndPhotoViewModel comment, string text)
+    {
+        var file = Path.Combine(Directory.CreateTempSubdirectory("gallery").FullName, "picture.png");
+        await File.WriteAllBytesAsync(file, Picture);
+        comment.Comment = text;
+        var choose = comment.ChoosePhotoCommand.ExecuteAsync();
+        await AppHost.Answer(Intent.ActionGetContent, file);
+        await choose;
+        await comment.DoneCommand.ExecuteAsync();
+    }
+
+    /// <summary>Done, "Finish report", the reports' folder picked, no mail: the PDF written there.</summary>
+    private static async Task<string> Finish(ServiceReportViewModel report)
+    {
+        var folder = Directory.CreateTempSubdirectory("reports").FullName;
+        var done = report.DoneCommand.ExecuteAsync(null);
+        await AppHost.Tap("Finish report");
+        await AppHost.Tap("OK");
+        await AppHost.Answer(Intent.ActionOpenDocumentTree, folder);
+        await AppHost.Tap("No");
+        await done;
+        return Assert.Single(Directory.GetFiles(folder));
+    }
+
+    /// <summary>The text the PDF's pages show (their content streams) and the number of its pictures of the 3x2 size.</summary>
+    private static (string Text, int Pictures) Read(string pdf)
+    {
+        using var document = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
+        var text = string.Concat(document.Pages.Cast<PdfPage>().SelectMany(p => Enumerable.Range(0, p.Contents.Elements.Count).Select(i => p.Contents.Elements.GetDictionary(i).Stream.UnfilteredValue)).Select(Encoding.Latin1.GetString));
+        return (text, document.Internals.GetAllObjects().OfType<PdfDictionary>().Count(d => d.Elements.GetName("/Subtype") == "/Image" && d.Elements.GetInteger("/Width") == 3));
+    }
+
+    /// <summary>The file that the last PDF handed to the viewer (the other app) holds.</summary>
+    private static string Viewed() => ((Intent)AndroidHost.OtherAppIntents.Last().Extras.Get(Intent.ExtraIntent)).Data.Path;
+
+    /// <summary>The view model of this type on screen (the top activity's, a fragment's or the section shown), 10 s at most.</summary>
+    private static async Task<T> Shown<T>()
+    {
+        for (var waited = 0; waited < 100; waited++)
+        {
+            if (Screen.ViewModels().OfType<T>().FirstOrDefault() is { } shown)
+            {
+                return shown;
+            }
+
+            await Task.Delay(100);
+        }
+
+        throw new TimeoutException($"{typeof(T).Name} was not shown");
+    }
+}
