@@ -1,11 +1,13 @@
 using Android.App;
 using AndroidX.Fragment.App;
 using Droid;
+using Droid.Views;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.Types;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using MvvmCross;
+using MvvmCross.Commands;
 using MvvmCross.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -110,5 +112,33 @@ public static class AppHost
 
         await select.Cells.OfType<DetailCellModel>().First(c => c.InputType == DetailCellInputType.PlusType).OnClickCommand.ExecuteAsync();
         await (await WaitForScreen<BoilerOwnerInfoViewModel>()).SaveCommand.ExecuteAsync();
+    }
+
+    /// <summary>Taps what a dialog or popup shown offers with this text: a button, a radio choice, a popup item, as the
+    /// host example does (Screen.Choices), once it is offered (10 s at most).</summary>
+    public static async Task Tap(string text)
+    {
+        for (var waited = 0; waited < 100; waited++)
+        {
+            var choice = AndroidHost.Windows.Reverse().SelectMany(Screen.Choices).FirstOrDefault(c => c.Text == text);
+            if (choice.Tap != null)
+            {
+                choice.Tap();
+                return;
+            }
+
+            await Task.Delay(100);
+        }
+
+        throw new TimeoutException($"{text} was not offered");
+    }
+
+    /// <summary>On the service report shown: its FAB's "add operation" dialog, the row of this operation tapped.</summary>
+    public static async Task OpenOperation(string name)
+    {
+        await WaitForScreen<ServiceReportViewModel>();
+        AndroidHost.TopActivity.FindViewById(Resource.Id.fab).PerformClick();
+        var dialog = (ServiceReportDialogViewModel)((FragmentActivity)AndroidHost.TopActivity).SupportFragmentManager.Fragments.OfType<DialogView>().Single().ViewModel;
+        await ((IMvxAsyncCommand<ServiceReportDialogItemViewModel>)dialog.ItemSelectedCommand).ExecuteAsync(dialog.Items.Single(i => i.Name == name));
     }
 }

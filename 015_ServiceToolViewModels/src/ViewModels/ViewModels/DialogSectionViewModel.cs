@@ -30,7 +30,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
         private DialogData _dialogSectionData;
         private int _selectedItemIndex;
         private BaseCellModel _selectedItem;
-        public IMvxAsyncCommand DialogClickCommand { get; }
+        public IMvxAsyncCommand DialogClickCommand => field ??= new MvxAsyncCommand(OnDialogClick);
         public IMvxAsyncCommand ResetAllCommand { get; }
         public IMvxCommand<BaseCellModel> SelectCommand { get; }
 
@@ -76,7 +76,6 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             _userInteractionProvider = Mvx.IoCProvider.Resolve<IUserInteractionProvider>();
             _parametersSetupService = Mvx.IoCProvider.Resolve<IParametersSetupService>();
 
-            DialogClickCommand = new MvxAsyncCommand(OnDialogClick);
             ResetAllCommand = new MvxAsyncCommand(OnResetAll);
             SelectCommand = new MvxCommand<BaseCellModel>(OnSelect);
         }

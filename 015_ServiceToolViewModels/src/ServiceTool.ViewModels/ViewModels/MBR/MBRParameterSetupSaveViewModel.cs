@@ -37,7 +37,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 
         public new IMvxAsyncCommand DialogClickCommand
         {
-            get => _dialogClickCommand;
+            get => _dialogClickCommand ??= new MvxAsyncCommand(OnDialogClick);
             private set
             {
                 if (Equals(_dialogClickCommand, value))
@@ -120,7 +120,6 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 
             _cancellationTokenSource = new CancellationTokenSource();
 
-            DialogClickCommand = new MvxAsyncCommand(OnDialogClick);
             SaveCommand = new MvxAsyncCommand(OnSave);
         }
 

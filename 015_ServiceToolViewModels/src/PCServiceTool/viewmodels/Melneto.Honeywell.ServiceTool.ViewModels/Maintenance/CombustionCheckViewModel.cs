@@ -122,12 +122,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
             if (!string.IsNullOrEmpty(section.Data))
             {
                 var combustionCheckData = JsonConvert.DeserializeObject<CombuxtionCheckData>(section.Data);
+                _parameter = DomainStorage.ServiceReports.GetParameter(combustionCheckData.SetCombustionParameterId);
                 Value = MinValue = combustionCheckData.Min;
                 ValueDescription = $"{Value}%";
                 MaxValue = combustionCheckData.Max;
                 ViewTitle = GetDatabaseLocalizedText(combustionCheckData.HeaderTitleLocalizedStringKey);
                 ViewSubtitle = GetDatabaseLocalizedText(combustionCheckData.HeaderDetailLocalizedStringKey);
-                _parameter = DomainStorage.ServiceReports.GetParameter(combustionCheckData.SetCombustionParameterId);
             }
             _loadToken = MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<NavigationBackMessage<Comment>>(OnMessageReceived);
         }
