@@ -2,11 +2,13 @@ using Android.App;
 using Android.Content;
 using AndroidX.Fragment.App;
 using Droid;
+using Droid.Views;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.Types;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using MvvmCross;
+using MvvmCross.Commands;
 using MvvmCross.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -141,5 +143,14 @@ public static class AppHost
         }
 
         AndroidHost.SetActivityResult(Result.Ok, new Intent(null, Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)));
+    }
+
+    /// <summary>On the service report shown: its FAB's "add operation" dialog, the row of this operation tapped.</summary>
+    public static async Task OpenOperation(string name)
+    {
+        await WaitForScreen<ServiceReportViewModel>();
+        AndroidHost.TopActivity.FindViewById(Resource.Id.fab).PerformClick();
+        var dialog = (ServiceReportDialogViewModel)((FragmentActivity)AndroidHost.TopActivity).SupportFragmentManager.Fragments.OfType<DialogView>().Single().ViewModel;
+        await ((IMvxAsyncCommand<ServiceReportDialogItemViewModel>)dialog.ItemSelectedCommand).ExecuteAsync(dialog.Items.Single(i => i.Name == name));
     }
 }

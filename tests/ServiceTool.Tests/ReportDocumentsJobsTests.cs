@@ -9,7 +9,6 @@ using Melneto.Honeywell.ServiceTool.ViewModels.Models.OperationCells;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance;
 using MvvmCross;
-using MvvmCross.Commands;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Xunit;
@@ -29,7 +28,7 @@ public class ReportDocumentsJobsTests
     {
         using var combox = new ComboxDeviceFixture();
         var report = await NewReport(combox);
-        var action = (await AddOperation(report, "Controller check")).Cells.OfType<ActionTextCellModel>().First();
+        var action = (await AddOperation("Controller check")).Cells.OfType<ActionTextCellModel>().First();
         var comment = await AddComment(action);
 
         var empty = comment.DoneCommand.ExecuteAsync();
@@ -58,7 +57,7 @@ public class ReportDocumentsJobsTests
         await owner.InitializeTask;
         owner.Cells.OfType<TextCellModel>().Single(c => c.Title == "Name").Value = "Jan Novak";
         await owner.SaveCommand.ExecuteAsync();
-        await Enter(await AddComment((await AddOperation(report, "Controller check")).Cells.OfType<ActionTextCellModel>().First()), "Flue clean");
+        await Enter(await AddComment((await AddOperation("Controller check")).Cells.OfType<ActionTextCellModel>().First()), "Flue clean");
         await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
 
         var pdf = await Finish(report);
@@ -84,7 +83,7 @@ public class ReportDocumentsJobsTests
     {
         using var combox = new ComboxDeviceFixture();
         var report = await NewReport(combox);
-        var documents = (DocumentsViewModel)await AddOperation(report, "Documents");
+        var documents = (DocumentsViewModel)await AddOperation("Documents");
         await documents.AddDocumentCommand.ExecuteAsync();
         var document = await AppHost.WaitForScreen<CommentAndPhotoViewModel>();
         await document.InitializeTask;
@@ -123,11 +122,9 @@ public class ReportDocumentsJobsTests
     }
 
     /// <summary>The operation of this name added to the report through its "add operation" dialog: its first section.</summary>
-    private static async Task<SectionViewModel> AddOperation(ServiceReportViewModel report, string name)
+    private static async Task<SectionViewModel> AddOperation(string name)
     {
-        AndroidHost.TopActivity.FindViewById(Droid.Resource.Id.fab).PerformClick();
-        var dialog = await Shown<ServiceReportDialogViewModel>();
-        await ((IMvxAsyncCommand<ServiceReportDialogItemViewModel>)dialog.ItemSelectedCommand).ExecuteAsync(dialog.Items.Single(i => i.Name == name));
+        await AppHost.OpenOperation(name);
         return await Shown<SectionViewModel>();
     }
 
