@@ -66,6 +66,12 @@ public static class AppHost
     public static async Task FirstStart(ComboxDeviceFixture combox)
     {
         Start(combox.Device.HostUrl);
+        await FirstStartFromEula();
+    }
+
+    /// <summary>The first start from the licence agreement shown on (the app's data deleted), as FirstStart.</summary>
+    public static async Task FirstStartFromEula()
+    {
         await InitialDataArchive.Write(Mvx.IoCProvider.Resolve<IFileSystemService>(), ComboxDeviceFixture.DatabasePassword);
         await (await WaitForScreen<EulaViewModel>()).AgreeTermsCommand.ExecuteAsync();
         await (await WaitForScreen<ConnectToComboxViewModel>()).InitializeTask;

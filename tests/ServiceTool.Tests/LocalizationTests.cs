@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Resources;
 using Melneto.Honeywell.ServiceTool.Localization;
 using Xunit;
 
@@ -26,9 +25,8 @@ public class LocalizationTests
         LocalizedStrings.CurrentCultureFactory = () => culture;
         Assert.Equal("Connected", LocalizedStrings.GetString("Connected"));
 
-        // Turkish has no resource file in the assembly: its resource set cannot be found.
         culture = new CultureInfo("tr-TR");
-        Assert.Throws<MissingManifestResourceException>(() => LocalizedStrings.GetString("Connected"));
+        Assert.Equal("Bağlı", LocalizedStrings.GetString("Connected"));
         Assert.Equal("tr", LocalizedStrings.CurrentLanguageCode);
 
         culture = new CultureInfo("en-GB");

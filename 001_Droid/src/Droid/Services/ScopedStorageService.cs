@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
+using Melneto.Honeywell.ServiceTool.Logic.Services;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Views.Base;
 
@@ -18,11 +19,13 @@ namespace Droid.Services
         private const string DocumentTreeKey = "ScopedStorageDocumentTree";
 
         private readonly ISettingsStorageInternalService _settings;
+        private readonly IFileSystemService _fileSystemService;
         private TaskCompletionSource<string> _taskCompletionSource;
 
-        public ScopedStorageService(ISettingsStorageInternalService settings)
+        public ScopedStorageService(ISettingsStorageInternalService settings, IFileSystemService fileSystemService)
         {
             _settings = settings;
+            _fileSystemService = fileSystemService;
         }
 
         public bool UseScopedStorage()
@@ -30,9 +33,23 @@ namespace Droid.Services
             return Build.VERSION.SdkInt > BuildVersionCodes.Q;
         }
 
-        public Task<string> LoadDatabaseFile()
+        /// <summary>The picked database file, copied into the app's files: the import reads it as a file, also at the next start</summary>
+        public async Task<string> LoadDatabaseFile()
         {
-            return Pick(new Intent(Intent.ActionOpenDocument).SetType("*/*"));
+            var document = await Pick(new Intent(Intent.ActionOpenDocument).SetType("*/*"));
+            if (document == null)
+            {
+                return null;
+            }
+
+            var path = _fileSystemService.GetPath(SystemFolderType.ApplicationData, FileSystemNamesService.CopyDatabaseFile);
+            using (var input = _fileSystemService.OpenReadStreamFromUri(document))
+            using (var output = System.IO.File.Create(path))
+            {
+                await input.CopyToAsync(output);
+            }
+
+            return path;
         }
 
         public Task<string> LoadUserDataFile()

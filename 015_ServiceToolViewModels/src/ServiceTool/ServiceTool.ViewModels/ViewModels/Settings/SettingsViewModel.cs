@@ -467,9 +467,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             if (await Mvx.IoCProvider.Resolve<IUserInteractionProvider>()
                 .ConfirmAsync(GetLocalizedString("DeleteLocalDataDialogMessage"), LocalizedStrings.GetString("Ok"), LocalizedStrings.GetString("Cancel")))
             {
+                await _settingsUpdater.Cancel();
                 Mvx.IoCProvider.Resolve<ISecurityService>().DeleteDatabaseFile();
                 _fileSystemService.DeleteFolder(
-                    _fileSystemService.GetPath(SystemFolderType.ExternalStorage,
+                    _fileSystemService.GetPath(SystemFolderType.Root,
                         "init_data_archive"));
 
                 _settingsStorageService.JsonDbFilePath = null;
@@ -487,6 +488,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
         private async Task SignOut()
         {
+            await _settingsUpdater.Cancel();
             Mvx.IoCProvider.Resolve<ISecurityService>().LockDatabase();
             Mvx.IoCProvider.Resolve<IComboxPasswordService>().UnsubscribePasswordCheck();
             var bundle = new MvxBundle(new Dictionary<string, string>()
