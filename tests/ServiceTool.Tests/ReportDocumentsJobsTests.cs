@@ -104,7 +104,7 @@ public class ReportDocumentsJobsTests
         await AppHost.FirstStart(combox);
         var main = await AppHost.WaitForScreen<MainViewModel>();
 
-        await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems.Single(m => m.Title == "Manuals"));
+        await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems[2]); // Manuals (the menu items are one list for the process: their titles are of the language last chosen)
         var manuals = await Shown<ManualsViewModel>();
         await manuals.ItemSelectedCommand.ExecuteAsync(manuals.Cells.OfType<ManualCellModel>().Single(m => m.Title == "Installation manual"));
 
