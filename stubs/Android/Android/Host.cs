@@ -47,14 +47,14 @@ namespace Android.App
             }
         }
 
-        /// <summary>Dialogs and popups being shown, the newest last.</summary>
+        /// <summary>Dialogs and popups being shown over the top activity (those of a covered activity are hidden), the newest last.</summary>
         public static IReadOnlyList<Java.Lang.Object> Windows
         {
             get
             {
                 lock (Sync)
                 {
-                    return ShownWindows.Select(w => w.Window).ToList();
+                    return ShownWindows.Where(w => w.Owner == ActivityStack.LastOrDefault()).Select(w => w.Window).ToList();
                 }
             }
         }
@@ -122,13 +122,7 @@ namespace Android.App
         /// newest popup, else goes back from it.</summary>
         public static void PressBack()
         {
-            Java.Lang.Object window;
-            lock (Sync)
-            {
-                window = ShownWindows.LastOrDefault(w => w.Owner == ActivityStack.LastOrDefault()).Window;
-            }
-
-            switch (window)
+            switch (Windows.LastOrDefault())
             {
                 case Dialog dialog:
                     if (dialog.Cancelable)
