@@ -1,11 +1,13 @@
 using Android.App;
 using AndroidX.Fragment.App;
 using Droid;
+using Droid.Views;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.Types;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using MvvmCross;
+using MvvmCross.Commands;
 using MvvmCross.Views;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -110,5 +112,14 @@ public static class AppHost
 
         await select.Cells.OfType<DetailCellModel>().First(c => c.InputType == DetailCellInputType.PlusType).OnClickCommand.ExecuteAsync();
         await (await WaitForScreen<BoilerOwnerInfoViewModel>()).SaveCommand.ExecuteAsync();
+    }
+
+    /// <summary>On the service report shown: its add-operation button, then the operation named in the dialog's list.</summary>
+    public static async Task AddOperation(string name)
+    {
+        await WaitForScreen<ServiceReportViewModel>();
+        AndroidHost.TopActivity.FindViewById(Resource.Id.fab).PerformClick();
+        var dialog = (ServiceReportDialogViewModel)((FragmentActivity)AndroidHost.TopActivity).SupportFragmentManager.Fragments.OfType<DialogView>().Single().ViewModel;
+        await ((MvxAsyncCommand<ServiceReportDialogItemViewModel>)dialog.ItemSelectedCommand).ExecuteAsync(dialog.Items.Single(i => i.Name == name));
     }
 }

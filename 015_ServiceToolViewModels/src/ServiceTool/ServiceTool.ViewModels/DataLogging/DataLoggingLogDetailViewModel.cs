@@ -283,6 +283,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
                     return null;
                 }
             }
+            progressDialog?.Close();
             return null;
         }
 
@@ -340,6 +341,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
                     return null;
                 }
             }
+            progressDialog?.Close();
             return null;
         }
     }
