@@ -41,9 +41,10 @@ public static class AppHost
         return Restart();
     }
 
-    /// <summary>Starts the program again in the same folder, as the user does who opens the app again.</summary>
+    /// <summary>Starts the program again in the same folder, as the user does who closes the app and opens it again.</summary>
     public static Activity Restart()
     {
+        AndroidHost.CloseApplication();
         AndroidHost.StartApplication<MainApplication>(_folder);
         return AndroidHost.StartLauncher();
     }

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using Android.App;
 using ComboxDevice;
 using Melneto.Honeywell.ServiceTool.ComboxClient;
 using Melneto.Honeywell.ServiceTool.Logger;
@@ -36,7 +37,12 @@ public sealed class ComboxDeviceFixture : IDisposable
         return client;
     }
 
-    public void Dispose() => Device.Dispose();
+    /// <summary>Closes the app started on the stand-in (its screens stop their Combox reads) and stops the stand-in.</summary>
+    public void Dispose()
+    {
+        AndroidHost.CloseApplication();
+        Device.Dispose();
+    }
 
     private sealed class NoLog : ILog
     {

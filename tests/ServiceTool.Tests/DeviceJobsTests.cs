@@ -45,7 +45,6 @@ public class DeviceJobsTests
 
         await Choose(logging); // Done with no parameter chosen
         await Until(() => !logging.ComboxConnectedAndParametersAvailable);
-        AndroidHost.PressBack(); // back to the report: the logging screen's reads stop
     }
 
     [Fact]
@@ -164,7 +163,6 @@ public class DeviceJobsTests
 
         Assert.Equal(DataLoggingStatus.Logging, logging.DataloggingService.Status);
         Assert.Equal(1, (await client.GetDataLoggingStatus(other)).DataLoggingParameters.DatabaseVersion); // the report's id
-        AndroidHost.PressBack(); // back to the report: the logging screen's reads stop
     }
 
     private static IServiceToolDomainStorage Storage => Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>();

@@ -92,7 +92,6 @@ public class ServiceReportJobsTests
         await AppHost.Tap("OK");
         await Until(() => combox.Device.Values["00010005"] == "37");
         Assert.Equal("37", combox.Device.Values["00010005"]);
-        await LeaveOperation();
     }
 
     [Fact]
@@ -129,7 +128,6 @@ public class ServiceReportJobsTests
         await AppHost.Tap("OK");
         await reset;
         Assert.Equal("1", combox.Device.Values["00010011"]);
-        await LeaveOperation();
     }
 
     [Fact]
@@ -175,7 +173,6 @@ public class ServiceReportJobsTests
         await AppHost.Tap("OK");
         await Until(() => combox.Device.Values["00010001"] == "46");
         Assert.Equal(("4D2", "46"), (combox.Device.Values.GetValueOrDefault("00010004"), combox.Device.Values["00010001"]));
-        await LeaveOperation();
     }
 
     [Fact]
@@ -223,13 +220,6 @@ public class ServiceReportJobsTests
         await Until(() => row.CurrentValue != null && !row.IsLoaderVisible);
         select.Execute(row);
         return AndroidHost.Windows.OfType<AlertDialog>().Last();
-    }
-
-    /// <summary>Back to the report: the operation stops reading the Combox, which the next test's app no longer serves.</summary>
-    private static async Task LeaveOperation()
-    {
-        AndroidHost.PressBack();
-        await AppHost.WaitForScreen<ServiceReportViewModel>();
     }
 
     private static async Task Until(Func<bool> condition)

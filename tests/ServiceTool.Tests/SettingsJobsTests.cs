@@ -29,7 +29,6 @@ public class SettingsJobsTests
         await languages.SelectCommand.ExecuteAsync(languages.ItemsSource.Single(l => l.SelectedCulture.Name == "it-IT"));
         var main = await AppHost.WaitForScreen<MainViewModel>();
         Assert.Equal("Impostazioni", main.MenuItems[3].Title);
-        await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems[0]); // Settings left: its Combox updates stop
 
         AppHost.Restart();
         Assert.Equal("Contratto di licenza", (await AppHost.WaitForScreen<EulaViewModel>()).Title);

@@ -96,6 +96,15 @@ namespace Android.App
             }
         }
 
+        /// <summary>Closes the app, as the user who swipes it away: its activities finish, the top one first.</summary>
+        public static void CloseApplication()
+        {
+            lock (Sync)
+            {
+                ActivityStack.AsEnumerable().Reverse().ToList().ForEach(Destroy);
+            }
+        }
+
         /// <summary>Starts the activity marked [Activity(MainLauncher = true)], as a tap on the app's icon does.</summary>
         public static Activity StartLauncher()
         {
