@@ -160,4 +160,14 @@ public static class AppHost
         var dialog = (ServiceReportDialogViewModel)((FragmentActivity)AndroidHost.TopActivity).SupportFragmentManager.Fragments.OfType<DialogView>().Single().ViewModel;
         await ((IMvxAsyncCommand<ServiceReportDialogItemViewModel>)dialog.ItemSelectedCommand).ExecuteAsync(dialog.Items.Single(i => i.Name == name));
     }
+
+    /// <summary>Waits until the app has done what the condition says (10 s at most).</summary>
+    public static async Task Until(Func<bool> condition)
+    {
+        for (var waited = 0; !condition(); waited++)
+        {
+            Assert.True(waited < 100, "not within 10 s");
+            await Task.Delay(100);
+        }
+    }
 }

@@ -44,7 +44,7 @@ public class DeviceJobsTests
         Assert.True(Storage.ServiceReports.GetOperationLogByTypeId(1, 8).Finished);
 
         await Choose(logging); // Done with no parameter chosen
-        await Until(() => !logging.ComboxConnectedAndParametersAvailable);
+        await AppHost.Until(() => !logging.ComboxConnectedAndParametersAvailable);
     }
 
     [Fact]
@@ -88,7 +88,7 @@ public class DeviceJobsTests
         combox.Device.Values["00010005"] = "0000002D"; // hot water 45 °C
         await (await AppHost.WaitForScreen<MBREndDeviceVersionsViewModel>()).SkipCommand.ExecuteAsync();
         var load = await AppHost.WaitForScreen<MBRParameterSetupLoadViewModel>();
-        await Until(() => load.Cells.OfType<ActionInputParameterCellModel>().First().Subtitle == "Current value: 40 °C");
+        await AppHost.Until(() => load.Cells.OfType<ActionInputParameterCellModel>().First().Subtitle == "Current value: 40 °C");
         await load.PasteCommand.ExecuteAsync();
 
         Assert.Equal((60, 1, 50), (Hex(combox.Device.Values["00010001"]), Hex(combox.Device.Values["00010002"]), Hex(combox.Device.Values["00010005"])));
@@ -105,7 +105,7 @@ public class DeviceJobsTests
         var main = await AppHost.WaitForScreen<MainViewModel>();
         await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems[3]);
         var settings = (SettingsViewModel)await AppHost.ShownInMain();
-        await Until(() => settings.ComboxFirmwareUpdateAvailable);
+        await AppHost.Until(() => settings.ComboxFirmwareUpdateAvailable);
         Assert.Equal("Update available: 1.1", settings.ComboxFirmwareUpdateText);
 
         var update = settings.UpdateComboxFirmwareCommand.ExecuteAsync();
@@ -136,7 +136,7 @@ public class DeviceJobsTests
             var exporting = detail.ExportLogDataCommand.ExecuteAsync();
             await AppHost.Tap(export);
             await AppHost.Tap("OK");
-            await Until(() => AndroidHost.OtherAppIntents.Count > intents); // the folder picker
+            await AppHost.Until(() => AndroidHost.OtherAppIntents.Count > intents); // the folder picker
             AndroidHost.SetActivityResult(Result.Canceled, null);
             await exporting;
             Assert.DoesNotContain(AndroidHost.Windows, w => w is ProgressDialog);
@@ -181,15 +181,6 @@ public class DeviceJobsTests
         }
 
         await list.DoneCommand.ExecuteAsync();
-        await Until(() => logging.Cells.Count() == parameters.Length);
-    }
-
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var waited = 0; !condition(); waited++)
-        {
-            Assert.True(waited < 100, "not within 10 s");
-            await Task.Delay(100);
-        }
+        await AppHost.Until(() => logging.Cells.Count() == parameters.Length);
     }
 }

@@ -76,7 +76,7 @@ public class ServiceReportJobsTests
         await AppHost.Tap("Default values");
         await AppHost.Tap("OK");
         await AppHost.Tap("OK"); // the set marked as the boiler's, Factory settings: 60 °C, On, 50 °C
-        await Until(() => new[] { "00010001", "00010002", "00010005" }.All(combox.Device.Values.ContainsKey));
+        await AppHost.Until(() => new[] { "00010001", "00010002", "00010005" }.All(combox.Device.Values.ContainsKey));
         Assert.Equal(("4D2", "3C", "1", "32"), (combox.Device.Values["00010004"], combox.Device.Values["00010001"], combox.Device.Values["00010002"], combox.Device.Values["00010005"]));
 
         var pick = groups.DialogCellModel.OnClickCommand.ExecuteAsync(); // the group's drop-down row
@@ -90,7 +90,7 @@ public class ServiceReportJobsTests
         Assert.Contains(input, AndroidHost.Windows);
         input.View.FindViewById<EditText>(Resource.Id.editText).Text = "55";
         await AppHost.Tap("OK");
-        await Until(() => combox.Device.Values["00010005"] == "37");
+        await AppHost.Until(() => combox.Device.Values["00010005"] == "37");
         Assert.Equal("37", combox.Device.Values["00010005"]);
     }
 
@@ -108,20 +108,20 @@ public class ServiceReportJobsTests
         }
 
         var combustion = Assert.IsType<CombustionCheckViewModel>(checks.CurrentSectionViewModel);
-        await Until(() => combox.Device.Values.GetValueOrDefault("00010007") == "FF0A");
+        await AppHost.Until(() => combox.Device.Values.GetValueOrDefault("00010007") == "FF0A");
         Assert.Equal("FF0A", combox.Device.Values["00010007"]); // test mode at its minimum, 10 %
         combustion.Value = 150;
         Assert.Equal(100, combustion.Value);
-        await Until(() => combox.Device.Values["00010007"] == "FF64");
+        await AppHost.Until(() => combox.Device.Values["00010007"] == "FF64");
         Assert.Equal("FF64", combox.Device.Values["00010007"]);
         AndroidHost.SelectOptionsItem(Android.Resource.Id.Home);
-        await Until(() => combox.Device.Values["00010007"] == "0");
+        await AppHost.Until(() => combox.Device.Values["00010007"] == "0");
         Assert.Equal("0", combox.Device.Values["00010007"]); // released
 
         combox.Device.Values["00010010"] = "1"; // F01, resettable
         await AppHost.OpenOperation("Errors");
         var runtime = await AppHost.WaitForScreen<RuntimeSectionViewModel>();
-        await Until(() => runtime.IsResetAvailable);
+        await AppHost.Until(() => runtime.IsResetAvailable);
         Assert.Equal("F01 No flame", Assert.Single(runtime.RuntimeErrorService.ActualErrorCells.Items).Title);
         var reset = runtime.ResetErrorsCommand.ExecuteAsync();
         await AppHost.Tap("Yes");
@@ -171,7 +171,7 @@ public class ServiceReportJobsTests
         var input = await ValueDialog(parameters.SelectCommand, parameters.Cells.OfType<ActionInputParameterCellModel>().First());
         input.View.FindViewById<EditText>(Resource.Id.editText).Text = "70";
         await AppHost.Tap("OK");
-        await Until(() => combox.Device.Values["00010001"] == "46");
+        await AppHost.Until(() => combox.Device.Values["00010001"] == "46");
         Assert.Equal(("4D2", "46"), (combox.Device.Values.GetValueOrDefault("00010004"), combox.Device.Values["00010001"]));
     }
 
@@ -217,16 +217,8 @@ public class ServiceReportJobsTests
     /// <summary>The numeric dialog of a parameter's row tapped, once the row shows the Combox's value.</summary>
     private static async Task<AlertDialog> ValueDialog(IMvxCommand<BaseCellModel> select, ActionInputParameterCellModel row)
     {
-        await Until(() => row.CurrentValue != null && !row.IsLoaderVisible);
+        await AppHost.Until(() => row.CurrentValue != null && !row.IsLoaderVisible);
         select.Execute(row);
         return AndroidHost.Windows.OfType<AlertDialog>().Last();
-    }
-
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var waited = 0; waited < 100 && !condition(); waited++)
-        {
-            await Task.Delay(100);
-        }
     }
 }
