@@ -82,7 +82,17 @@ namespace ComboxDevice
                     return;
                 }
 
-                _ = Task.Run(() => Answer(context));
+                _ = Task.Run(() =>
+                {
+                    try
+                    {
+                        Answer(context);
+                    }
+                    catch (Exception) when (!_listener.IsListening)
+                    {
+                        // stopped while answering: the answer goes nowhere
+                    }
+                });
             }
         }
 

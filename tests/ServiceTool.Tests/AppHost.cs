@@ -5,8 +5,10 @@ using Droid;
 using Droid.Views;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
+using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.Types;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
+using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Views;
@@ -159,6 +161,17 @@ public static class AppHost
         AndroidHost.TopActivity.FindViewById(Resource.Id.fab).PerformClick();
         var dialog = (ServiceReportDialogViewModel)((FragmentActivity)AndroidHost.TopActivity).SupportFragmentManager.Fragments.OfType<DialogView>().Single().ViewModel;
         await ((IMvxAsyncCommand<ServiceReportDialogItemViewModel>)dialog.ItemSelectedCommand).ExecuteAsync(dialog.Items.Single(i => i.Name == name));
+    }
+
+    /// <summary>"Add comment" of a checklist action's menu: the comment and photo screen.</summary>
+    public static async Task<CommentAndPhotoViewModel> AddComment(ActionTextCellModel action)
+    {
+        var more = Screen.RunOnRow(action, nameof(action.MoreCommand));
+        await Tap("Add comment");
+        await more;
+        var comment = await WaitForScreen<CommentAndPhotoViewModel>();
+        await comment.InitializeTask;
+        return comment;
     }
 
     /// <summary>Waits until the app has done what the condition says (10 s at most).</summary>

@@ -29,7 +29,7 @@ public class ReportDocumentsJobsTests
         using var combox = new ComboxDeviceFixture();
         var report = await NewReport(combox);
         var action = (await AddOperation("Controller check")).Cells.OfType<ActionTextCellModel>().First();
-        var comment = await AddComment(action);
+        var comment = await AppHost.AddComment(action);
 
         var empty = comment.DoneCommand.ExecuteAsync();
         await AppHost.Tap("OK"); // "Add a comment or photo first."
@@ -40,7 +40,7 @@ public class ReportDocumentsJobsTests
         await Enter(comment, "Flue clean");
         await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
         await report.SelectCommand.ExecuteAsync(report.Cells.OfType<OperationBaseCellModel>().Single(c => c.Title == "Controller check"));
-        var again = await AddComment((await Shown<SectionViewModel>()).Cells.OfType<ActionTextCellModel>().First());
+        var again = await AppHost.AddComment((await Shown<SectionViewModel>()).Cells.OfType<ActionTextCellModel>().First());
 
         Assert.Equal("Flue clean", again.Comment);
         var picture = Assert.Single(again.Images);
@@ -57,7 +57,7 @@ public class ReportDocumentsJobsTests
         await owner.InitializeTask;
         owner.Cells.OfType<TextCellModel>().Single(c => c.Title == "Name").Value = "Jan Novak";
         await owner.SaveCommand.ExecuteAsync();
-        await Enter(await AddComment((await AddOperation("Controller check")).Cells.OfType<ActionTextCellModel>().First()), "Flue clean");
+        await Enter(await AppHost.AddComment((await AddOperation("Controller check")).Cells.OfType<ActionTextCellModel>().First()), "Flue clean");
         await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
 
         var pdf = await Finish(report);
@@ -79,22 +79,43 @@ public class ReportDocumentsJobsTests
     }
 
     [Fact]
-    public async Task ADocumentWithAPictureAddedInTheDocumentsOperationGoesIntoTheFinishedReportsPdf()
+    public async Task ADocumentWithAPictureAddedAndEditedInTheDocumentsOperationShowsItsNewTitleAndGoesIntoTheFinishedReportsPdf()
     {
         using var combox = new ComboxDeviceFixture();
         var report = await NewReport(combox);
-        var documents = (DocumentsViewModel)await AddOperation("Documents");
-        await documents.AddDocumentCommand.ExecuteAsync();
-        var document = await AppHost.WaitForScreen<CommentAndPhotoViewModel>();
-        await document.InitializeTask;
-        await Enter(document, "Invoice");
+        var documents = await AddDocument("Invoice");
         Assert.Equal("Invoice", Assert.Single(documents.Cells.OfType<DocumentCellModel>()).Title);
+        await documents.Cells.OfType<DocumentCellModel>().Single().SelectCommand.ExecuteAsync();
+        var edited = await AppHost.WaitForScreen<CommentAndPhotoViewModel>();
+        await edited.InitializeTask;
+        edited.Comment = "Invoice 7";
+        await edited.DoneCommand.ExecuteAsync();
+        Assert.Equal("Invoice 7", Assert.Single(documents.Cells.OfType<DocumentCellModel>()).Title);
         await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
 
         var (text, pictures) = Read(await Finish(report));
 
-        Assert.Contains("(Invoice)", text);
+        Assert.Contains("(Invoice 7)", text);
         Assert.Equal(1, pictures);
+    }
+
+    [Fact]
+    public async Task AUserDataExportAfterTheLocalDataWasDeletedHoldsNoneOfTheOldPictures()
+    {
+        using var combox = new ComboxDeviceFixture();
+        await NewReport(combox);
+        await AddDocument("Invoice");
+        await (await AppHost.WaitForScreen<NavigationSectionViewModel>()).FinishCommand.ExecuteAsync();
+        await AppHost.WaitForScreen<ServiceReportViewModel>();
+        AndroidHost.PressBack();
+        Assert.Contains(await ExportedFiles(), f => f.StartsWith("photos/"));
+
+        var delete = (await SettingsJobsTests.OpenSettings()).DeleteLocalDataCommand.ExecuteAsync();
+        await AppHost.Tap("OK");
+        await delete;
+        await AppHost.FirstStartFromEula();
+
+        Assert.DoesNotContain(await ExportedFiles(), f => f.StartsWith("photos/"));
     }
 
     [Fact]
@@ -128,15 +149,15 @@ public class ReportDocumentsJobsTests
         return await Shown<SectionViewModel>();
     }
 
-    /// <summary>"Add comment" of a checklist action's menu: the comment and photo screen.</summary>
-    private static async Task<CommentAndPhotoViewModel> AddComment(ActionTextCellModel action)
+    /// <summary>The Documents operation added to the report, a document with this text and a picture added to it.</summary>
+    private static async Task<DocumentsViewModel> AddDocument(string text)
     {
-        var more = Screen.RunOnRow(action, nameof(action.MoreCommand));
-        await AppHost.Tap("Add comment");
-        await more;
-        var comment = await AppHost.WaitForScreen<CommentAndPhotoViewModel>();
-        await comment.InitializeTask;
-        return comment;
+        var documents = (DocumentsViewModel)await AddOperation("Documents");
+        await documents.AddDocumentCommand.ExecuteAsync();
+        var document = await AppHost.WaitForScreen<CommentAndPhotoViewModel>();
+        await document.InitializeTask;
+        await Enter(document, text);
+        return documents;
     }
 
     /// <summary>Types the comment, picks the picture from the gallery and taps Done.</summary>
@@ -170,6 +191,18 @@ public class ReportDocumentsJobsTests
         using var document = PdfReader.Open(pdf, PdfDocumentOpenMode.Import);
         var text = string.Concat(document.Pages.Cast<PdfPage>().SelectMany(p => Enumerable.Range(0, p.Contents.Elements.Count).Select(i => p.Contents.Elements.GetDictionary(i).Stream.UnfilteredValue)).Select(Encoding.Latin1.GetString));
         return (text, document.Internals.GetAllObjects().OfType<PdfDictionary>().Count(d => d.Elements.GetName("/Subtype") == "/Image" && d.Elements.GetInteger("/Width") == 3));
+    }
+
+    /// <summary>Settings' user data export to a new file: the files it holds.</summary>
+    private static async Task<List<string>> ExportedFiles()
+    {
+        var file = Path.Combine(Directory.CreateTempSubdirectory("servicetool-userdata").FullName, "userData.zip");
+        var export = (await SettingsJobsTests.OpenSettings()).ExportUserDataCommand.ExecuteAsync();
+        await AppHost.Answer(Intent.ActionCreateDocument, file);
+        await AppHost.Tap("OK");
+        await export;
+        using var zip = System.IO.Compression.ZipFile.OpenRead(file);
+        return zip.Entries.Select(e => e.FullName.Replace('\\', '/')).ToList();
     }
 
     /// <summary>The file that the last PDF handed to the viewer (the other app) holds.</summary>

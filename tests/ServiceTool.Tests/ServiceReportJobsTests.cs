@@ -95,7 +95,7 @@ public class ServiceReportJobsTests
     }
 
     [Fact]
-    public async Task TheCombustionCheckSendsItsClampedValueAndTheRuntimeSectionShowsAndResetsTheActualError()
+    public async Task TheCombustionCheckSendsItsClampedValueAlsoAfterACommentAndTheRuntimeSectionShowsAndResetsTheActualError()
     {
         using var combox = new ComboxDeviceFixture();
         await AppHost.FirstStart(combox);
@@ -110,10 +110,22 @@ public class ServiceReportJobsTests
         var combustion = Assert.IsType<CombustionCheckViewModel>(checks.CurrentSectionViewModel);
         await AppHost.Until(() => combox.Device.Values.GetValueOrDefault("00010007") == "FF0A");
         Assert.Equal("FF0A", combox.Device.Values["00010007"]); // test mode at its minimum, 10 %
+        combox.WaitForTheApp(); // the page sends its minimum twice (on creation and on resume)
         combustion.Value = 150;
         Assert.Equal(100, combustion.Value);
         await AppHost.Until(() => combox.Device.Values["00010007"] == "FF64");
         Assert.Equal("FF64", combox.Device.Values["00010007"]);
+
+        // a comment added pauses the check (the boiler released); back on the page, it holds the boiler again and sends
+        var comment = await AppHost.AddComment(combustion.Cells.OfType<ActionTextCellModel>().First());
+        combox.WaitForTheApp();
+        Assert.Equal("0", combox.Device.Values["00010007"]);
+        comment.Comment = "Flame stable";
+        await comment.DoneCommand.ExecuteAsync();
+        await AppHost.Until(() => combox.Device.Values["00010007"] == "FF0A");
+        combox.WaitForTheApp();
+        combustion.Value = 50;
+        await AppHost.Until(() => combox.Device.Values["00010007"] == "FF32");
         AndroidHost.SelectOptionsItem(Android.Resource.Id.Home);
         await AppHost.Until(() => combox.Device.Values["00010007"] == "0");
         Assert.Equal("0", combox.Device.Values["00010007"]); // released
@@ -128,6 +140,36 @@ public class ServiceReportJobsTests
         await AppHost.Tap("OK");
         await reset;
         Assert.Equal("1", combox.Device.Values["00010011"]);
+    }
+
+    [Fact]
+    public async Task TheErrorsScreenFollowsTheComboxAfterADetailScreenWithEachHistoryRowOnceAndASecondVisitShowsTheComboxsHistoryOnly()
+    {
+        using var combox = new ComboxDeviceFixture();
+        await AppHost.FirstStart(combox);
+        await AppHost.NewBoiler(2);
+        (combox.Device.Values["00010010"], combox.Device.Values["0001000C"], combox.Device.Values["0001000D"]) = ("1", "2", "5"); // F01, F02 in the history
+        await AppHost.OpenOperation("Errors");
+        var runtime = await AppHost.WaitForScreen<RuntimeSectionViewModel>();
+        string[] History() => runtime.RuntimeErrorService.HistoryCells.Items.Select(c => c.Title).ToArray();
+        await AppHost.Until(() => History().Contains("F02 Overheating"));
+        combox.Device.Values["0001000C"] = "1";
+        await AppHost.Until(() => History().SequenceEqual(new[] { "F01 No flame" })); // the row read again is refreshed
+
+        await runtime.SelectCommand.ExecuteAsync(runtime.RuntimeErrorService.ActualErrorCells.Items.Single());
+        await AppHost.WaitForScreen<RuntimeErrorDetailViewModel>();
+        AndroidHost.PressBack();
+        combox.Device.Values["00010010"] = "2";
+        await AppHost.Until(() => runtime.RuntimeErrorService.ActualErrorCells.Items.Single().Title == "F02 Overheating" && !runtime.RuntimeErrorService.InitializationInProgress);
+        Assert.Equal(new[] { "F01 No flame" }, History());
+
+        AndroidHost.PressBack();
+        combox.Device.Values["0001000C"] = "0"; // the history deleted
+        var report = await AppHost.WaitForScreen<ServiceReportViewModel>();
+        await report.SelectCommand.ExecuteAsync(report.Cells.OfType<Melneto.Honeywell.ServiceTool.ViewModels.Models.OperationCells.OperationBaseCellModel>().Single(c => c.Title == "Errors"));
+        var again = await AppHost.WaitForScreen<RuntimeSectionViewModel>();
+        await AppHost.Until(() => again.RuntimeErrorService.ActualErrorCells.Items.Any() && !again.RuntimeErrorService.InitializationInProgress);
+        Assert.Empty(again.RuntimeErrorService.HistoryCells.Items);
     }
 
     [Fact]

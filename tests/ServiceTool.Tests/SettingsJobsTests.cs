@@ -111,7 +111,7 @@ public class SettingsJobsTests
     }
 
     /// <summary>Settings from the main screen's menu.</summary>
-    private static async Task<SettingsViewModel> OpenSettings()
+    internal static async Task<SettingsViewModel> OpenSettings()
     {
         var main = await AppHost.WaitForScreen<MainViewModel>();
         await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems[3]);

@@ -1,6 +1,7 @@
 using Melneto.Honeywell.ServiceTool.ComboxClient.Contracts;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Objects;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
+using Melneto.Honeywell.ServiceTool.ViewModels.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using MvvmCross;
 using MvvmCross.IoC;
@@ -19,6 +20,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels
                 .EndingWith("Service")
                 .AsInterfaces()
                 .RegisterAsLazySingleton();
+            Mvx.IoCProvider.RegisterType<IRuntimeErrorService, RuntimeErrorService>(); // one screen's rows and reading
 
             CreatableTypes(typeof(App).Assembly)
                 .EndingWith("Factory")

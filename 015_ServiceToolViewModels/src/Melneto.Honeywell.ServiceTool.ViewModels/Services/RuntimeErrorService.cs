@@ -130,7 +130,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
 
                 if (cells != null && cells.Any())
                 {
-                    HistoryCells.Items.AddAll(cells);
+                    AddOrRefreshHistoryCells(cells);
                     OnCellsRefreshed();
                     Logger.Logger.Log_Action(this, $"i: {i}, DONE");
                 }
@@ -185,25 +185,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
 
                             if (cells != null && cells.Any())
                             {
-                                foreach (RuntimeErrorHistoryItemCellModel model in cells)
-                                {
-                                    if (model != null)
-                                    {
-                                        BaseCellModel receivedCell = HistoryCells.Items.SingleOrDefault(x => x is RuntimeErrorHistoryItemCellModel && ((RuntimeErrorHistoryItemCellModel) x).Recipe.Equals(model.Recipe));
-                                        
-                                        if (receivedCell != null)
-                                        {
-                                            Logger.Logger.Log_Action(this, "EH Refreshed cell with error rcpId: " + model.Recipe.ErrorRecipe.RcpId);
-                                            ((RuntimeErrorHistoryItemCellModel)receivedCell).RefreshWithError(model.ErrorData);
-                                        }
-                                        else
-                                        {
-                                            Logger.Logger.Log_Action(this, "EH Added cell with error rcpId: " + model.Recipe.ErrorRecipe.RcpId);
-                                            HistoryCells.Items.Add(model);
-                                        }
-                                    }
-
-                                }
+                                AddOrRefreshHistoryCells(cells);
                             }
                             
                         }
@@ -217,6 +199,28 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             catch (TaskCanceledException)
             {
                 Logger.Logger.Log_Action(this, $"EH StartPeriodicalActualErrorUpdate CANCELED");
+            }
+        }
+
+        private void AddOrRefreshHistoryCells(RuntimeErrorHistoryItemCellModel[] cells)
+        {
+            foreach (RuntimeErrorHistoryItemCellModel model in cells)
+            {
+                if (model != null)
+                {
+                    BaseCellModel receivedCell = HistoryCells.Items.SingleOrDefault(x => x is RuntimeErrorHistoryItemCellModel && HistoryErrorRecipePairExtensions.Equals(((RuntimeErrorHistoryItemCellModel) x).Recipe, model.Recipe));
+                    
+                    if (receivedCell != null)
+                    {
+                        Logger.Logger.Log_Action(this, "EH Refreshed cell with error rcpId: " + model.Recipe.ErrorRecipe.RcpId);
+                        ((RuntimeErrorHistoryItemCellModel)receivedCell).RefreshWithError(model.ErrorData);
+                    }
+                    else
+                    {
+                        Logger.Logger.Log_Action(this, "EH Added cell with error rcpId: " + model.Recipe.ErrorRecipe.RcpId);
+                        HistoryCells.Items.Add(model);
+                    }
+                }
             }
         }
 

@@ -70,7 +70,7 @@ public class SettingsUpdater
             FirmwareVersion availableVersion = latestFirmware.FirmwareVersion;
             _viewModel.ComboxFirmwareVersionText = comboxFirmwareVersion.ToString();
             _viewModel.ComboxFirmwareUpdateText = String.Format(LocalizedStrings.GetString("FirmwareUpdateAvailableParam"), availableVersion);
-            _viewModel.ComboxFirmwareUpdateAvailable = comboxFirmwareVersion is not null && availableVersion >= comboxFirmwareVersion;
+            _viewModel.ComboxFirmwareUpdateAvailable = comboxFirmwareVersion is not null && availableVersion > comboxFirmwareVersion;
         }
         else
         {

@@ -84,6 +84,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 UserData ud = _domainStorage.UserData.GetUserData();
 
                 var folderPath = _fileService.GetPath(SystemFolderType.LocalAppData,exportFolderName);
+                _fileService.DeleteFolder(folderPath);
 
                 var jsonBackupPath = Path.Combine(folderPath, jsonBackupName);
                 var jsonSettingsPath = Path.Combine(folderPath, jsonSettingsName);

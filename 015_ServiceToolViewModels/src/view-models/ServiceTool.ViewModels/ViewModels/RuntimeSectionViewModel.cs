@@ -209,12 +209,6 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 _resetValue = val;
             }
 
-            var list = _sectionData?.HistoryRecipes
-                .Select(x => new HistoryErrorRecipePair
-                {
-                    ErrorRecipe = DomainStorage.ServiceReports.GetComRecipeById(x.ErrorRecipeId),
-                    DurationRecipe = DomainStorage.ServiceReports.GetComRecipeById(x.DurationRecipeId)
-                }).ToList();
             RuntimeErrorService.CellsRefreshed += (sender, args) => { RefreshIsResetAvailable(); };
             RuntimeErrorService.PropertyChanged += (sender, args) =>
             {
@@ -225,6 +219,17 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             };
 
             SetCells(RuntimeErrorService.ActualErrorCells, actionsSection, RuntimeErrorService.HistoryCells);
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            var list = _sectionData?.HistoryRecipes
+                .Select(x => new HistoryErrorRecipePair
+                {
+                    ErrorRecipe = DomainStorage.ServiceReports.GetComRecipeById(x.ErrorRecipeId),
+                    DurationRecipe = DomainStorage.ServiceReports.GetComRecipeById(x.DurationRecipeId)
+                }).ToList();
             RuntimeErrorService.Initialize(
                 DomainStorage.ServiceReports.GetComRecipeById(_sectionData?.ReadRecipeId),
                 list,

@@ -134,6 +134,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
 
         protected override async void OnResume()
         {
+            _cancellationTokenSource = new CancellationTokenSource();
             base.OnResume();
 
             await SendValueAsync(MinValue);

@@ -100,6 +100,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                         var docCellModel = new DocumentCellModel(obj.Data);
                         _internalCells.Add(docCellModel);
                     }
+                    else
+                    {
+                        _internalCells.First(x => x.Comment.Id == obj.Data.Id).Title = obj.Data.Text;
+                    }
 
                     SetCells(new ObservableTitledCollection<BaseCellModel>(_internalCells));
                 }
