@@ -34,9 +34,11 @@ namespace MvvmCross.IoC
         public MvxIoCResolveException(string message) : base(message) { }
     }
 
-    public class MvxIoCProvider : IMvxIoCProvider
+    /// <summary>The container. Disposed, it disposes the singletons it constructed (the app's process ends: their work stops).</summary>
+    public class MvxIoCProvider : IMvxIoCProvider, IDisposable
     {
         private readonly Dictionary<Type, Func<object>> _resolvers = new();
+        private readonly List<Lazy<object>> _singletons = new();
         private readonly object _lock = new();
 
         /// <summary>Creates a new, empty container and makes it Mvx.IoCProvider.</summary>
@@ -98,10 +100,26 @@ namespace MvvmCross.IoC
             }
         }
 
-        private static Func<object> Lazy(Func<object> constructor)
+        private Func<object> Lazy(Func<object> constructor)
         {
             var lazy = new Lazy<object>(constructor, LazyThreadSafetyMode.ExecutionAndPublication);
+            lock (_lock)
+            {
+                _singletons.Add(lazy);
+            }
+
             return () => lazy.Value;
+        }
+
+        public void Dispose()
+        {
+            lock (_lock)
+            {
+                foreach (var singleton in _singletons.Where(s => s.IsValueCreated))
+                {
+                    (singleton.Value as IDisposable)?.Dispose();
+                }
+            }
         }
 
         public void RegisterType(Type serviceType, Type implementationType) => Register(serviceType, () => IoCConstruct(implementationType));

@@ -43,10 +43,12 @@ public static class AppHost
         return Restart();
     }
 
-    /// <summary>Starts the program again in the same folder, as the user does who closes the app and opens it again.</summary>
+    /// <summary>Starts the program again in the same folder, as the user does who closes the app and opens it again
+    /// (once the work of the app closed has ended, where a ComboxDeviceFixture counts it).</summary>
     public static Activity Restart()
     {
         AndroidHost.CloseApplication();
+        (SynchronizationContext.Current as ComboxDeviceFixture.AppWork)?.WaitForEnd();
         AndroidHost.StartApplication<MainApplication>(_folder);
         return AndroidHost.StartLauncher();
     }

@@ -45,17 +45,18 @@ public sealed class ComboxDeviceFixture : IDisposable
     public void WaitForTheApp() => _appWork.WaitForEnd();
 
     /// <summary>Closes the app started on the stand-in (its screens stop their Combox reads), waits until the work
-    /// the app started has ended and stops the stand-in.</summary>
+    /// the app started has ended, ends its process and stops the stand-in.</summary>
     public void Dispose()
     {
         AndroidHost.CloseApplication();
         WaitForTheApp();
+        AndroidHost.EndProcess();
         Device.Dispose();
     }
 
     /// <summary>The app's main thread as a test drives it: the work the app starts from it (its async void methods,
     /// the continuations of its awaits) is counted while it runs, and a failure in it is kept.</summary>
-    private sealed class AppWork : SynchronizationContext
+    internal sealed class AppWork : SynchronizationContext
     {
         [ThreadStatic]
         private static int _running;

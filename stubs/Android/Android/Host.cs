@@ -21,6 +21,7 @@ namespace Android.App
         private static readonly List<Intent> OtherApps = new();
         private static (Activity Activity, int RequestCode)? _pendingResult;
         private static string _folder;
+        private static IDisposable _process; // the started app's services (its container)
 
         public static Application Application { get; private set; }
 
@@ -74,11 +75,13 @@ namespace Android.App
         internal static string ExternalStoragePath => Path.Combine(_folder, "external");
 
         /// <summary>Installs the app of TApplication's assembly with its data in <paramref name="folder"/> and runs the
-        /// application's OnCreate. The app's home (what .NET's UserProfile folder gives) is folder/files.</summary>
+        /// application's OnCreate, in a new process (the one of an app started before ends). The app's home (what .NET's
+        /// UserProfile folder gives) is folder/files.</summary>
         public static TApplication StartApplication<TApplication>(string folder) where TApplication : Application, new()
         {
             lock (Sync)
             {
+                EndProcess();
                 ActivityStack.Clear();
                 ShownWindows.Clear();
                 OtherApps.Clear();
@@ -92,7 +95,19 @@ namespace Android.App
                 application.Attach(new PackageContext(package));
                 Application = application;
                 application.OnCreate();
+                _process = MvvmCross.Mvx.IoCProvider as IDisposable;
                 return application;
+            }
+        }
+
+        /// <summary>The system ends the app's process: the services the app made are disposed, and with them the work
+        /// they hold (the Combox client's connection check).</summary>
+        public static void EndProcess()
+        {
+            lock (Sync)
+            {
+                _process?.Dispose();
+                _process = null;
             }
         }
 
