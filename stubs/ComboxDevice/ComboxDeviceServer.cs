@@ -9,6 +9,7 @@ using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 namespace ComboxDevice
 {
@@ -47,7 +48,7 @@ namespace ComboxDevice
 
         public string HostUrl { get; }
 
-        /// <summary>The firmware version the ping reports (major in bits 16-23, minor in bits 0-7).</summary>
+        /// <summary>The firmware version the ping reports (major in bits 16-23, minor in bits 0-7); after a Combox update, the flashed file's.</summary>
         public int FirmwareVersion { get; set; } = 0x10000;
 
         /// <summary>Registered recipes: id → the registration data.</summary>
@@ -227,6 +228,13 @@ namespace ComboxDevice
             else if (action is 2 or 4)
             {
                 reboot = ota.Read(out int status);
+                Match version = Regex.Match(reboot ? Encoding.UTF8.GetString(ota.File) : "", @"(\d+)\.(\d+)");
+                if (version.Success)
+                {
+                    // it restarts with the firmware it flashed, whose text names its version
+                    FirmwareVersion = int.Parse(version.Groups[1].Value) << 16 | int.Parse(version.Groups[2].Value);
+                }
+
                 return Ok(new JsonObject { ["status"] = status.ToString("X"), ["progress"] = ota.Progress.ToString("X") });
             }
 
@@ -345,6 +353,9 @@ namespace ComboxDevice
 
             public int Progress { get; private set; }
 
+            /// <summary>The firmware file being flashed.</summary>
+            public byte[] File { get; private set; }
+
             public bool InProgress => Status is >= 1 and <= 5;
 
             public void Start(byte[] file)
@@ -356,6 +367,7 @@ namespace ComboxDevice
                 else if (!InProgress)
                 {
                     Status = file == null ? 0xC : file.Length == 0 ? 0x8 : 0x1;
+                    File = file;
                 }
             }
 
