@@ -30,14 +30,21 @@ if (args.Length == 3)
 AndroidHost.StartLauncher();
 var started = Task.CompletedTask; // the work of the last line
 var running = new List<Task>(); // the commands started that have not ended
+var left = new List<Java.Lang.Object>(); // the dialogs and popups shown before the last line's command (left open while it works)
 var intents = 0; // the intents to other apps printed
+bool Works(HashSet<IMvxViewModel> shown)
+{
+    shown.UnionWith(Screen.ViewModels());
+    return !started.IsCompleted || shown.Any(v => (v as MvxViewModel)?.InitializeTask?.IsCompleted == false);
+}
+
 while (true)
 {
-    // the app works (the line's command, the screen's Initialize) until it is done, asks the user (a dialog, a popup),
-    // hands an intent to another app or 10 seconds have passed
+    // the app works (the line's command, the Initialize of the screens shown since the line began) until it is done, asks
+    // the user (a dialog, a popup), hands an intent to another app or 10 seconds have passed
+    var shown = new HashSet<IMvxViewModel>();
     var waited = 0;
-    while (waited++ < 100 && !Screen.Asks() && AndroidHost.OtherAppIntents.Count == intents
-           && (!started.IsCompleted || Screen.ViewModels().Any(v => (v as MvxViewModel)?.InitializeTask?.IsCompleted == false)))
+    while (waited++ < 100 && !Screen.Asks(left) && AndroidHost.OtherAppIntents.Count == intents && Works(shown))
     {
         await Task.Delay(100);
     }
@@ -67,6 +74,7 @@ while (true)
     }
 
     started = Task.CompletedTask;
+    left = [];
     try
     {
         var row = Regex.Match(line, @"^(\w+)\[(\d+)\]\.(\w+)(=(.*))?$");
@@ -75,6 +83,7 @@ while (true)
         {
             case var _ when choice.Tap != null:
                 choice.Tap();
+                started = Task.WhenAll(running.ToList()); // the commands that waited for the answer go on
                 break;
             case ["back"]:
                 AndroidHost.PressBack();
@@ -87,6 +96,7 @@ while (true)
                 break;
             case ["result", var uri]:
                 Screen.Answer(uri);
+                started = Task.WhenAll(running.ToList());
                 break;
             case ["wait", var seconds]:
                 await Task.Delay(TimeSpan.FromSeconds(double.Parse(seconds)));
@@ -100,7 +110,8 @@ while (true)
                 }
                 else
                 {
-                    started = Screen.RunOnRow(item, row.Groups[3].Value);
+                    left = AndroidHost.Windows.ToList();
+                    running.Add(started = Screen.RunOnRow(item, row.Groups[3].Value));
                 }
 
                 break;
@@ -122,7 +133,8 @@ while (true)
                 var parameter = number.Length == 1
                     ? (Screen.Lists().LastOrDefault(l => type != null && l.Rows.Any(type.IsInstanceOfType)).Rows ?? throw new ArgumentException($"No list of {type?.Name} rows"))[int.Parse(number[0])]
                     : null;
-                started = Screen.Run(command, parameter);
+                left = AndroidHost.Windows.ToList();
+                running.Add(started = Screen.Run(command, parameter));
                 break;
         }
     }
@@ -130,6 +142,4 @@ while (true)
     {
         Console.WriteLine($"failed: {e.Message}");
     }
-
-    running.Add(started);
 }

@@ -95,14 +95,14 @@ public static class Screen
         _ => []
     };
 
-    /// <summary>A dialog or popup asks the user.</summary>
-    public static bool Asks() => AndroidHost.Windows.Any(w => Choices(w).Any());
+    /// <summary>A dialog or popup asks the user, but for those left open by the work of the line (shown before it).</summary>
+    public static bool Asks(IEnumerable<Java.Lang.Object> left) => AndroidHost.Windows.Except(left).Any(w => Choices(w).Any());
 
     /// <summary>The other app's part: answers the last StartActivityForResult with a file: URI (the camera writes the
     /// picture to the URI the app gave it) or "cancel".</summary>
     public static void Answer(string uri)
     {
-        var intent = AndroidHost.OtherAppIntents.Last();
+        var intent = AndroidHost.OtherAppIntents.LastOrDefault() ?? throw new InvalidOperationException("No activity waits for a result");
         if (uri == "cancel")
         {
             AndroidHost.SetActivityResult(Result.Canceled, null);
@@ -121,12 +121,17 @@ public static class Screen
     public static void Print()
     {
         Console.WriteLine(string.Join(", ", Views().Select(v => $"{v.GetType().Name} shows {v.ViewModel?.GetType().Name}")));
+        foreach (var (viewModel, fields) in ViewModels().Select(v => (v, string.Join(", ", Fields(v, false)))).Where(v => v.Item2 != ""))
+        {
+            Console.WriteLine($"  {viewModel.GetType().Name}: {fields}");
+        }
+
         foreach (var (name, rows) in Lists())
         {
             for (var i = 0; i < rows.Count; i++)
             {
                 var commands = Commands(rows[i]).Select(c => c.Name).ToList();
-                Console.WriteLine($"  {name}[{i}] {rows[i].GetType().Name}: {string.Join(", ", Values(rows[i]).Where(v => v.Value is string and not "").Select(v => $"{v.Name}={Short((string)v.Value)}"))}"
+                Console.WriteLine($"  {name}[{i}] {rows[i].GetType().Name}: {string.Join(", ", Fields(rows[i], true))}"
                                   + (commands.Any() ? $" {{{string.Join(", ", commands)}}}" : ""));
             }
         }
@@ -155,6 +160,20 @@ public static class Screen
 
     private static IEnumerable<(string Name, object Value)> Values(object owner) => owner.GetType().GetProperties()
         .Where(p => p.GetIndexParameters().Length == 0).Select(p => (p.Name, Get(p, owner)));
+
+    /// <summary>What a user reads of a screen's view model or a row: the fields that its class and the project's bases
+    /// declare (not MvvmCross's): texts not empty, flags that are true, a row's numbers that are not 0 and a drop-down's
+    /// picked item by its text.</summary>
+    private static IEnumerable<string> Fields(object owner, bool numbers) => owner.GetType().GetProperties()
+        .Where(p => p.GetIndexParameters().Length == 0 && p.DeclaringType.Namespace?.StartsWith("Melneto.") == true)
+        .Select(p => (p.Name, Value: Get(p, owner))).Select(f => f.Value switch
+        {
+            string text and not "" => $"{f.Name}={Short(text)}",
+            true => f.Name,
+            int or long or double or decimal when numbers && Convert.ToDouble(f.Value) != 0 => $"{f.Name}={Convert.ToString(f.Value, CultureInfo.InvariantCulture)}",
+            { } item when f.Name == "SelectedItem" => $"{f.Name}={Short(item.ToString())}",
+            _ => null
+        }).Where(f => f != null);
 
     private static object Get(PropertyInfo property, object owner)
     {
