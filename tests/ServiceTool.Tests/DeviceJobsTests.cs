@@ -98,7 +98,7 @@ public class DeviceJobsTests
     }
 
     [Fact]
-    public async Task SettingsOfferTheNewestComboxFirmwareWhoseUpdateUploadsItAndAfterTheRestartTheAppIsBackInSettings()
+    public async Task SettingsOfferTheNewestComboxFirmwareWhoseUpdateUploadsItAndAfterTheRestartTheAppIsBackInSettingsOfferingNone()
     {
         using var combox = new ComboxDeviceFixture();
         await AppHost.FirstStart(combox);
@@ -116,7 +116,8 @@ public class DeviceJobsTests
         Assert.Equal(File.ReadAllBytes("Data/combox_1_1.bin"), combox.Device.Files["ST_FW_file"]);
         await AppHost.WaitForScreen<ReflashComboxReconnectViewModel>(); // the Combox restarts
         await AppHost.WaitForScreen<MainViewModel>();
-        Assert.IsType<SettingsViewModel>(await AppHost.ShownInMain());
+        var again = Assert.IsType<SettingsViewModel>(await AppHost.ShownInMain());
+        await AppHost.Until(() => again.ComboxFirmwareVersionText == "1.1" && !again.ComboxFirmwareUpdateAvailable); // the newest: none offered
     }
 
     [Fact]
