@@ -96,7 +96,7 @@ public sealed class ComboxDeviceFixture : IDisposable
         /// first failure of that work.</summary>
         public void WaitForEnd()
         {
-            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref _count) == _running, TimeSpan.FromSeconds(10)), "The app's work went on 10 s after the app was closed");
+            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref _count) == _running, TimeSpan.FromSeconds(10)), "The app's work went on for 10 s");
             Assert.True(_failure == null, $"The app's work failed: {_failure}");
         }
     }
