@@ -197,10 +197,7 @@ public class ReportDocumentsJobsTests
     private static async Task<List<string>> ExportedFiles()
     {
         var file = Path.Combine(Directory.CreateTempSubdirectory("servicetool-userdata").FullName, "userData.zip");
-        var export = (await SettingsJobsTests.OpenSettings()).ExportUserDataCommand.ExecuteAsync();
-        await AppHost.Answer(Intent.ActionCreateDocument, file);
-        await AppHost.Tap("OK");
-        await export;
+        await SettingsJobsTests.ExportUserData(file);
         using var zip = System.IO.Compression.ZipFile.OpenRead(file);
         return zip.Entries.Select(e => e.FullName.Replace('\\', '/')).ToList();
     }

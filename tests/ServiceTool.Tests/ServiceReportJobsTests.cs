@@ -5,6 +5,7 @@ using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Entities.Users;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models;
 using Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells;
+using Melneto.Honeywell.ServiceTool.ViewModels.Models.OperationCells;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels;
 using Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance;
 using MvvmCross;
@@ -166,7 +167,7 @@ public class ServiceReportJobsTests
         AndroidHost.PressBack();
         combox.Device.Values["0001000C"] = "0"; // the history deleted
         var report = await AppHost.WaitForScreen<ServiceReportViewModel>();
-        await report.SelectCommand.ExecuteAsync(report.Cells.OfType<Melneto.Honeywell.ServiceTool.ViewModels.Models.OperationCells.OperationBaseCellModel>().Single(c => c.Title == "Errors"));
+        await report.SelectCommand.ExecuteAsync(report.Cells.OfType<OperationBaseCellModel>().Single(c => c.Title == "Errors"));
         var again = await AppHost.WaitForScreen<RuntimeSectionViewModel>();
         await AppHost.Until(() => again.RuntimeErrorService.ActualErrorCells.Items.Any() && !again.RuntimeErrorService.InitializationInProgress);
         Assert.Empty(again.RuntimeErrorService.HistoryCells.Items);

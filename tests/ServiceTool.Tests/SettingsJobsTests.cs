@@ -43,10 +43,7 @@ public class SettingsJobsTests
         await AppHost.FirstStart(combox);
         var file = Path.Combine(Directory.CreateTempSubdirectory("servicetool-userdata").FullName, "userData.zip");
 
-        var export = (await OpenSettings()).ExportUserDataCommand.ExecuteAsync();
-        await AppHost.Answer(Intent.ActionCreateDocument, file);
-        await AppHost.Tap("OK");
-        await export;
+        await ExportUserData(file);
         var main = await AppHost.WaitForScreen<MainViewModel>();
         await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems[0]);
         await AppHost.NewBoiler(2);
@@ -116,6 +113,15 @@ public class SettingsJobsTests
         var main = await AppHost.WaitForScreen<MainViewModel>();
         await main.MenuItemClickCommand.ExecuteAsync(main.MenuItems[3]);
         return (SettingsViewModel)await AppHost.ShownInMain();
+    }
+
+    /// <summary>Settings' user data export, to this file.</summary>
+    internal static async Task ExportUserData(string file)
+    {
+        var export = (await OpenSettings()).ExportUserDataCommand.ExecuteAsync();
+        await AppHost.Answer(Intent.ActionCreateDocument, file);
+        await AppHost.Tap("OK");
+        await export;
     }
 
     /// <summary>The login (past the licence agreement when it shows) with the app's password: Home.</summary>
