@@ -12,6 +12,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using Droid;
+using Droid.Controls;
 using Droid.Converters;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
@@ -147,8 +148,10 @@ public static class Screen
             var texts = window is AlertDialog dialog
                 ? new[] { dialog.Title, dialog.Message }.Concat(Tree(dialog.View).OfType<TextView>().Where(t => t is not Button && !string.IsNullOrEmpty(t.Text))
                     .Select(t => t is EditText ? $"{typeof(Resource.Id).GetFields().FirstOrDefault(f => (int)f.GetRawConstantValue() == t.Id)?.Name}={t.Text}" : t.Text))
+                    .Concat(Tree(dialog.View).OfType<RobotoTextInputLayout>().Where(l => l.ErrorEnabled && !string.IsNullOrWhiteSpace(l.ErrorMessage)).Select(l => $"error={l.ErrorMessage}"))
                 : window is Dialog ? [window.GetType().Name] : [];
-            var choices = Choices(window).Select(c => c.Tap.Target is RadioButton ? $"({c.Text})" : $"[{c.Text}]");
+            var choices = Choices(window).Select(c => c.Tap.Target is RadioButton r ? $"({c.Text}{(r.Checked ? ", ticked" : "")})"
+                : $"[{c.Text}{(c.Tap.Target is View { Enabled: false } ? ", off" : "")}]");
             Console.WriteLine($"{(window is Dialog ? "dialog" : "popup")}: {string.Join(" ", texts.Where(t => !string.IsNullOrEmpty(t)).Concat(choices))}");
         }
     }

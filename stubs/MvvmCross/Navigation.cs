@@ -86,8 +86,25 @@ namespace MvvmCross.Navigation
 
         private IMvxViewDispatcher ViewDispatcher => _viewDispatcher ?? (_iocProvider ?? Mvx.IoCProvider).Resolve<IMvxViewDispatcher>();
 
-        private Task<bool> Show(IMvxViewModel viewModel, IMvxBundle presentationBundle)
-            => ViewDispatcher.ShowViewModel(new MvxViewModelInstanceRequest(viewModel, presentationBundle));
+        private Task _shown = Task.CompletedTask; // the show of the navigation asked for last
+
+        /// <summary>Loads the view model (its Initialize starts) and shows it. As Android's main thread does, screens
+        /// are shown in the order they were asked for: one navigated to from a loading screen's Initialize comes after it.</summary>
+        private async Task<bool> Show(Func<IMvxViewModel> load, IMvxBundle presentationBundle)
+        {
+            var shown = new TaskCompletionSource();
+            var previous = Interlocked.Exchange(ref _shown, shown.Task);
+            try
+            {
+                var viewModel = load(); Thread.Sleep(500);
+                await previous;
+                return await ViewDispatcher.ShowViewModel(new MvxViewModelInstanceRequest(viewModel, presentationBundle));
+            }
+            finally
+            {
+                shown.SetResult();
+            }
+        }
 
         public Task<bool> Navigate<TViewModel>(IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
             where TViewModel : IMvxViewModel
@@ -95,14 +112,14 @@ namespace MvvmCross.Navigation
 
         public Task<bool> Navigate<TViewModel, TParameter>(TParameter param, IMvxBundle presentationBundle = null,
             CancellationToken cancellationToken = default) where TViewModel : IMvxViewModel<TParameter>
-            => Show(MvxViewModelLoader.Load(typeof(TViewModel), null, vm =>
+            => Show(() => MvxViewModelLoader.Load(typeof(TViewModel), null, vm =>
             {
                 vm.Prepare();
                 ((IMvxViewModel<TParameter>)vm).Prepare(param);
             }), presentationBundle);
 
         public Task<bool> Navigate(Type viewModelType, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
-            => Show((_viewModelLoader ?? new MvxViewModelLoader()).LoadViewModel(new MvxViewModelRequest(viewModelType), null), presentationBundle);
+            => Show(() => (_viewModelLoader ?? new MvxViewModelLoader()).LoadViewModel(new MvxViewModelRequest(viewModelType), null), presentationBundle);
 
         public Task<bool> Close(IMvxViewModel viewModel, CancellationToken cancellationToken = default) => ViewDispatcher.Close(viewModel);
     }

@@ -32,7 +32,8 @@ public class ServiceReportJobsTests
 
         await AppHost.NewBoiler(1);
 
-        Assert.IsType<SkippableConnectionViewModel>((await AppHost.WaitForScreen<NavigationSectionViewModel>()).CurrentSectionViewModel);
+        var first = Assert.IsType<SkippableConnectionViewModel>((await AppHost.WaitForScreen<NavigationSectionViewModel>()).CurrentSectionViewModel);
+        Assert.Equal("Skip 3 steps", first.SkipCommandText); // page 1 of 4
         var boiler = Assert.Single(storage.Boilers.GetBoilersList(true));
         Assert.Equal(("Kitchen", "Test brand", "Test boiler"), (boiler.BoilerName, boiler.BoilerBrandName, boiler.BoilerTypeName));
         Assert.Equal(2, Assert.Single(Assert.Single(storage.ServiceReports.GetReports()).OperationLogs).OperationId); // Maintenance
@@ -125,8 +126,9 @@ public class ServiceReportJobsTests
         await comment.DoneCommand.ExecuteAsync();
         await AppHost.Until(() => combox.Device.Values["00010007"] == "FF0A");
         combox.WaitForTheApp();
-        combustion.Value = 50;
-        await AppHost.Until(() => combox.Device.Values["00010007"] == "FF32");
+        Assert.Equal((10, "10%"), (combustion.Value, combustion.ValueDescription)); // the page shows what it holds
+        combustion.Value = 100;
+        await AppHost.Until(() => combox.Device.Values["00010007"] == "FF64");
         AndroidHost.SelectOptionsItem(Android.Resource.Id.Home);
         await AppHost.Until(() => combox.Device.Values["00010007"] == "0");
         Assert.Equal("0", combox.Device.Values["00010007"]); // released

@@ -101,16 +101,17 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             await StopCurrentActivity();
 
             InitializationInProgress = true;
+            var token = _cancellationTokenSource.Token;
 
             var listenerMaxCount = HistoryRecipes.Count + 1;
             UpdateListener(0, listenerMaxCount, listener);
-            await _runtimeErrorOperationFactory.GetActualErrorsReadOperation(ActualErrorCells, _actualErrorReadRecipe, _context2, _cancellationTokenSource.Token).Action;
+            await _runtimeErrorOperationFactory.GetActualErrorsReadOperation(ActualErrorCells, _actualErrorReadRecipe, _context2, token).Action;
             UpdateListener(1 ,listenerMaxCount, listener);
 
             for (int i = 0; i < HistoryRecipes.Count; i++)
             {
                 Logger.Logger.Log_Action(this, $"i: {i}");
-                var recipe = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.RequestErrorHistoryReadOperation(x, _context2, _cancellationTokenSource.Token, errorCellType)).ToList();
+                var recipe = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.RequestErrorHistoryReadOperation(x, _context2, token, errorCellType)).ToList();
                 Logger.Logger.Log_Action(this, $"i: {i}, requested operations: {recipe.Count}");
                 
                 await Task.WhenAll(recipe
@@ -122,7 +123,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             for (int i = 0; i < HistoryRecipes.Count; i++)
             {
                 Logger.Logger.Log_Action(this, $"i: {i}");
-                var operations = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.GetRequestedErrorHistoryReadOperation(x, _context2, _cancellationTokenSource.Token, errorCellType)).ToList();
+                var operations = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.GetRequestedErrorHistoryReadOperation(x, _context2, token, errorCellType)).ToList();
                 Logger.Logger.Log_Action(this, $"i: {i}, operations: {operations.Count}");
 
                 RuntimeErrorHistoryItemCellModel[] cells = await Task.WhenAll(operations.Select(x => x.Action));
@@ -136,6 +137,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 }
             }
 
+            token.ThrowIfCancellationRequested();
             StartPeriodicalActualErrorUpdate();
             StartErrorHistoryPeriodicalUpdate();
             InitializationInProgress = false;
@@ -227,6 +229,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
         public void Cancel()
         {
             _cancellationTokenSource.Cancel();
+            InitializationInProgress = false;
         }
 
         private async Task StopCurrentActivity()

@@ -172,6 +172,7 @@ public class NavigationSectionViewModel : OperationViewModel, IMvxViewModel<Oper
 		get => _finishCommand ?? (_finishCommand = new MvxAsyncCommand(async () =>
 		{
 			_operationLogModel.Finished = true;
+			DomainStorage.ServiceReports.InsertOrUpdateOperationLog(_operationLogModel);
 			await Close();
 		}));
 	}
@@ -285,10 +286,10 @@ public class NavigationSectionViewModel : OperationViewModel, IMvxViewModel<Oper
 		SectionLog sectionLogModel = _operationLogModel.SectionLogs?.FirstOrDefault(s => !s.Successful || !s.Visited) ?? _operationLogModel.SectionLogs?.FirstOrDefault();
 		Products.Section section = sectionLogModel?.Section ?? _operationLogModel.Operation.Sections.FirstOrDefault(s => s.Order == 1) ?? _operationLogModel.Operation.Sections.FirstOrDefault();
 
-		SetCurrentSectionViewModel(sectionLogModel, section);
-
 		SectionsCount = _operationLogModel.Operation.Sections.Count(s => s.ParentSectionId == null);
 		CurrentSectionIndex = section?.Order ?? 0;
+
+		SetCurrentSectionViewModel(sectionLogModel, section);
 	}
 
 	private void SetCurrentSectionViewModel(SectionLog sectionLogModel, Products.Section section)

@@ -136,6 +136,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
         {
             _cancellationTokenSource = new CancellationTokenSource();
             base.OnResume();
+            SetProperty(ref _value, MinValue, nameof(Value));
+            ValueDescription = $"{MinValue}%";
 
             await SendValueAsync(MinValue);
         }
