@@ -96,7 +96,7 @@ namespace MvvmCross.Navigation
             var previous = Interlocked.Exchange(ref _shown, shown.Task);
             try
             {
-                var viewModel = load(); Thread.Sleep(500);
+                var viewModel = load();
                 await previous;
                 return await ViewDispatcher.ShowViewModel(new MvxViewModelInstanceRequest(viewModel, presentationBundle));
             }
