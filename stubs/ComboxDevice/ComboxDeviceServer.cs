@@ -4,19 +4,22 @@
 // database configuration, the OTA progress of both firmware updates, the data logging and the uploaded files.
 // It cannot check the maker's licence file, so it reports it as not valid (ping bit 6 stays clear).
 using System.Collections.Concurrent;
-using System.Net;
 using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 
 namespace ComboxDevice
 {
     public sealed class ComboxDeviceServer : IDisposable
     {
         private const int LoggingMemoryBytes = 4 * 1024 * 1024;
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly WebApplication _server;
         private readonly object _lock = new object();
         private readonly string _databasePassword;
         private readonly byte[] _roleHash;
@@ -40,10 +43,16 @@ namespace ComboxDevice
             _roleHash = rolePassword == null ? null : SHA256.HashData(Encoding.UTF8.GetBytes(rolePassword));
             _configuration = configuration;
             HostUrl = $"http://127.0.0.1:{port}/";
-            _listener.Prefixes.Add(HostUrl);
-            _listener.Start();
+            WebApplicationBuilder builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
+            builder.WebHost.UseKestrelCore().ConfigureKestrel(options => options.AllowSynchronousIO = true).UseUrls(HostUrl);
+            _server = builder.Build();
+            _server.Run(context =>
+            {
+                Answer(context);
+                return Task.CompletedTask;
+            });
+            _server.Start();
             _logSampler = new Timer(_ => SampleLog(), null, 1000, 1000);
-            _ = Task.Run(Serve);
         }
 
         public string HostUrl { get; }
@@ -66,50 +75,22 @@ namespace ComboxDevice
         public void Dispose()
         {
             _logSampler.Dispose();
-            _listener.Close();
+            _server.DisposeAsync().AsTask().Wait();
         }
 
-        private async Task Serve()
+        private void Answer(HttpContext context)
         {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await _listener.GetContextAsync();
-                }
-                catch (Exception) when (!_listener.IsListening)
-                {
-                    return;
-                }
-
-                _ = Task.Run(() =>
-                {
-                    try
-                    {
-                        Answer(context);
-                    }
-                    catch (Exception) when (!_listener.IsListening)
-                    {
-                        // stopped while answering: the answer goes nowhere
-                    }
-                });
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            string path = context.Request.Url.AbsolutePath.Trim('/');
+            string path = context.Request.Path.Value.Trim('/');
             byte[] body;
             lock (_lock)
             {
-                if (context.Request.HttpMethod != "POST")
+                if (context.Request.Method != "POST")
                 {
                     JsonObject response;
                     bool reboot = false;
                     try
                     {
-                        response = Command(context.Request.RawUrl, out reboot);
+                        response = Command(context.Request.QueryString.Value, out reboot);
                     }
                     catch (Exception)
                     {
@@ -118,7 +99,7 @@ namespace ComboxDevice
 
                     if (reboot)
                     {
-                        context.Response.Abort();
+                        context.Abort();
                         return;
                     }
 
@@ -146,15 +127,7 @@ namespace ComboxDevice
                 }
             }
 
-            try
-            {
-                context.Response.OutputStream.Write(body);
-                context.Response.Close();
-            }
-            catch (HttpListenerException)
-            {
-                // the client stopped waiting for the answer
-            }
+            context.Response.Body.Write(body);
         }
 
         private JsonObject Command(string rawUrl, out bool reboot)
@@ -327,10 +300,10 @@ namespace ComboxDevice
             return csv.ToString();
         }
 
-        private static byte[] ReadFilePart(HttpListenerRequest request)
+        private static byte[] ReadFilePart(HttpRequest request)
         {
             using var buffer = new MemoryStream();
-            request.InputStream.CopyTo(buffer);
+            request.Body.CopyTo(buffer);
             byte[] body = buffer.ToArray();
             MediaTypeHeaderValue.TryParse(request.ContentType, out MediaTypeHeaderValue contentType);
             string boundary = contentType?.Parameters.FirstOrDefault(p => p.Name == "boundary")?.Value?.Trim('"');
