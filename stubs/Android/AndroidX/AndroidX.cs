@@ -128,6 +128,8 @@ namespace AndroidX.RecyclerView.Widget
         /// <summary>No item views are made on this host.</summary>
         public ViewHolder GetChildViewHolder(View child) => null;
 
+        public ViewHolder FindViewHolderForLayoutPosition(int position) => position >= 0 && position < ChildCount ? new ViewHolder(GetChildAt(position)) : null;
+
         public int GetChildLayoutPosition(View child)
         {
             for (var i = 0; i < ChildCount; i++)

@@ -30,7 +30,7 @@ namespace Droid.Controls.RecyclerViewItemDecoration
             if (nextIndex >= recyclerView.GetAdapter()!.ItemCount)
                 return false;
 
-            var nextChild = recyclerView.GetChildAt(nextIndex);
+            var nextChild = recyclerView.FindViewHolderForLayoutPosition(nextIndex)?.ItemView;
             if (nextChild != null)
             {
                 var nextViewHolder = recyclerView.GetChildViewHolder(nextChild);
