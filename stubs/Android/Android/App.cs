@@ -166,6 +166,7 @@ namespace Android.App
         internal void PerformDestroy()
         {
             PerformPause();
+            Window.DecorView.DispatchDetachedFromWindow();
             OnDestroy();
         }
 

@@ -118,6 +118,20 @@ namespace Android.Views
             }
         }
 
+        protected virtual void OnDetachedFromWindow()
+        {
+        }
+
+        /// <summary>The window no longer shows the view (its activity is destroyed).</summary>
+        internal virtual void DispatchDetachedFromWindow()
+        {
+            if (IsAttachedToWindow)
+            {
+                IsAttachedToWindow = false;
+                OnDetachedFromWindow();
+            }
+        }
+
         protected virtual void OnDraw(Canvas canvas)
         {
         }
@@ -187,6 +201,12 @@ namespace Android.Views
         {
             base.DispatchAttachedToWindow();
             _children.ToList().ForEach(c => c.DispatchAttachedToWindow());
+        }
+
+        internal override void DispatchDetachedFromWindow()
+        {
+            _children.ToList().ForEach(c => c.DispatchDetachedFromWindow());
+            base.DispatchDetachedFromWindow();
         }
 
         public void RemoveView(View child)

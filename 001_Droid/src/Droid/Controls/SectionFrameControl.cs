@@ -47,6 +47,14 @@ namespace Droid.Controls
             ShowSection(viewModel.CurrentSectionViewModel);
         }
 
+        protected override void OnDetachedFromWindow()
+        {
+            _currentSectionChangedListener?.Dispose();
+            _currentSectionChangedListener = null;
+
+            base.OnDetachedFromWindow();
+        }
+
         private void ShowSection(SectionViewModel section)
         {
             if (section == null || CurrentFragment is IMvxView shown && shown.ViewModel == section)
