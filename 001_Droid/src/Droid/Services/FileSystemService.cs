@@ -76,13 +76,13 @@ namespace Droid.Services
         public Stream OpenWriteStream(string path)
         {
             CreateDirectoriesInPath(path);
-            return System.IO.File.OpenWrite(path);
+            return System.IO.File.Create(path);
         }
 
         public Stream OpenWriteStream(string path, string password)
         {
             CreateDirectoriesInPath(path);
-            return _encryptionDecryptionProvider.EncryptAes(System.IO.File.OpenWrite(path), password);
+            return _encryptionDecryptionProvider.EncryptAes(System.IO.File.Create(path), password);
         }
 
         public Stream OpenWriteStreamFromUri(string uriString)
@@ -123,9 +123,11 @@ namespace Droid.Services
 
         public async Task<byte[]> ReadAllBytes(Stream inputStream)
         {
-            byte[] data = new byte[inputStream.Length];
-            await inputStream.ReadAsync(data, 0, data.Length);
-            return data;
+            using (MemoryStream memStream = new MemoryStream())
+            {
+                await inputStream.CopyToAsync(memStream);
+                return memStream.ToArray();
+            }
         }
 
         public async Task<byte[]> ReadAllBytes(string path, string password)
@@ -180,6 +182,7 @@ namespace Droid.Services
                 {
                     inputStream.Dispose();
                 }
+                throw;
             }
         }
 
