@@ -27,6 +27,10 @@ namespace Android.Graphics
             return true;
         }
 
+        public void Recycle()
+        {
+        }
+
         public sealed class CompressFormat : Java.Lang.Object
         {
             private readonly string _name;

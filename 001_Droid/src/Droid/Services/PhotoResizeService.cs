@@ -35,6 +35,10 @@ namespace Droid.Services
             using (var streamNew = new MemoryStream())
             {
                 resizedImage.Compress(Bitmap.CompressFormat.Jpeg, quality, streamNew);
+                resizedImage.Recycle();
+                originalImage.Recycle();
+                resizedImage.Dispose();
+                originalImage.Dispose();
                 return streamNew.ToArray();
             }
         }
