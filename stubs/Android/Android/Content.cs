@@ -58,6 +58,7 @@ namespace Android.Content
     public enum ActivityFlags
     {
         GrantReadUriPermission = 0x1,
+        GrantWriteUriPermission = 0x2,
         ClearTask = 0x8000,
         ClearTop = 0x4000000,
         NewTask = 0x10000000
@@ -150,6 +151,11 @@ namespace Android.Content
         public Stream OpenInputStream(Android.Net.Uri uri) => File.OpenRead(uri.LocalPath());
 
         public Stream OpenOutputStream(Android.Net.Uri uri) => File.Create(uri.LocalPath());
+
+        /// <summary>File: URIs need no permission kept over restarts.</summary>
+        public void TakePersistableUriPermission(Android.Net.Uri uri, ActivityFlags modeFlags)
+        {
+        }
 
         /// <summary>Makes a new empty media file in the app's external folder and returns its URI.</summary>
         public Android.Net.Uri Insert(Android.Net.Uri uri, ContentValues values)

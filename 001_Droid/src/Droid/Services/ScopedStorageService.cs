@@ -79,6 +79,8 @@ namespace Droid.Services
             var documentTree = await Pick(new Intent(Intent.ActionOpenDocumentTree));
             if (documentTree != null)
             {
+                Application.Context.ContentResolver.TakePersistableUriPermission(Android.Net.Uri.Parse(documentTree),
+                    ActivityFlags.GrantReadUriPermission | ActivityFlags.GrantWriteUriPermission);
                 _settings.AddOrUpdateValue(DocumentTreeKey, documentTree);
             }
         }
