@@ -142,6 +142,12 @@ namespace Droid.Views.Base
             ViewModel.Pause();
         }
 
+        protected override void OnDestroy()
+        {
+            AndroidEnvironment.UnhandledExceptionRaiser -= HandleAndroidException;
+            base.OnDestroy();
+        }
+
         protected override void AttachBaseContext(Context context)
         {
             base.AttachBaseContext(new CalligraphyContextWrapper(context, 0));
