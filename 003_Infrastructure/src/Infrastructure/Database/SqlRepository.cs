@@ -40,7 +40,7 @@ public class SqlRepository<TEntity> : IRepository<TEntity>
     {
         foreach (var entity in entities)
         {
-            this._connection.Delete<TEntity>(entity);
+            this._connection.Delete(entity);
         }
     }
 
