@@ -154,7 +154,10 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
 
         public void RunInTransaction(Action action)
         {
-            GetConnection().RunInTransaction(action);
+            lock (_locker)
+            {
+                GetConnection().RunInTransaction(action);
+            }
         }
 
         public void LoadChildren<T>(T entity, Expression<Func<T, object>> propertyExpression, bool recursive)
@@ -215,7 +218,10 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
 
         public int DeleteAll<T>()
         {
-            return GetConnection().DeleteAll<T>();
+            lock (_locker)
+            {
+                return GetConnection().DeleteAll<T>();
+            }
         }
     }
 }
