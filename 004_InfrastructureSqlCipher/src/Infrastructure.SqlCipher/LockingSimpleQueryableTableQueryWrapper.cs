@@ -29,7 +29,15 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
                 _locker = locker;
                 Monitor.Enter(_locker);
 
-                _innerEnumerator = innerEnumeratorFactory();
+                try
+                {
+                    _innerEnumerator = innerEnumeratorFactory();
+                }
+                catch
+                {
+                    Monitor.Exit(_locker);
+                    throw;
+                }
             }
 
             public T Current => _innerEnumerator.Current;
