@@ -131,7 +131,10 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
 
         public void RunInTransaction(Action action)
         {
-            _connection.RunInTransaction(action);
+            lock (_locker)
+            {
+                _connection.RunInTransaction(action);
+            }
         }
 
         public void LoadChildren<T>(T entity, Expression<Func<T, object>> propertyExpression, bool recursive)
@@ -192,7 +195,10 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
 
         public int DeleteAll<T>()
         {
-            return _connection.DeleteAll<T>();
+            lock (_locker)
+            {
+                return _connection.DeleteAll<T>();
+            }
         }
     }
 }
