@@ -36,6 +36,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
         {
             await RunActionOnStatus(result =>
             {
+                if (result.Error != null) { throw result.Error; }
                 switch (result.Response.Status)
                 {
                     case OverTheAirUpdateProgressStatus.FirmwareUpdateFailed:
@@ -60,6 +61,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
         {
             await RunActionOnStatus(result =>
             {
+                if (result.Error != null) { throw result.Error; }
                 switch (result.Response.Status)
                 {
                     case OverTheAirUpdateProgressStatus.WaitForButton:
@@ -85,6 +87,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
                    result.Stop = true;
                    return;
                }
+               if (result.Error != null) { throw result.Error; }
                switch (result.Response.Status)
                {
                    case OverTheAirUpdateProgressStatus.OtaConfirmed:
@@ -111,6 +114,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
         {
             await RunActionOnStatus(result =>
             {
+                if (result.Error != null) { throw result.Error; }
                 switch (result.Response.Status)
                 {
                     case OverTheAirUpdateProgressStatus.FlashingInProgress:
@@ -158,6 +162,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
 
             await RunActionOnStatus(result =>
             {
+                if (result.Error != null) { throw result.Error; }
                 switch (result.Response.Status)
                 {
                     case OverTheAirUpdateProgressStatus.WaitForButton:
@@ -209,7 +214,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
                 {
                     result.Error = ex;
                 }
-                Logger.Logger.Log_Action(this, $"STATUS: {result.Response.Status}");
+                Logger.Logger.Log_Action(this, $"STATUS: {result.Response?.Status}");
                 action?.Invoke(result);
                 stopChecking = result.Stop;
             }
@@ -237,7 +242,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
 
                 Logger.Logger.Log_Action(this, $"STATUS: {result?.Response?.Status}");
 
-                if (result?.Response?.Status != null)
+                if (result?.Response?.Status != null || result?.Error != null)
                 {
                     action?.Invoke(result);
                 }
