@@ -36,6 +36,9 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
     {
       await RunActionOnStatus(result =>
       {
+        if (result.Error is not null)
+          throw new FirmwareUpdateException(FirmwareUpdateError.InternalError);
+
         switch (result.Response.Status)
         {
           case OverTheAirUpdateProgressStatus.ButtonPressed:
@@ -62,6 +65,9 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
           result.Stop = true;
           return;
         }
+
+        if (result.Error is not null)
+          throw new FirmwareUpdateException(FirmwareUpdateError.InternalError);
 
         switch (result.Response.Status)
         {
@@ -116,6 +122,9 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
 
       await RunActionOnStatus(result =>
       {
+        if (result.Error is not null)
+          throw new FirmwareUpdateException(FirmwareUpdateError.InternalError);
+
         switch (result.Response.Status)
         {
           case OverTheAirUpdateProgressStatus.FileVerification:
@@ -162,7 +171,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
         {
           result.Error = error;
         }
-        Logger.Logger.Log_Action(this, $"STATUS: {result.Response.Status}");
+        Logger.Logger.Log_Action(this, $"STATUS: {result.Response?.Status}");
         action.Invoke(result);
         stop = result.Stop;
       }
