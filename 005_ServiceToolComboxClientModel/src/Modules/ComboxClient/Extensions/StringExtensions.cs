@@ -21,7 +21,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.Extensions
             bytes.Reverse();
             while (bytes.Count < minimalNumberOfBytes)
             {
-                bytes.Add(0);
+                bytes.Insert(0, 0);
             }
 
             return bytes.ToArray();
