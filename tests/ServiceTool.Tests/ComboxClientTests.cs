@@ -13,7 +13,7 @@ public class ComboxClientTests
     private static readonly ComboxRecipe Temperature = new() { RcpId = "0001002A", Snifit = "9", JsonData = "{\"min\":\"FE0C\"}" };
 
     [Fact]
-    public async Task WithALicenceFileTheConnectionCheckFindsTheComboxAndItsDatabasePassword()
+    public async Task WithALicenceFileTheConnectionCheckStartedAgainFindsTheComboxAndItsDatabasePassword()
     {
         using var combox = new ComboxDeviceFixture();
         using var client = combox.CreateClient();
@@ -26,6 +26,8 @@ public class ComboxClientTests
             }
         };
 
+        await AppHost.Until(() => client.PeriodicalConnectionCheckStatus == ComboxPeriodicalConnectionCheckStatus.Running);
+        client.StartPeriodicalConnectionCheck(); // the running check goes on
         client.Configuration.SetLicenceFile(new byte[] { 1, 2, 3 });
 
         await connected.Task.WaitAsync(TimeSpan.FromSeconds(10));

@@ -193,9 +193,11 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
 
         private async Task<bool> RegisterRecipe(ComboxRecipe comRecipe, CancellationToken cancellationToken = default(CancellationToken))
         {
+            bool acquired = false;
             try
             {
                 await _recipeRegistrationSemaphore.WaitAsync(cancellationToken);
+                acquired = true;
                 object jsonData = JsonConvert.DeserializeObject(comRecipe.JsonData);
                 return await _comboxCommunicationProvider.RegisterRecipe(comRecipe.RcpId, jsonData, cancellationToken);
             }
@@ -205,7 +207,10 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
             }
             finally
             {
-                _recipeRegistrationSemaphore.Release();
+                if (acquired)
+                {
+                    _recipeRegistrationSemaphore.Release();
+                }
             }
         }
 
@@ -323,9 +328,11 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
 
         public async Task<ComboxStatus> GetComboxStatus(CancellationToken cancellationToken = default(CancellationToken))
         {
+            bool acquired = false;
             try
             {
                 await _recipeRegistrationSemaphore.WaitAsync(cancellationToken);
+                acquired = true;
 
                 if (_initialComboxStatus == null)
                 {
@@ -347,7 +354,10 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
             }
             finally
             {
-                _recipeRegistrationSemaphore.Release();
+                if (acquired)
+                {
+                    _recipeRegistrationSemaphore.Release();
+                }
             }
         }
 
@@ -505,14 +515,14 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
 
         public void StartPeriodicalConnectionCheck()
         {
-            if (_periodicalConnectionCheckCancellationToken?.IsCancellationRequested == false)
-            {
-                _periodicalConnectionCheckCancellationToken.Cancel();
-            }
-
             if (PeriodicalConnectionCheckStatus == ComboxPeriodicalConnectionCheckStatus.Running)
             {
                 return;
+            }
+
+            if (_periodicalConnectionCheckCancellationToken?.IsCancellationRequested == false)
+            {
+                _periodicalConnectionCheckCancellationToken.Cancel();
             }
 
             var cancellationToken = new CancellationTokenSource();
