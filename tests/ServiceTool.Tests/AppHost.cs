@@ -70,15 +70,15 @@ public static class AppHost
     }
 
     /// <summary>The first start as the user taps through it, behind the licence check (InitialDataArchive), the
-    /// Combox's database configuration skipped: it ends on Home.</summary>
-    public static async Task FirstStart(ComboxDeviceFixture combox)
+    /// Combox's database configuration skipped (or logged in with the role password given): it ends on Home.</summary>
+    public static async Task FirstStart(ComboxDeviceFixture combox, string rolePassword = null)
     {
         Start(combox.Device.HostUrl);
-        await FirstStartFromEula();
+        await FirstStartFromEula(rolePassword);
     }
 
     /// <summary>The first start from the licence agreement shown on (the app's data deleted), as FirstStart.</summary>
-    public static async Task FirstStartFromEula()
+    public static async Task FirstStartFromEula(string rolePassword = null)
     {
         await InitialDataArchive.Write(Mvx.IoCProvider.Resolve<IFileSystemService>(), ComboxDeviceFixture.DatabasePassword);
         await (await WaitForScreen<EulaViewModel>()).AgreeTermsCommand.ExecuteAsync();
@@ -86,7 +86,9 @@ public static class AppHost
         var password = await WaitForScreen<SetPasswordViewModel>();
         password.Password = password.RepeatPassword = AppPassword;
         await password.ContinueCommand.ExecuteAsync();
-        await (await WaitForScreen<DatabasePasswordViewModel>()).SkipCommand.ExecuteAsync();
+        var configuration = await WaitForScreen<DatabasePasswordViewModel>();
+        configuration.Password = rolePassword;
+        await (rolePassword == null ? configuration.SkipCommand : configuration.LoginCommand).ExecuteAsync();
         await (await WaitForScreen<InitialSetupViewModel>()).InitializeTask;
     }
 

@@ -26,6 +26,17 @@ public class JobsTests
     }
 
     [Fact]
+    public async Task TheFirstStartWithARolePasswordWhoseConfigurationTheDataDoesNotMapGetsTheDefaultConfigurationsBoilerTypes()
+    {
+        using var combox = new ComboxDeviceFixture(rolePassword: "installer"); // its role selects configuration 1
+
+        await AppHost.FirstStart(combox, "installer");
+
+        Assert.IsType<HomeViewModel>(await AppHost.ShownInMain());
+        Assert.Equal(3, Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>().Boilers.GetTypes().Count());
+    }
+
+    [Fact]
     public async Task TheLoginWithThePasswordOfTheFirstStartReachesHomeAndWithAWrongOneStays()
     {
         using var combox = new ComboxDeviceFixture();

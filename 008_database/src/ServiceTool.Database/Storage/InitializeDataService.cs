@@ -324,7 +324,7 @@ namespace Melneto.Honeywell.ServiceTool.Database.Storage
             else // If no configuration selected, default is used
             {
                 return data.BoilerTypes
-                    .Where(x => mappingsForConfiguration.Select(c => c.ConfigurationId).Contains(DefaultDatabaseConfiguration)).ToList();
+                    .Where(x => data.DatabaseConfigurationMappings.Where(c => c.ConfigurationId == DefaultDatabaseConfiguration).Select(c => c.BoilerTypeId).Contains(x.Id)).ToList();
             }
         }
 
