@@ -35,7 +35,9 @@ namespace Melneto.Honeywell.ServiceTool.Database.Import
 
             try
             {
-                return JsonConvert.DeserializeObject<InitData>(jsonData);
+                var initData = JsonConvert.DeserializeObject<InitData>(jsonData);
+                ValidateInitDataObject(initData);
+                return initData;
             }
             catch (JsonException ex)
             {
