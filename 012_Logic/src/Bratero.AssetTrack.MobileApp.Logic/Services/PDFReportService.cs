@@ -67,7 +67,7 @@ public class PDFReportService : IPDFReportService
 					HistoryErrors = historyErrors.GetValueOrDefault2(x, []),
 					OperationId = x
 				}).ToList();
-		await CreatePDFReport(serviceReportId, reportName, null, boilerHistoryParams, errorsList);
+		await CreatePDFReport(serviceReportId, reportName, dbParams, boilerHistoryParams, errorsList);
 	}
 
 	public async Task CreatePDFReport(int serviceReportId, string reportName,
