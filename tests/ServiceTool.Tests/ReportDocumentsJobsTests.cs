@@ -119,7 +119,7 @@ public class ReportDocumentsJobsTests
     }
 
     [Fact]
-    public async Task TheManualOpenedFromTheManualsMenuReachesTheViewerAsTheManualsPdf()
+    public async Task TheManualOpenedFromTheManualsMenuReachesTheViewerAsTheManualsPdfAndAMissingOneClosesItsLoadingDialog()
     {
         using var combox = new ComboxDeviceFixture();
         await AppHost.FirstStart(combox);
@@ -130,6 +130,11 @@ public class ReportDocumentsJobsTests
         await manuals.ItemSelectedCommand.ExecuteAsync(manuals.Cells.OfType<ManualCellModel>().Single(m => m.Title == "Installation manual"));
 
         Assert.Equal(File.ReadAllBytes("Data/installation_manual.pdf"), File.ReadAllBytes(Viewed()));
+
+        var board = manuals.Cells.OfType<ManualCellModel>().Single(m => m.Title == "Board replacement manual");
+        File.Delete(Mvx.IoCProvider.Resolve<IFileSystemService>().GetPath(SystemFolderType.ProductDatabaseFiles, board.Path)); // its file gone
+        await Assert.ThrowsAsync<FileNotFoundException>(() => manuals.ItemSelectedCommand.ExecuteAsync(board));
+        Assert.DoesNotContain(AndroidHost.Windows, w => w is ProgressDialog);
     }
 
     /// <summary>From the program's start: a new boiler's maintenance report, shown.</summary>

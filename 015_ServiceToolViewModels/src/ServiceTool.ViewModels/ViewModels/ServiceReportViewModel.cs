@@ -485,9 +485,16 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 var userInteractionProvider = Mvx.IoCProvider.Resolve<IUserInteractionProvider>();
                 var manual = Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>().ManualsFiles.GetManualFile((int)ManualId);
                 var dialog = await userInteractionProvider.LoadingDialogAsync();
-                var manualFileBlobKey = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey);
-                var content = await Mvx.IoCProvider.Resolve<IBlobStoreService>().ReadAllBytes(BlobStorageMode.DataRoot, manualFileBlobKey);
-                dialog.Close();
+                byte[] content;
+                try
+                {
+                    var manualFileBlobKey = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey);
+                    content = await Mvx.IoCProvider.Resolve<IBlobStoreService>().ReadAllBytes(BlobStorageMode.DataRoot, manualFileBlobKey);
+                }
+                finally
+                {
+                    dialog.Close();
+                }
                 await userInteractionProvider.ShowPDF(content);
             }
         }

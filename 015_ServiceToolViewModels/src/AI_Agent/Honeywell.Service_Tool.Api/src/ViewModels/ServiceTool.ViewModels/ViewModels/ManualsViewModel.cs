@@ -62,9 +62,21 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 return;
             }
             var dialog = await _userInteractionProvider.LoadingDialogAsync();
-            var bytes = await _blobStoreService.ReadAllBytes(BlobStorageMode.AbsolutePath, manualCellModel.Path);
-            dialog.Close();
-            await _userInteractionProvider.ShowPDF(bytes);
+            var closed = false;
+            try
+            {
+                var bytes = await _blobStoreService.ReadAllBytes(BlobStorageMode.AbsolutePath, manualCellModel.Path);
+                dialog.Close();
+                closed = true;
+                await _userInteractionProvider.ShowPDF(bytes);
+            }
+            finally
+            {
+                if (!closed)
+                {
+                    dialog.Close();
+                }
+            }
         }
        
     }
