@@ -25,6 +25,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
         private ComRecipe _actualErrorReadRecipe = null;
         private CancellationTokenSource _cancellationTokenSource;
         private bool _initializationInProgress;
+        private readonly object _historyCellsLock = new object();
         ErrorCellTypes errorCellType;
         private readonly IRuntimeErrorOperationFactory _runtimeErrorOperationFactory;
         readonly TimeSpan _periodicalReadInterval = TimeSpan.FromMilliseconds(1000);
@@ -102,6 +103,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
 
             InitializationInProgress = true;
             var token = _cancellationTokenSource.Token;
+            try
+            {
 
             var listenerMaxCount = HistoryRecipes.Count + 1;
             UpdateListener(0, listenerMaxCount, listener);
@@ -140,7 +143,14 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             token.ThrowIfCancellationRequested();
             StartPeriodicalActualErrorUpdate();
             StartErrorHistoryPeriodicalUpdate();
-            InitializationInProgress = false;
+            }
+            finally
+            {
+                if (_cancellationTokenSource.Token == token)
+                {
+                    InitializationInProgress = false;
+                }
+            }
         }
         private async void StartPeriodicalActualErrorUpdate()
         {
@@ -153,7 +163,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                     while (!weakSource.IsCancellationRequested)
                     {
                         Logger.Logger.Log_Action(this, $"Starting cycle: {count}");
-                        await _runtimeErrorOperationFactory.GetActualErrorsReadOperation(ActualErrorCells, _actualErrorReadRecipe, _context2, _cancellationTokenSource.Token).Action;
+                        await _runtimeErrorOperationFactory.GetActualErrorsReadOperation(ActualErrorCells, _actualErrorReadRecipe, _context2, weakSource.Token).Action;
                         OnCellsRefreshed();
                         Logger.Logger.Log_Action(this, $"Ending cycle: {count}");
                         count++;
@@ -161,9 +171,13 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                     }
                 }, weakSource.Token);
             }
-            catch (TaskCanceledException)
+            catch (OperationCanceledException)
             {
                 Logger.Logger.Log_Action(this, $"StartPeriodicalActualErrorUpdate CANCELED");
+            }
+            catch (Exception ex)
+            {
+                Logger.Logger.Log_Action(this, $"StartPeriodicalActualErrorUpdate FAILED: {ex}");
             }
         }
 
@@ -180,10 +194,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                         Logger.Logger.Log_Action(this, $"Starting EH cycle: {count}");
                         for (int i = 0; i < HistoryRecipes.Count; i++)
                         {
-                            var operations = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.GetErrorHistoryReadOperation(x, _context2, _cancellationTokenSource.Token, errorCellType)).ToList();
+                            var operations = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.GetErrorHistoryReadOperation(x, _context2, weakSource.Token, errorCellType)).ToList();
                             Logger.Logger.Log_Action(this, $"EH i: {i}, operations: {operations.Count}");
 
                             RuntimeErrorHistoryItemCellModel[] cells = await Task.WhenAll(operations.Select(x => x.Action));
+                            weakSource.Token.ThrowIfCancellationRequested();
 
                             if (cells != null && cells.Any())
                             {
@@ -198,14 +213,20 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                     }
                 }, weakSource.Token);
             }
-            catch (TaskCanceledException)
+            catch (OperationCanceledException)
             {
                 Logger.Logger.Log_Action(this, $"EH StartPeriodicalActualErrorUpdate CANCELED");
+            }
+            catch (Exception ex)
+            {
+                Logger.Logger.Log_Action(this, $"EH StartPeriodicalActualErrorUpdate FAILED: {ex}");
             }
         }
 
         private void AddOrRefreshHistoryCells(RuntimeErrorHistoryItemCellModel[] cells)
         {
+            lock (_historyCellsLock)
+            {
             foreach (RuntimeErrorHistoryItemCellModel model in cells)
             {
                 if (model != null)
@@ -223,6 +244,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                         HistoryCells.Items.Add(model);
                     }
                 }
+            }
             }
         }
 
