@@ -144,10 +144,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
 
         protected override async void OnPause()
         {
+            var cancellationTokenSource = _cancellationTokenSource;
             await StopCombustionCheck();
             await _comboxClient.UnregisterRecipes();
             base.OnPause();
-            StopComboxCommunication();
+            cancellationTokenSource.Cancel();
         }
 
         public void StopComboxCommunication()
@@ -157,6 +158,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
 
         private async Task StopCombustionCheck()
         {
+            if (_parameter == null)
+                return;
+
             var result = await _comboxClient.SetValueByRecipe(_parameter.ComRecipe.ToComboxRecipe(), 0, _cancellationTokenSource.Token);
             Logger.Logger.Log_Action(this, $"CombustionCheckViewModel: Set value: {endCombustionCheckValue} sent: {result}");
         }
@@ -168,6 +172,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
 
         private async Task SendValueAsync(int value)
         {
+            if (_parameter == null)
+                return;
+
             var valueHex = int.Parse("FF" + value.ToString("x2"), System.Globalization.NumberStyles.HexNumber);
             var result = await _comboxClient.SetValueByRecipe(_parameter.ComRecipe.ToComboxRecipe(), valueHex, _cancellationTokenSource.Token);
             Logger.Logger.Log_Action(this, $"CombustionCheckViewModel: Set value: {value} sent: {result}");
