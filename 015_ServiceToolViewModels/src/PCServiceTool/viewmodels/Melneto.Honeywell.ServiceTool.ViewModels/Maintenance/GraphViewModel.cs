@@ -226,7 +226,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
             if (line != null) 
             {
                 line.Points.Add(value);
-                OnNewJavaScriptCommand($"addPointWithTime('{parameterId}','{value}','{DateTime.Now.ToUniversalTime().ToString("u")}')");
+                OnNewJavaScriptCommand($"addPointWithTime('{parameterId}','{value.ToString(System.Globalization.CultureInfo.InvariantCulture)}','{DateTime.Now.ToUniversalTime().ToString("u")}')");
             }
 
         }
