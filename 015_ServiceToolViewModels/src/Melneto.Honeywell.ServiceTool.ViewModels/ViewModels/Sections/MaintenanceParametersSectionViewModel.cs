@@ -594,9 +594,11 @@ public class  MaintenanceParametersSectionViewModel : SectionViewModel, IComboxC
                 isExecutingCommand = false;
                 await _userInteractionProvider.MessageAsync(e.Message);
             }
-
-            isExecutingCommand = false;
-            dialog?.Close();
+            finally
+            {
+                isExecutingCommand = false;
+                dialog?.Close();
+            }
         }
 
         isExecutingCommand = false;

@@ -124,6 +124,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 return;
 
             isExecutingCommand = true;
+            try
+            {
 
             var radioItems = new List<RadioItem>();
 
@@ -145,7 +147,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 await ResetParametersToType(((ResetRadioItem)radioItems[result.Value]).SectionType);
             }
 
-            this.isExecutingCommand = false;
+            }
+            finally
+            {
+                this.isExecutingCommand = false;
+            }
         }
 
         private async Task ResetParametersToType(ParameterSectionType type)
@@ -162,6 +168,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 }
             };
 
+            try
+            {
             var operationLog = this.SectionLogModel.OperationLog;
             var serviceReport = DomainStorage.ServiceReports.GetServiceReport(operationLog.ServiceId);
             var boiler = DomainStorage.Boilers.GetBoiler(serviceReport.BoilerId);
@@ -207,7 +215,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 await _parametersSetupService.ResetAllCellsFromParameters(new ParameterSectionViewModel[] { this }, parameters, listener);
             }
 
-            dialog.Close();
+            }
+            finally
+            {
+                dialog.Close();
+            }
         }
 
         private class SectionData
