@@ -267,9 +267,15 @@ public class NavigationSectionViewModel : OperationViewModel, IMvxViewModel<Oper
 		if (CurrentSectionViewModel is IOnlineOperation online && online.UnregisterRecipes)
 		{
 			IDialog dialog = await Mvx.IoCProvider.Resolve<IUserInteractionProvider>().LoadingDialogAsync();
-			online.StopComboxCommunication();
-			await _comboxClient.UnregisterRecipes();
-			dialog.Close();
+			try
+			{
+				online.StopComboxCommunication();
+				await _comboxClient.UnregisterRecipes();
+			}
+			finally
+			{
+				dialog.Close();
+			}
 		}
 
 		SetCurrentSectionViewModel(sectionLogModel, section);
