@@ -184,14 +184,22 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells
                         var storage = Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>();
                         var manual = storage.ManualsFiles.GetManualFile(ManualId.Value);
                         var dialog = await userInteractionProvider.LoadingDialogAsync();
+                        try
+                        {
                         var location =
                             Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>()
                                 .GetLocalizedString(manual.PathLocalizedKey, DependentObjectTypes.ManualFile, 0);
                             var blobStoreService = Mvx.IoCProvider.Resolve<IBlobStoreService>();
                             var data = await blobStoreService.ReadAllBytes(BlobStorageMode.ManualFiles, location);
                         dialog.Close();
+                        dialog = null;
                         await userInteractionProvider.ShowPDF(
                             data);
+                        }
+                        finally
+                        {
+                            dialog?.Close();
+                        }
                     }
                 });
             }
