@@ -16,7 +16,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models
             if (typeof(T) == typeof(CountryCode))
             {
                 var countryCodeData = this.RelatedData as CountryCode;
-                this.TextTitle = countryCodeData.Name;
+                this.TextTitle = countryCodeData?.Name;
             }
         }
 
