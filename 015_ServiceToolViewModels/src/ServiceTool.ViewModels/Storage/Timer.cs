@@ -23,7 +23,14 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels
             {
                 while (!IsDisposed && !IsCancellationRequested)
                 {
-                    await callback.Invoke();
+                    try
+                    {
+                        await callback.Invoke();
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Logger.Log_Exception(ex);
+                    }
                     await Task.Delay(millisecondsPeriod, Token);
                 }
             }, TaskCreationOptions.LongRunning);
@@ -44,7 +51,14 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels
             {
                 while (!IsDisposed && !IsCancellationRequested)
                 {
-                    callback.Invoke();
+                    try
+                    {
+                        callback.Invoke();
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Logger.Log_Exception(ex);
+                    }
                     await Task.Delay(millisecondsPeriod, Token);
                 }
             }, TaskCreationOptions.LongRunning);
