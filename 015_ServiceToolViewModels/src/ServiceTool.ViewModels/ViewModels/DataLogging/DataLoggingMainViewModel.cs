@@ -127,6 +127,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
             {
                 dialog = await _userInteractionProvider.LoadingDialogAsync();
             }
+            try
+            {
             _cancellationTokenSource = new CancellationTokenSource();
             DataloggingService.OtherDataLoggingDetected += DataloggingService_OtherDataLoggingDetected;
             DataloggingService.InitWithDLParameters(_loggingParameters, OperationContext2);
@@ -134,6 +136,13 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
             await LoadData();
             await _parametersSetupService.InitializeWithSection(this);
             await RaisePropertyChanged(() => Cells);
+            }
+            catch (Exception ex)
+            {
+                dialog?.Close();
+                dialog = null;
+                await _userInteractionProvider.MessageAsync(ex.Message);
+            }
             if (dialog != null)
             {
                 dialog.Close();
@@ -197,6 +206,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
                 if (configurationResult.DatabaseConfiguration != null)
                 {
                     _dbConfiguration = configurationResult.DatabaseConfiguration.Value;
+                    _loggingParameters = GenerateInputParams(OperationContext2.ReportId);
+                    DataloggingService.InitWithDLParameters(_loggingParameters, OperationContext2);
                 }
             }
             var categoryGroup = new ObservableTitledCollection<BaseCellModel>();
@@ -263,6 +274,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
             }
 
             var blockScreen = await _userInteractionProvider.LoadingDialogAsync();
+            try
+            {
             if (DataloggingService.Status == DataLoggingStatus.Idle || DataloggingService.Status == DataLoggingStatus.InvalidLoggingId)
             {
                 if (DataloggingService.Status == DataLoggingStatus.InvalidLoggingId)
@@ -297,7 +310,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
                 await _parametersSetupService.InitializeWithSection(this);
             }
             RefreshConnectionStatus();
-            blockScreen.Close();
+            }
+            finally
+            {
+                blockScreen.Close();
+            }
         }
 
         private DataLoggingParameters GenerateInputParams(int operationLogId)
