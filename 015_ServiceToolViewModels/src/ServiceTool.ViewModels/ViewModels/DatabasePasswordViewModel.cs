@@ -129,6 +129,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             }
             else
             {
+                loadDialog.Close();
+
                 _comboxClient.Configuration.SetRolePassword((byte[])null);
 
                 await _userInteractionProvider.MessageAsync("An error occured while communicating with combox");
