@@ -57,11 +57,17 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 
                     IDialog dialog = await userInteractionProvider.LoadingDialogAsync();
 
-                    string path = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey, DependentObjectTypes.NetworkTranslationFile);
+                    byte[] bytes;
+                    try
+                    {
+                        string path = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey, DependentObjectTypes.NetworkTranslationFile);
 
-                    var bytes = await Mvx.IoCProvider.Resolve<IBlobStoreService>().ReadAllBytes(BlobStorageMode.LocalCache, path);
-
-                    dialog.Close();
+                        bytes = await Mvx.IoCProvider.Resolve<IBlobStoreService>().ReadAllBytes(BlobStorageMode.LocalCache, path);
+                    }
+                    finally
+                    {
+                        dialog.Close();
+                    }
 
                     await userInteractionProvider.ShowPDF(bytes);
                 }
