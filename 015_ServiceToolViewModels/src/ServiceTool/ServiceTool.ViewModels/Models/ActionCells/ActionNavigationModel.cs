@@ -84,21 +84,31 @@ public class ActionNavigationModel : BaseDomainActionCellModel
         else if (ManualFileId > 0)
         {
             var dialog = await _userInteractionProvider.LoadingDialogAsync();
-            var currentCulture = new CultureInfo(_settingsStorageService.CurrentLanguage);
-            var manual = DomainStorage.ManualsFiles.GetManualFile(ManualFileId);
-            if (manual == null)
+            var dialogClosed = false;
+            try
+            {
+                var currentCulture = new CultureInfo(_settingsStorageService.CurrentLanguage);
+                var manual = DomainStorage.ManualsFiles.GetManualFile(ManualFileId);
+                if (manual == null)
+                {
+                    dialog.Close();
+                    return;
+                }
+
+                var pathKey = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey, DependentObjectTypes.None, 0);
+
+                var resourceBytes = await _blobStoreService.ReadAllBytes(BlobStorageMode.ReadWrite, pathKey);
+
+                dialog.Close();
+                dialogClosed = true;
+
+                await _userInteractionProvider.ShowPDF(resourceBytes);
+            }
+            catch when (!dialogClosed)
             {
                 dialog.Close();
-                return;
+                throw;
             }
-
-            var pathKey = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey, DependentObjectTypes.None, 0);
-
-            var resourceBytes = await _blobStoreService.ReadAllBytes(BlobStorageMode.ReadWrite, pathKey);
-
-            dialog.Close();
-
-            await _userInteractionProvider.ShowPDF(resourceBytes);
         }
     });
 
