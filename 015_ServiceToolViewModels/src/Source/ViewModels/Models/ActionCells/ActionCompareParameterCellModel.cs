@@ -32,7 +32,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.ActionCells
             return
                 selectedType switch
                 {
-                    ParameterSectionType.Saved => _parametersSnapshotService.LastSnapshot.Single(x => x.ParameterId.Equals(Parameter.Id))?.Value,
+                    ParameterSectionType.Saved => _parametersSnapshotService.LastSnapshot.SingleOrDefault(x => x.ParameterId.Equals(Parameter.Id))?.Value,
                     _ => base.GetValueBasedOnCellType(selectedType),
                 };
         }
