@@ -78,9 +78,16 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.RuntimeErrorCells
                 var userInteractionProvider = Mvx.IoCProvider.Resolve<IUserInteractionProvider>();
                 var manual = Mvx.IoCProvider.Resolve<IServiceToolDomainStorage>().ManualsFiles.GetManualFile(manualId.Value);
                 var dialog = await userInteractionProvider.LoadingDialogAsync();
-                string remotePath = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey, DependentObjectTypes.None);
-                byte[] bytes = await Mvx.IoCProvider.Resolve<IBlobStoreService>().ReadAllBytes(BlobStorageMode.MachineSpecific, remotePath);
-                dialog.Close();
+                byte[] bytes;
+                try
+                {
+                    string remotePath = Mvx.IoCProvider.Resolve<IDatabaseLocalizedString2DService>().GetLocalizedString(manual.PathLocalizedKey, DependentObjectTypes.None);
+                    bytes = await Mvx.IoCProvider.Resolve<IBlobStoreService>().ReadAllBytes(BlobStorageMode.MachineSpecific, remotePath);
+                }
+                finally
+                {
+                    dialog.Close();
+                }
 
                 await userInteractionProvider.ShowPDF(bytes);
             }
