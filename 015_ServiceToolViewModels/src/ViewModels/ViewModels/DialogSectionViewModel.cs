@@ -176,7 +176,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             var boiler = DomainStorage.Boilers.GetBoiler(serviceReport.BoilerId);
             if (type == ParameterSectionType.Commissioning)
             {
-                var s = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion);
+                var s = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion && x.Id != serviceReport.Id);
                 if (s != null)
                 {
                     var parameters = DomainStorage.ServiceReports.GetServiceReportParameters(s.Id);

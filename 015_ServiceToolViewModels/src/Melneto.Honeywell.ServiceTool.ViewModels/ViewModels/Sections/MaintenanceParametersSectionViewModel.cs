@@ -275,7 +275,7 @@ public class  MaintenanceParametersSectionViewModel : SectionViewModel, IComboxC
 
         if (type is ParameterSectionType.Commissioning)
         {
-            var response = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion);
+            var response = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion && x.Id != serviceReport.Id);
             if (response is null)
             {
                 throw UIException.CreateWithLocalizationKey("ParametersResetError");

@@ -175,7 +175,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             var boiler = DomainStorage.Boilers.GetBoiler(serviceReport.BoilerId);
             if (type == ParameterSectionType.Commissioning)
             {
-                var foundCommissioning = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion);
+                var foundCommissioning = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion && x.Id != serviceReport.Id);
                 if (foundCommissioning != null)
                 {
                     var parameters = DomainStorage.ServiceReports.GetServiceReportParameters(foundCommissioning.Id);
