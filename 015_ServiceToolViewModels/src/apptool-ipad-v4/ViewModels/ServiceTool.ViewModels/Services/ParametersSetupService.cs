@@ -46,6 +46,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 _initializeInProgress = false;
             } catch (Exception e) {
                 Logger.Logger.Log_Exception(e);
+                _initializeInProgress = false;
             }
         }
 
@@ -62,6 +63,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 _initializeInProgress = false;
             } catch (Exception e) {
                 Logger.Logger.Log_Exception(e);
+                _initializeInProgress = false;
             }
         }
 
@@ -250,6 +252,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 }, weakSource.Token);
             } catch (TaskCanceledException) {
                 Logger.Logger.Log_Action(this, "StartPeriodicalUpdate CANCELED");
+            } catch (Exception e) {
+                Logger.Logger.Log_Exception(e);
             }
             loopRunning = false;
         }
