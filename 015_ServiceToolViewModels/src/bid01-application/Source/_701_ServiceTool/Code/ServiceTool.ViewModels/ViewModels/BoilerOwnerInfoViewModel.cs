@@ -218,8 +218,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 _boilerDetailModel.ClientCity = _cityTextCell.Value;
                 _boilerDetailModel.ClientAddress = _addressTextCell.Value;
                 _boilerDetailModel.ClientPostCode = _postcodeTextCell.Value;
-                _boilerDetailModel.ClientBusinessId = _bussinessIdTextCell.Value;
-                _boilerDetailModel.ClientVatNumber = _vatNumberTextCell.Value;
+                _boilerDetailModel.ClientBusinessId = _isCorporateInfoAdded ? _bussinessIdTextCell.Value : null;
+                _boilerDetailModel.ClientVatNumber = _isCorporateInfoAdded ? _vatNumberTextCell.Value : null;
                 
                 DomainStorage.Boilers.UpdateBoilerDetail(_boilerDetailModel.Id, _boilerDetailModel);
                 InsertServiceReport(_boilerId, _selectedType);
