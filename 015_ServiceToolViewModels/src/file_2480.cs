@@ -117,7 +117,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
             var actions = DomainStorage.ServiceReports.GetActions(actionsIds)
                 .OrderByDescending(x => x.Type == "Group")
-                .OrderByDescending(x => x.Type == "Expandable")
+                .ThenByDescending(x => x.Type == "Expandable")
                 .ThenBy(x => actionsIdsOrders.Where(y => y.ActionId == x.Id).Select(y => y.Order).First())
                 .ToList();
 
@@ -239,7 +239,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
         {
             if (!(SectionLogModel is null))
             {
-                SectionLogModel.Successful = SectionLogModel?.ActionLogs?.Any(a => a.IsSuccess == false) == true;
+                SectionLogModel.Successful = SectionLogModel?.ActionLogs?.Any(a => a.IsSuccess == false) == false;
                 DomainStorage.ServiceReports.InsertOrUpdateSectionLog(SectionLogModel);
             }
         }
