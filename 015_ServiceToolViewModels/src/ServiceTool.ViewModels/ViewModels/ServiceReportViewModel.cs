@@ -370,6 +370,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                     {
                         foreach (var section in sections)
                         {
+                            if (section?.Data == null)
+                                continue;
                             var operation = section.Operation;
                             var sectionData = JsonConvert.DeserializeObject<SectionData>(section.Data);
                             var recipes = sectionData?.HistoryRecipes.Select(x => new HistoryErrorRecipePair() { ErrorRecipe = DomainStorage.ServiceReports.GetComRecipeById(x.ErrorRecipeId), DurationRecipe = DomainStorage.ServiceReports.GetComRecipeById(x.DurationRecipeId) }).ToList();

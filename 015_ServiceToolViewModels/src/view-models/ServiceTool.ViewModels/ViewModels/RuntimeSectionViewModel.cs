@@ -200,8 +200,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 actionsSection.Items.Add(deleteHistoryButton);
             }
 
-            _sectionData =
-                JsonConvert.DeserializeObject<SectionData>(section?.Data);
+            _sectionData = section?.Data == null ? null :
+                JsonConvert.DeserializeObject<SectionData>(section.Data);
             _resetRecipe = DomainStorage.ServiceReports.GetComRecipeById(_sectionData?.ResetRecipeId);
             if (long.TryParse(_sectionData?.ResetValue, NumberStyles.HexNumber, CultureInfo.InvariantCulture,
                 out var val))
@@ -224,6 +224,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
         protected override void OnResume()
         {
             base.OnResume();
+            if (_sectionData == null)
+            {
+                return;
+            }
+
             var list = _sectionData?.HistoryRecipes
                 .Select(x => new HistoryErrorRecipePair
                 {

@@ -68,7 +68,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
 
         public override void PrepareData(Section section, SectionLog sectionLogModel)
         {
-            _sectionData = JsonConvert.DeserializeObject<SectionData>(section?.Data);
+            _sectionData = section?.Data == null ? null : JsonConvert.DeserializeObject<SectionData>(section.Data);
             RuntimeErrorService = Mvx.IoCProvider.Resolve<IRuntimeErrorService>();
 
             var ids = section.SectionActionMaps.Select(s => s.ActionId);
@@ -102,6 +102,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
         protected override void OnResume()
         {
             base.OnResume();
+            if (_sectionData == null)
+            {
+                return;
+            }
+
             List<HistoryErrorRecipePair> historyRecipes = null;
 
             if (_sectionData is SectionData)
