@@ -41,7 +41,14 @@ public class SettingsUpdater
                 while (!_cancellationTokenSource.IsCancellationRequested)
                 {
                     Logger.Logger.Log_Action(this, $"Starting cycle: {count}", null);
-                    await Refresh();
+                    try
+                    {
+                        await Refresh();
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Logger.Log_Exception(e);
+                    }
                     await Task.Delay(1000, _cancellationTokenSource.Token);
                     Logger.Logger.Log_Action(this, $"Ending cycle: {count}", null);
                     count++;
