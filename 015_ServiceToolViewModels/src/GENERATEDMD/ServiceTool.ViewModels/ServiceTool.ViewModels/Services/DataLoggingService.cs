@@ -273,6 +273,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             {
                 Logger.Logger.Log_Action(this, "StartPeriodicalUpdate CANCELED", null);
             }
+            catch (Exception e)
+            {
+                Logger.Logger.Log_Exception(e);
+            }
         }
 
         private void HandleNewStatus(Melneto.Honeywell.ServiceTool.ComboxClient.Contracts.Objects.DataLoggingStatus dataLoggingStatus, ComboxStatus comboxStatus)
