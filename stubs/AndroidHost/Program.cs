@@ -1,4 +1,4 @@
-// The host example: does Android's part for the app (001_Droid) with the Android stand-in (stubs/Android). It installs
+// The host example: does Android's part for the app (Melneto.Honeywell.ServiceTool.Droid) with the Android stand-in (stubs/Android). It installs
 // the app with its data in the folder given, creates the application (MainApplication.OnCreate: Setup, then
 // App.Initialize), starts the launcher activity as a tap on the app's icon does and prints the screen shown:
 //   dotnet run --project stubs/AndroidHost -- <app folder> [<initial_setup.json> <database password>]

@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Android.App: the application, activities with their lifecycle (driven by
-// AndroidHost), dialogs that stand in AndroidHost.Windows while shown (only the members 001_Droid calls).
+// AndroidHost), dialogs that stand in AndroidHost.Windows while shown (only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;

@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Android.Content (+ .PM, .Res): contexts, intents as named values, a content
-// resolver over file: URIs, packages and resources (plain classes, only the members 001_Droid calls).
+// resolver over file: URIs, packages and resources (plain classes, only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.App;
 using Android.Content.PM;
 using Android.Content.Res;

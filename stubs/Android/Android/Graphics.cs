@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Android.Graphics (+ .Drawables): no pixels are drawn; a bitmap is the encoded
-// image it was decoded from, with the size read from its PNG or JPEG header (only the members 001_Droid calls).
+// image it was decoded from, with the size read from its PNG or JPEG header (only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.Content.Res;
 
 namespace Android.Graphics

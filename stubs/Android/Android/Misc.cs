@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Android.Util, .Text, .Net, .Provider, .Database, .Media, .Webkit, the framework's
-// resource ids and the namespaces 001_Droid imports without using (plain classes, only the members 001_Droid calls).
+// resource ids and the namespaces Melneto.Honeywell.ServiceTool.Droid imports without using (plain classes, only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.Views;
 using Java.Lang;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Android host: Android.OS and Android.Runtime (plain classes, only the members 001_Droid calls).
+// Stand-in for the Android host: Android.OS and Android.Runtime (plain classes, only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 namespace Android.OS
 {
     /// <summary>A bundle of named values.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Android.Views: a view tree where FindViewById finds views by id, layouts inflated
-// from the app's layout files (README-seam.md), windows and menus (plain classes, only the members 001_Droid calls).
+// from the app's layout files (README-seam.md), windows and menus (plain classes, only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using System.Reflection;
 using System.Xml.Linq;
 using Android.Content;

@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Android.Widget: text views whose text changes raise their events, buttons that a
-// test can press (PerformClick), radio groups, popups and layouts (plain classes, only the members 001_Droid calls).
+// test can press (PerformClick), radio groups, popups and layouts (plain classes, only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.App;
 using Android.Content;
 using Android.Content.Res;

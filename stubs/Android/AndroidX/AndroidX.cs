@@ -1,5 +1,5 @@
 // Stand-in for the Android host: AndroidX.Core (with the nested scroll view), .DrawerLayout, .RecyclerView, .ViewPager and .DocumentFile
-// (document files over file: URIs) (plain classes, only the members 001_Droid calls).
+// (document files over file: URIs) (plain classes, only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;

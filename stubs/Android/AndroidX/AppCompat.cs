@@ -1,5 +1,5 @@
 // Stand-in for the Android host: AndroidX.AppCompat: the AppCompat activity and action bar, the AppCompat alert
-// dialog whose buttons a test can press (GetButton(...).PerformClick()) and widgets (only the members 001_Droid calls).
+// dialog whose buttons a test can press (GetButton(...).PerformClick()) and widgets (only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.App;
 using Android.Content;
 using Android.Runtime;

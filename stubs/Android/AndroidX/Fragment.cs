@@ -1,5 +1,5 @@
 // Stand-in for the Android host: AndroidX.Fragment: fragments added to a container view of their activity, with
-// their views, lifecycle and options menu items following the activity's (only the members 001_Droid calls).
+// their views, lifecycle and options menu items following the activity's (only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using Android.App;
 using Android.Content;
 using Android.OS;

@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Google.Android.Material (Material components for Android) (plain classes, only the
-// members 001_Droid calls).
+// members Melneto.Honeywell.ServiceTool.Droid calls).
 using Android.Content;
 using Android.Runtime;
 using Android.Util;

@@ -1,4 +1,4 @@
-// Stand-in for the Android host: Java.* as .NET for Android binds it (plain classes, only the members 001_Droid calls).
+// Stand-in for the Android host: Java.* as .NET for Android binds it (plain classes, only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using System.IO.Compression;
 
 namespace Java.Lang

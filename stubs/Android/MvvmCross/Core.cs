@@ -1,6 +1,6 @@
 // Stand-in for the Android host: the parts of MvvmCross's core that only the Android app uses (MvvmCross is not served): views,
 // value converters and combiners (AXML bindings name them; this host has no binding engine), binding contexts,
-// the property-changed listener and the plugin classes (only the members 001_Droid calls).
+// the property-changed listener and the plugin classes (only the members the app (Melneto.Honeywell.ServiceTool.Droid) calls).
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq.Expressions;
