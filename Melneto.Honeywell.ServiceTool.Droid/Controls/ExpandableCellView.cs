@@ -136,7 +136,7 @@ namespace Droid.Controls
 
         private T GetParentViewOfType<T>() where T : View
         {
-            var parent = (IViewParent)Parent;
+            var parent = Parent;
 
             while (true)
             {

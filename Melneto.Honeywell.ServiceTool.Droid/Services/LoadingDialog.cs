@@ -9,7 +9,7 @@ namespace Droid.Services
 
         public void Close()
         {
-            ((Dialog)ProgressDialog)?.Dismiss();
+            ProgressDialog?.Dismiss();
         }
     }
 }

@@ -26,8 +26,8 @@ namespace Droid.Services
         public DateTime? GetBuildDate()
         {
             var context = Mvx.IoCProvider.Resolve<IMvxAndroidGlobals>().ApplicationContext;
-            var packageInfo = context.PackageManager.GetApplicationInfo(context.PackageName, PackageInfoFlags.MatchAll);
-            using (var zf = new ZipFile(packageInfo.SourceDir))
+            var applicationInfo = context.PackageManager.GetApplicationInfo(context.PackageName, PackageInfoFlags.MatchAll);
+            using (var zf = new ZipFile(applicationInfo.SourceDir))
             {
                 var ze = zf.GetEntry(@"classes.dex");
                 if (ze != null)

@@ -29,7 +29,7 @@ namespace Droid.Services
 
         public bool UseUriAccess()
         {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 29) //Build.VERSION_CODES.Q
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Q)
             {
                 return true;
             }
@@ -244,14 +244,13 @@ namespace Droid.Services
         private string GetFileLocation(Android.Net.Uri? uri, bool video)
         {
             string id;
-            string originalDataPath;
             string selection = (video ? MediaStore.Video.VideoColumns.Id : MediaStore.Images.ImageColumns.Id) + " =? ";
 
             using (ICursor cursor = Application.Context.ContentResolver.Query(uri, null, null, null, null))
             {
                 cursor.MoveToFirst();
-                string columnIndex = cursor.GetString(0);
-                id = columnIndex.Substring(columnIndex.LastIndexOf(":", StringComparison.Ordinal) + 1);
+                string documentId = cursor.GetString(0);
+                id = documentId.Substring(documentId.LastIndexOf(":", StringComparison.Ordinal) + 1);
             }
 
             using (ICursor cursor = Application.Context.ContentResolver.Query(video ? MediaStore.Video.Media.ExternalContentUri : MediaStore.Images.Media.ExternalContentUri,
@@ -259,8 +258,7 @@ namespace Droid.Services
             {
                 int dataIndex = cursor.GetColumnIndexOrThrow(video ? MediaStore.Video.VideoColumns.Data : MediaStore.Images.ImageColumns.Data);
                 cursor.MoveToFirst();
-                originalDataPath = cursor.GetString(dataIndex);
-                return originalDataPath;
+                return cursor.GetString(dataIndex);
             }
         }
     }

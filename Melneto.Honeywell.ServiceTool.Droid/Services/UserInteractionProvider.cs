@@ -285,13 +285,13 @@ namespace Droid.Services
                 item.SetTextColor(ContextCompat.GetColorStateList(activity, Resource.Color.ServiceToolTextColor));
                 item.Text = choices[i];
                 item.Clickable = true;
-                item.Tag = (Java.Lang.Object)JavaStringToStringConverter.Convert(i);
+                item.Tag = JavaStringToStringConverter.Convert(i);
                 item.Click += (s, e) =>
                 {
                     if (!task.Task.IsCompleted)
                     {
-                        var tt = (int)JavaStringToStringConverter.ConvertBack(((RobotoTextView)s).Tag);
-                        task.SetResult(tt);
+                        var choiceIndex = (int)JavaStringToStringConverter.ConvertBack(((RobotoTextView)s).Tag);
+                        task.SetResult(choiceIndex);
                         popup.Dismiss();
                     }
                 };

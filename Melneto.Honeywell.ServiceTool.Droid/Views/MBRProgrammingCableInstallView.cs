@@ -17,7 +17,7 @@ namespace Droid.Views
     {
         protected override int GetLayoutResource()
         {
-            return 2131427492;
+            return Resource.Layout.mbr_programming_cable_connect_view;
         }
 
         protected override void OnCreate(Bundle bundle)

@@ -12,7 +12,7 @@ namespace Droid.Views
     {
         protected override int GetLayoutResource()
         {
-            return 2131427493;
+            return Resource.Layout.mbr_reflash_install_in_progress;
         }
 
         [Obsolete]

@@ -17,7 +17,7 @@ namespace Droid.Views
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-            var view = this.BindingInflate(2131427546, null);
+            var view = this.BindingInflate(Resource.Layout.otc_check_view, null);
 
             var mvxRecyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.list);
             if (mvxRecyclerView != null)

@@ -12,7 +12,7 @@ namespace Droid.Views
     {
         protected override int GetLayoutResource()
         {
-            return 2131427445;
+            return Resource.Layout.recycler_base_activity;
         }
 
         protected override void OnCreate(Bundle bundle)

@@ -60,7 +60,7 @@ namespace Droid.Controls.RecyclerViewItemDecoration
                     }
                 }
 
-                _divider.SetBounds(left, (int)top, right, (int)bottom);
+                _divider.SetBounds(left, top, right, bottom);
                 _divider.Draw(c);
             }
         }

@@ -56,7 +56,7 @@ namespace Droid.Views.Base
         {
             var result = 0;
 
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 29)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Q)
             {
                 var cutout = Window.DecorView.RootWindowInsets.DisplayCutout;
                 if (cutout != null)
