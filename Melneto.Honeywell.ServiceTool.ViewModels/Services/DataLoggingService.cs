@@ -70,11 +70,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                DataLoggingService dataLoggingService = this;
                 this.status = value;
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(LoggingActive)));
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(LoggingIdle)));
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(Status)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(LoggingActive)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(LoggingIdle)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(Status)));
             }
         }
 
@@ -102,13 +101,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                DataLoggingService dataLoggingService = this;
                 if (this.usedMemory == value)
                 {
                     return;
                 }
                 this.usedMemory = value;
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(UsedMemory)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(UsedMemory)));
             }
         }
 
@@ -128,13 +126,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                DataLoggingService dataLoggingService = this;
                 if (Equals(this.logFileForCurrentReport, value))
                 {
                     return;
                 }
                 this.logFileForCurrentReport = value;
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(LogFileForCurrentReport)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(LogFileForCurrentReport)));
             }
         }
 
@@ -152,13 +149,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                DataLoggingService dataLoggingService = this;
                 if (this.dataLoggingReadInProgress == value)
                 {
                     return;
                 }
                 this.dataLoggingReadInProgress = value;
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(DataLoggingReadInProgress)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(DataLoggingReadInProgress)));
             }
         }
 
@@ -170,13 +166,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                DataLoggingService dataLoggingService = this;
                 if (this.dataLoggingReadProgress == value)
                 {
                     return;
                 }
                 this.dataLoggingReadProgress = value;
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(DataLoggingReadProgress)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(DataLoggingReadProgress)));
             }
         }
 
@@ -188,13 +183,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                DataLoggingService dataLoggingService = this;
                 if (Equals(this.progressListener, value))
                 {
                     return;
                 }
                 this.progressListener = value;
-                dataLoggingService.OnPropertyChanged(new PropertyChangedEventArgs(nameof(ProgressListener)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(ProgressListener)));
             }
         }
 
@@ -213,7 +207,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             this._dataLoggingParameters = dataLoggingParameters;
             this._context2 = context;
             this.Cancel();
-            string logFilePath = this._fileSystemService.GetPath(SystemFolderType.Attachments, string.Format("Datalogging/{0}.csv", context.ReportId));
+            string logFilePath = this._fileSystemService.GetPath(SystemFolderType.Attachments, string.Format(DataLoggingLogFilePath, context.ReportId));
             if (this._fileSystemService.IsFileExists(logFilePath))
             {
                 this.LogFileForCurrentReport = new LogFileInfo()
@@ -232,7 +226,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
 
         private void DeleteCurrentLogFile()
         {
-            string logFilePath = this._fileSystemService.GetPath(SystemFolderType.Attachments, string.Format("Datalogging/{0}.csv", this._context2.ReportId));
+            string logFilePath = this._fileSystemService.GetPath(SystemFolderType.Attachments, string.Format(DataLoggingLogFilePath, this._context2.ReportId));
             if (this._fileSystemService.IsFileExists(logFilePath))
             {
                 this._fileSystemService.DeleteFile(logFilePath);
@@ -263,9 +257,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                             this.HandleNewStatus(dataLoggingStatus, comboxStatus);
                         }
                         Melneto.Honeywell.ServiceTool.Logger.Logger.Log_Action(this, $"Ending cycle: {count}", null);
-                        int s = count;
-                        count = s + 1;
-                        await System.Threading.Tasks.Task.Delay(1000, weakSource.Token);
+                        count++;
+                        await System.Threading.Tasks.Task.Delay(PeriodicalReadinterval, weakSource.Token);
                     }
                 }, weakSource.Token);
             }
@@ -293,7 +286,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             if (comboxStatus.IsDataLoggingInProgress && dataLoggingStatus.CurrentStatus == DataLoggingOperationStatus.Logging)
             {
-                if (((DataLoggingParameters)dataLoggingStatus.DataLoggingParameters).DatabaseVersion == this._dataLoggingParameters.DatabaseVersion)
+                if (dataLoggingStatus.DataLoggingParameters.DatabaseVersion == this._dataLoggingParameters.DatabaseVersion)
                 {
                     this.Status = DataLoggingStatus.Logging;
                     this.UsedMemory = dataLoggingStatus.UsedMemory;
@@ -335,7 +328,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
         private async Task CheckDataLoggingIsRunning(CancellationToken cancellationToken)
         {
             int localCount = 0;
-            while (localCount < 30 && !cancellationToken.IsCancellationRequested)
+            while (localCount < StatusChecksCountAfterStart && !cancellationToken.IsCancellationRequested)
             {
                 await System.Threading.Tasks.Task.Delay(1000, cancellationToken);
                 if (this.Status == DataLoggingStatus.Logging)
@@ -364,7 +357,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 throw new UIException($"Cant stop {this.Status}");
             }
             Melneto.Honeywell.ServiceTool.Logger.Logger.Log_Action(this, "ForceStop status: " + await this._client.PauseDataLogging(this._dataLoggingParameters, cancellationToken), null);
-            for (int localCount = 0; localCount < 10 && !cancellationToken.IsCancellationRequested; localCount++)
+            for (int localCount = 0; localCount < StatusChecksCountAfterStop && !cancellationToken.IsCancellationRequested; localCount++)
             {
                 await System.Threading.Tasks.Task.Delay(1000, cancellationToken);
                 if (this.Status == DataLoggingStatus.Paused)
@@ -381,7 +374,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 throw new UIException($"Cant stop {this.Status}");
             }
             Melneto.Honeywell.ServiceTool.Logger.Logger.Log_Action(this, "ForceStop status: " + await this._client.StopDataLogging(this._dataLoggingParameters, cancellationToken), null);
-            for (int localCount = 0; localCount < 10 && !cancellationToken.IsCancellationRequested; localCount++)
+            for (int localCount = 0; localCount < StatusChecksCountAfterStop && !cancellationToken.IsCancellationRequested; localCount++)
             {
                 await System.Threading.Tasks.Task.Delay(1000, cancellationToken);
                 if (this.Status == DataLoggingStatus.Idle)
@@ -403,7 +396,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             {
                 this._client.StopPeriodicalConnectionCheck();
                 this.Cancel();
-                string logFilePath = this._fileSystemService.GetPath(SystemFolderType.Attachments, string.Format("Datalogging/{0}.csv", this._context2.ReportId));
+                string logFilePath = this._fileSystemService.GetPath(SystemFolderType.Attachments, string.Format(DataLoggingLogFilePath, this._context2.ReportId));
                 using (Stream fileOutStream = this._fileSystemService.OpenWriteStream(logFilePath))
                 {
                     using (StreamWriter logFileWriter = new StreamWriter(fileOutStream, System.Text.Encoding.UTF8))
@@ -491,9 +484,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
 
         private void ReadLogDateColumn(List<string> dataColumns, StreamWriter logFileWriter, string dateFormat)
         {
-            if (long.TryParse(dataColumns.First(), NumberStyles.HexNumber, null, out var millisecondsSinceTimeStart))
+            if (long.TryParse(dataColumns.First(), NumberStyles.HexNumber, null, out var unixSeconds))
             {
-                logFileWriter.Write(dateFormat, millisecondsSinceTimeStart.DateTimeFromUnitTimestamp().ToLocalTime());
+                logFileWriter.Write(dateFormat, unixSeconds.DateTimeFromUnitTimestamp().ToLocalTime());
             }
             else
             {
@@ -547,10 +540,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                     string toWrite = realValue.ToString().Replace(",", ".");
                     if (columnParameter.ParameterValueEnum != null)
                     {
-                        string localizedString = columnParameter.ParameterValueEnum?.ParameterValueEnumChoices?.SingleOrDefault((x) => x.Value.Equals(realValue))?.NameLocalizedStringKey;
-                        if (localizedString != null)
+                        string choiceNameKey = columnParameter.ParameterValueEnum?.ParameterValueEnumChoices?.SingleOrDefault((x) => x.Value.Equals(realValue))?.NameLocalizedStringKey;
+                        if (choiceNameKey != null)
                         {
-                            logFileWriter.Write(this._localizationService.GetLocalizedString(localizedString));
+                            logFileWriter.Write(this._localizationService.GetLocalizedString(choiceNameKey));
                         }
                         else
                         {

@@ -35,9 +35,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
         public async Task<ImportResult> PerformImport(string dbPath, SettingsUpdater settingsUpdater = null)
         {
             var key = _initializeDataService.GetPublicKey();
-            var db = _encryptionDecryptionProvider;
             var bytes = await _fileSystemService.ReadAllBytes(dbPath);
-            if (!db.VerifySignedDbFile(bytes, key))
+            if (!_encryptionDecryptionProvider.VerifySignedDbFile(bytes, key))
             {
                 return ImportResult.SignatureNotValid;
             }

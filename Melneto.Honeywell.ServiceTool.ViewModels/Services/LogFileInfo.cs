@@ -19,13 +19,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                LogFileInfo logFileInfo = this;
                 if (string.Equals(this._path, value, StringComparison.Ordinal))
                 {
                     return;
                 }
                 this._path = value;
-                logFileInfo.OnPropertyChanged(new PropertyChangedEventArgs(nameof(Path)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(Path)));
             }
         }
 
@@ -37,13 +36,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                LogFileInfo logFileInfo = this;
                 if (this._dataCreated.Equals(value))
                 {
                     return;
                 }
                 this._dataCreated = value;
-                logFileInfo.OnPropertyChanged(new PropertyChangedEventArgs(nameof(DataCreated)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(DataCreated)));
             }
         }
 
@@ -55,13 +53,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             }
             set
             {
-                LogFileInfo logFileInfo = this;
                 if (this._size == value)
                 {
                     return;
                 }
                 this._size = value;
-                logFileInfo.OnPropertyChanged(new PropertyChangedEventArgs(nameof(Size)));
+                this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(Size)));
             }
         }
 

@@ -87,11 +87,11 @@ public class ParameterSetupOperationFactory : IParameterSetupOperationFactory
         {
             var result = await _comboxClient.GetRequestedValueByRecipe<ComboxValue>(parameter.ComRecipe.ToComboxRecipe(), token);
             var value = result.Item1;
-            var exception = result.Item2;
+            var error = result.Item2;
 
             if (value == null)
             {
-                if (skipUnknown && exception == ErrorType.UNKNOWN)
+                if (skipUnknown && error == ErrorType.UNKNOWN)
                 {
                     return null; // do not throw exceptions for unknown errors
                 }
@@ -103,7 +103,7 @@ public class ParameterSetupOperationFactory : IParameterSetupOperationFactory
                 return null;
             }
 
-            var spvl = new ServiceReportParameter
+            var serviceReportParameter = new ServiceReportParameter
             {
                 ParameterId = parameter.Id,
                 Value = value!.Value
@@ -111,12 +111,12 @@ public class ParameterSetupOperationFactory : IParameterSetupOperationFactory
 
             if (serviceReportId.HasValue)
             {
-                spvl.ServiceReportId = serviceReportId.Value;
+                serviceReportParameter.ServiceReportId = serviceReportId.Value;
             }
 
             Logger.Logger.Log_Action(this, $"PARAM: {parameter.ComRecipeKey} - {value.Value}");
 
-            return spvl;
+            return serviceReportParameter;
         }, token);
 
         return new ActionOperation<ServiceReportParameter>

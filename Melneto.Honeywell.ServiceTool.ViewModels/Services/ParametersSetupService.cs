@@ -91,11 +91,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             for (var i = 0; i < _cells.Count; i++) {
                 Logger.Logger.Log_Action(this, $"i: {i}");
 
-                var operations = _cells.Skip(i).Take(ReadBatchSize).Select(x => {
-                    var op = _parameterSetupOperationFactory.RegisterOperation(
-                            new ParameterOperationInitializer(x, _cancellationTokenSource.Token));
-                    return op;
-                }).ToList();
+                var operations = _cells.Skip(i).Take(ReadBatchSize).Select(x => _parameterSetupOperationFactory.RegisterOperation(new ParameterOperationInitializer(x, _cancellationTokenSource.Token))).ToList();
 
                 Logger.Logger.Log_Action(this, $"i: {i}, request operations: {operations.Count()}");
                 await Task.WhenAll(operations.Select(x => x.Action));
@@ -152,12 +148,12 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             var done      = 0;
 
             for (var i = 0; i < allCells.Count; i++) {
-                var item = i;
+                var cellIndex = i;
                 var task = Task.Run(async () => {
                     await semaphore.WaitAsync();
                     try {
                         var toBeWritten = allCells
-                                .Skip(item).Take(ReadBatchSize)
+                                .Skip(cellIndex).Take(ReadBatchSize)
                                 .ToDictionary(cell => cell, cell =>
                                         parameters.SingleOrDefault(p => p.ParameterId == cell.Parameter.Id))
                                 .Where(x => x.Value != null)

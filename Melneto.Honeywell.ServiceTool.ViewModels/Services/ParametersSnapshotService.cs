@@ -118,9 +118,9 @@ public class ParametersSnapshotService : IParametersSnapshotService
 
             Logger.Logger.Log_Action(this, $"i: {i}, operations: {toRead}");
 
-            var read1 = (await Task.WhenAll(operationList.Select(x => x.Action))).Where(x => x != null).ToList();
-            lastSnapshot.AddRange(read1);
-            read += read1.Count;
+            var readParameters = (await Task.WhenAll(operationList.Select(x => x.Action))).Where(x => x != null).ToList();
+            lastSnapshot.AddRange(readParameters);
+            read += readParameters.Count;
             UpdateListener(read, toRead, listener);
 
             Logger.Logger.Log_Action(this, $"i: {i}, DONE");

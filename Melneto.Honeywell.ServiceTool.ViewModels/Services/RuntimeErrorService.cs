@@ -114,10 +114,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
             for (int i = 0; i < HistoryRecipes.Count; i++)
             {
                 Logger.Logger.Log_Action(this, $"i: {i}");
-                var recipe = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.RequestErrorHistoryReadOperation(x, _context2, token, errorCellType)).ToList();
-                Logger.Logger.Log_Action(this, $"i: {i}, requested operations: {recipe.Count}");
+                var operations = (HistoryRecipes.Skip(i).Take(BatchSize)).Select(x => _runtimeErrorOperationFactory.RequestErrorHistoryReadOperation(x, _context2, token, errorCellType)).ToList();
+                Logger.Logger.Log_Action(this, $"i: {i}, requested operations: {operations.Count}");
                 
-                await Task.WhenAll(recipe
+                await Task.WhenAll(operations
                         .Select(x => x.Action)
                     );
                 Logger.Logger.Log_Action(this, $"i: {i}, DONE");

@@ -17,7 +17,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
     public class UserDataImportExportService : IUserDataImportExportService
     {
 
-        private const string CsvLogFileNameFormat = "userData_{0:yyyyMMdd-HHmmss}.{1}";
+        private const string ExportFileNameFormat = "userData_{0:yyyyMMdd-HHmmss}.{1}";
         private const string exportFolderName = "export";
         private const string jsonBackupName = "jsonBackup.json";
         private const string jsonSettingsName = "settings.json";
@@ -55,8 +55,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
 
         public string GetNextFileName()
         {
-            var utcNow = System.DateTime.Now;
-            return string.Format(UserDataImportExportService.CsvLogFileNameFormat, utcNow, GetFileSuffix());
+            return string.Format(UserDataImportExportService.ExportFileNameFormat, System.DateTime.Now, GetFileSuffix());
         }
 
         public async Task<bool> PerformExport(string filePath)
@@ -81,7 +80,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 // 1
                 var allPhotos = _domainStorage.UserData.GetAllPhotos();
 
-                UserData ud = _domainStorage.UserData.GetUserData();
+                UserData userData = _domainStorage.UserData.GetUserData();
 
                 var folderPath = _fileService.GetPath(SystemFolderType.LocalAppData,exportFolderName);
                 _fileService.DeleteFolder(folderPath);
@@ -100,7 +99,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Services
                 }
 
 
-                await _fileService.WriteAllBytes(jsonBackupPath, Encoding.UTF8.GetBytes(GetJson(ud)));
+                await _fileService.WriteAllBytes(jsonBackupPath, Encoding.UTF8.GetBytes(GetJson(userData)));
                 await _fileService.WriteAllBytes(jsonSettingsPath,Encoding.UTF8.GetBytes(GetJson(_settingsStorageService.GetSetttingsData())));
 
                 await _compressService.CreateZipFromFolder(folderPath, outputStream);

@@ -25,14 +25,14 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
         private async Task InitDataArchive()
         {
-            var data = Mvx.IoCProvider.Resolve<IInitializeDataService>();
-            await data.InitializeDataArchive();
+            var initializeDataService = Mvx.IoCProvider.Resolve<IInitializeDataService>();
+            await initializeDataService.InitializeDataArchive();
 
             var licenseService = Mvx.IoCProvider.Resolve<ILicenseService>();
-            byte[] data2 = await licenseService.GetLicenseFile();
+            byte[] licenseFile = await licenseService.GetLicenseFile();
 
             var comboxclient = Mvx.IoCProvider.Resolve<IComboxClient>();
-            comboxclient.Configuration.SetLicenceFile(data2);
+            comboxclient.Configuration.SetLicenceFile(licenseFile);
            
         }
 

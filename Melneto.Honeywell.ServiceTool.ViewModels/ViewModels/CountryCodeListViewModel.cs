@@ -89,8 +89,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
         public async Task SelectedCode(PrimitiveTextCellModel code)
         {
-            var countryCode = new NavigationBackMessage<CountryCodeViewModel>(this, (CountryCodeViewModel) code.Data);
-            _messenger.Publish(countryCode, false);
+            var message = new NavigationBackMessage<CountryCodeViewModel>(this, (CountryCodeViewModel) code.Data);
+            _messenger.Publish(message, false);
 
             await _navigationService.Close(this);
         }

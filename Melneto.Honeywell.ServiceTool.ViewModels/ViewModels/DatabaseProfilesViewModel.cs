@@ -17,7 +17,7 @@ using LocalizedStrings = Melneto.Honeywell.ServiceTool.Localization.LocalizedStr
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
-using Services2 = Melneto.Honeywell.ServiceTool.ViewModels.Services;
+using Services = Melneto.Honeywell.ServiceTool.ViewModels.Services;
 using Melneto.Honeywell.ServiceTool.ViewModels.NavigationRequests;
 using MvvmCross.Navigation;
 
@@ -38,7 +38,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
         private readonly Core.Domain.Providers.IEncryptionDecryptionProvider _encryptionDecryptionProvider;
         private readonly DomainServices.IInitializeDataService _initializeDataService;
         private readonly Core.Services.IFileSystemService _fileSystemService;
-        private readonly Services2.IDatabaseImportService _databaseImportService;
+        private readonly Services.IDatabaseImportService _databaseImportService;
 
         public IMvxAsyncCommand<BaseCellModel> ItemSelectedCommand
         {
@@ -58,13 +58,13 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                             
                             var importResult = await _databaseImportService.PerformImport(currentFolderAndFile);
 
-                            if (importResult == Services2.ImportResult.SignatureNotValid)
+                            if (importResult == Services.ImportResult.SignatureNotValid)
                             {
                                 await _userInteractionProvider.MessageAsync(GetLocalizedString("SignatureNotValid"));
                             }
-                            else if (importResult == Services2.ImportResult.Success)
+                            else if (importResult == Services.ImportResult.Success)
                             {
-                                Mvx.IoCProvider.Resolve<Services2.IComboxPasswordService>().UnsubscribePasswordCheck();
+                                Mvx.IoCProvider.Resolve<Services.IComboxPasswordService>().UnsubscribePasswordCheck();
 
                                 var bundle = new MvxBundle(new Dictionary<string, string> { { NavigationRequestBy.NavigationMode, NavigationRequestBy.ClearBackStack } });
                                 await _navigationService.Navigate<ConnectToComboxViewModel>(bundle);
@@ -144,7 +144,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                                          Core.Domain.Providers.IEncryptionDecryptionProvider encryptionDecryptionProvider,
                                          DomainServices.IInitializeDataService initializeDataService,
                                          Core.Services.IFileSystemService fileSystemService,
-                                         Services2.IDatabaseImportService databaseImportService)
+                                         Services.IDatabaseImportService databaseImportService)
         {
             _fileSystemBrowserService = fileSystemBrowserService;
             _userInteractionProvider = userInteractionProvider;

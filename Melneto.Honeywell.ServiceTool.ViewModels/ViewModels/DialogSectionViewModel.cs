@@ -112,13 +112,13 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             }
 
 
-            var id = await _userInteractionProvider.RadioButtonsDialogAsync(items, LocalizedStrings.GetString("Ok"), LocalizedStrings.GetString("Cancel"), LocalizedStrings.GetString("ParametersResetTitle"));
-            if (id == null)
+            var selectedIndex = await _userInteractionProvider.RadioButtonsDialogAsync(items, LocalizedStrings.GetString("Ok"), LocalizedStrings.GetString("Cancel"), LocalizedStrings.GetString("ParametersResetTitle"));
+            if (selectedIndex == null)
                 return;
 
-            if (id is >= 0 and < 3)
+            if (selectedIndex is >= 0 and < 3)
             {
-                await ResetParametersToType(((ResetRadioItem)items[id.Value]).SectionType);
+                await ResetParametersToType(((ResetRadioItem)items[selectedIndex.Value]).SectionType);
             }
         }
 
@@ -176,20 +176,20 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             var boiler = DomainStorage.Boilers.GetBoiler(serviceReport.BoilerId);
             if (type == ParameterSectionType.Commissioning)
             {
-                var s = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion && x.Id != serviceReport.Id);
-                if (s != null)
+                var commissioningReport = boiler.ServiceReports.FirstOrDefault(x => x.IsComminsion && x.Id != serviceReport.Id);
+                if (commissioningReport != null)
                 {
-                    var parameters = DomainStorage.ServiceReports.GetServiceReportParameters(s.Id);
+                    var parameters = DomainStorage.ServiceReports.GetServiceReportParameters(commissioningReport.Id);
                     await _parametersSetupService.ResetAllCellsFromParameters(Sections, parameters, listener);
                 }
             }
             else if (type == ParameterSectionType.LastService)
             {
-                var s = boiler.ServiceReports.OrderByDescending(x => x.CreatedAt)
+                var lastServiceReport = boiler.ServiceReports.OrderByDescending(x => x.CreatedAt)
                     .FirstOrDefault(x => x.Id != serviceReport.Id && x.Finished);
-                if (s != null)
+                if (lastServiceReport != null)
                 {
-                    var parameters = DomainStorage.ServiceReports.GetServiceReportParameters(s.Id);
+                    var parameters = DomainStorage.ServiceReports.GetServiceReportParameters(lastServiceReport.Id);
                     await _parametersSetupService.ResetAllCellsFromParameters(Sections, parameters, listener);
                 }
             }

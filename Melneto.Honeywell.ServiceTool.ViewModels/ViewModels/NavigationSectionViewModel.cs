@@ -320,7 +320,7 @@ public class NavigationSectionViewModel : OperationViewModel, IMvxViewModel<Oper
 			DomainStorage.ServiceReports.InsertOrUpdateSectionLog(sectionLogModel);
 		}
 
-		switch ((SectionType)section.SectionType)
+		switch (section.SectionType)
 		{
 			case SectionType.Dialog:
 				CurrentSectionViewModel = new DialogSectionViewModel(section, sectionLogModel, OperationContext2);

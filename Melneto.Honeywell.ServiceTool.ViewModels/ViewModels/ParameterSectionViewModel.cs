@@ -194,11 +194,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
             else
             {
                 var defaultParameterSets = DomainStorage.Boilers.GetDefaultParameterSetsForType(boiler.BoilerTypeId);
-                var selectedSet = defaultParameterSets.ToList().FindIndex(x => x.Id == DefaultParameterSetId);
+                var selectedSetIndex = defaultParameterSets.ToList().FindIndex(x => x.Id == DefaultParameterSetId);
 
                 dialog.Close();
                 
-                var defaultResult = await this._userInteractionProvider.RadioButtonsDialogAsync(defaultParameterSets.Select(x => new ResetRadioItem { Title = GetDatabaseLocalizedText(x.LocalizedStringKey) + (x.Id == DefaultParameterSetId ? " *" : "") }).Cast<RadioItem>().ToList(), LocalizedStrings.GetString("Ok"), LocalizedStrings.GetString("Cancel"), null, selectedSet);
+                var defaultResult = await this._userInteractionProvider.RadioButtonsDialogAsync(defaultParameterSets.Select(x => new ResetRadioItem { Title = GetDatabaseLocalizedText(x.LocalizedStringKey) + (x.Id == DefaultParameterSetId ? " *" : "") }).Cast<RadioItem>().ToList(), LocalizedStrings.GetString("Ok"), LocalizedStrings.GetString("Cancel"), null, selectedSetIndex);
                 if (!defaultResult.HasValue || defaultResult.Value < 0)
                 {
                     dialog.Close();

@@ -43,8 +43,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 return;
             }
 
-            var boilerStatus = await _comboxClient.CreateComboxFirmwareUpdater().GetLastUpdateStatus();
-            if (!boilerStatus.Success)
+            var lastUpdateStatus = await _comboxClient.CreateComboxFirmwareUpdater().GetLastUpdateStatus();
+            if (!lastUpdateStatus.Success)
             {
                 await _navigationService.Navigate<ComboxReflashErrorViewModel>();
             }

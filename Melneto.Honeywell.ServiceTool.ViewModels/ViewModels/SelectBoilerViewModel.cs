@@ -314,11 +314,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
         private ObservableCollection<BaseCellModel> FillBoilersList(ICollection<BoilerListDBO> boilers)
         {
-            ObservableCollection<BaseCellModel> oCollection = new ObservableCollection<BaseCellModel>();
+            ObservableCollection<BaseCellModel> cells = new ObservableCollection<BaseCellModel>();
 
             if (boilers == null)
             {
-                return oCollection;
+                return cells;
             }
 
             var dboTypes = DomainStorage.Boilers.GetTypes();
@@ -359,10 +359,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                 };
 
                 cellModel.OnClickCommand = new MvxAsyncCommand(() => DoSelectItem(cellModel));
-                oCollection.Add(cellModel);
+                cells.Add(cellModel);
             }
 
-            return oCollection;
+            return cells;
         }
 
         private ObservableCollection<BaseCellModel> LoadBoilers()

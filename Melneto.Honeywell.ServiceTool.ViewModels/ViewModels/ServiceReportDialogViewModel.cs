@@ -162,9 +162,9 @@ public class ServiceReportDialogViewModel : DomainViewModelBase, IMvxViewModel<S
         }
 
         // Update operation log
-        var operationLog = this.DomainStorage.ServiceReports.GetServiceReportList(this._serviceReport.ServiceReportId);
-        var selectedOperationLog = operationLog.All(ol => ol.OperationId != selectedOperation.Id);
-        if (selectedOperationLog)
+        var operationLogs = this.DomainStorage.ServiceReports.GetServiceReportList(this._serviceReport.ServiceReportId);
+        var operationNotLoggedYet = operationLogs.All(ol => ol.OperationId != selectedOperation.Id);
+        if (operationNotLoggedYet)
         {
             this.DomainStorage.ServiceReports.InsertOperationLog(this._serviceReport.ServiceReportId, selectedOperation.Id);
         }

@@ -352,17 +352,17 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                     var boilerHistorySection = (Section)null;
                     var parametersData = new List<RuntimeErrorStatus>();
                     var boilerHistoryParameters = new List<ServiceReportBoilerHistoryParameter>();
-                    foreach (var dt in operations)
+                    foreach (var availableOperation in operations)
                     {
-                        if (dt.OperationType == OperationType.Runtime)
+                        if (availableOperation.OperationType == OperationType.Runtime)
                         {
-                            var op = DomainStorage.ServiceReports.GetOperationByIdWithChildren(dt.Id);
+                            var op = DomainStorage.ServiceReports.GetOperationByIdWithChildren(availableOperation.Id);
                             sections.Add(op.Sections.FirstOrDefault());
                             operationsList.Add(op);
                         }
-                        else if (dt.OperationType == OperationType.CustomizeComBoxBoilerHistory && boilerHistorySection == null)
+                        else if (availableOperation.OperationType == OperationType.CustomizeComBoxBoilerHistory && boilerHistorySection == null)
                         {
-                            var op = DomainStorage.ServiceReports.GetOperationByIdWithChildren(dt.Id);
+                            var op = DomainStorage.ServiceReports.GetOperationByIdWithChildren(availableOperation.Id);
                             boilerHistorySection = DomainStorage.ServiceReports.GetSection(op.Sections.FirstOrDefault().Id);
                         }
                     }
@@ -406,11 +406,11 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
                         dialog.Title = LocalizedStrings.GetString("SavingBoilerHistoryTitle");
                         IEnumerable<int> actions = boilerHistorySection.SectionActionMaps.Select(x => x.ActionId);
                         List<ProductAction> actionsList = DomainStorage.ServiceReports.GetActions(actions);
-                        List<ProductParameter> ps = new();
+                        List<ProductParameter> historyParametersToRead = new();
                         foreach (var actionParam in actionsList)
                         {
                             var input = JsonConvert.DeserializeObject<ActionInputParameterCellModel.InputData>(actionParam.Data);
-                            ps.Add(DomainStorage.ServiceReports.GetParameter(input.ParameterId));
+                            historyParametersToRead.Add(DomainStorage.ServiceReports.GetParameter(input.ParameterId));
                         }
 
                         var listenerBoilerHistory = Mvx.IoCProvider.Resolve<IProgressBatchListener>();
@@ -421,9 +421,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels
 
                         if (!_cancellationTokenSource.IsCancellationRequested)
                         {
-                            var params1 = await _parametersSnapshotService.TakeParametersSnapshot(ps, listenerBoilerHistory, _cancellationTokenSource.Token, _serviceReportOverview.ServiceReportId);
+                            var boilerHistorySnapshot = await _parametersSnapshotService.TakeParametersSnapshot(historyParametersToRead, listenerBoilerHistory, _cancellationTokenSource.Token, _serviceReportOverview.ServiceReportId);
 
-                            boilerHistoryParameters = params1.Select(p => new ServiceReportBoilerHistoryParameter(p)).ToList();
+                            boilerHistoryParameters = boilerHistorySnapshot.Select(p => new ServiceReportBoilerHistoryParameter(p)).ToList();
                         }
                     }
                     if (_cancellationTokenSource.IsCancellationRequested)

@@ -78,9 +78,9 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Models.OperationCells
         {
             OperationLogModel = operationLogModel;
             ReportId = reportId;
-            string localizationKey = Mvx.IoCProvider.Resolve<IDatabaseLocalizedStringService>().GetLocalizedString(operationLogModel.OperationLocalizationKey);
-            Title = !string.IsNullOrWhiteSpace(localizationKey)
-                ? localizationKey
+            string localizedName = Mvx.IoCProvider.Resolve<IDatabaseLocalizedStringService>().GetLocalizedString(operationLogModel.OperationLocalizationKey);
+            Title = !string.IsNullOrWhiteSpace(localizedName)
+                ? localizedName
                 : operationLogModel.OperationName;
         }
     }

@@ -317,7 +317,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
             }
         }
 
-        private DataLoggingParameters GenerateInputParams(int operationLogId)
+        private DataLoggingParameters GenerateInputParams(int reportId)
         {
             var packageInfoService = Mvx.IoCProvider.Resolve<IPackageInfoService>();
             var boiler = DomainStorage.Boilers.GetBoiler(OperationContext2.BoilerId);
@@ -327,7 +327,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.DataLogging
                 BoilerTypeId = boiler.BoilerTypeId,
                 BoilerBrandId = boiler.BoilerType.BoilerBrandId,
                 DatabaseConfiguration = _dbConfiguration,
-                DatabaseVersion = operationLogId
+                DatabaseVersion = reportId
             };
         }
 

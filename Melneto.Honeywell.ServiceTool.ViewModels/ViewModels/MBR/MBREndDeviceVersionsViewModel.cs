@@ -121,10 +121,10 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 							await _navigationService.Navigate<MBRInstallFirmwareViewModel, MBRInstallFirmwareViewModel.Parameter>(firmwareParam);
 						})) { IsLeftAligned = true });
 
-					var displayCurrentVersion = versionCheckParameter?.ParameterValueEnum?.ParameterValueEnumChoices
+					var latestVersionNameKey = versionCheckParameter?.ParameterValueEnum?.ParameterValueEnumChoices
 						?.SingleOrDefault(x => x.Value.DotDecimal() == latestFirmware.FirmwareVersion.DotDecimal())?.NameLocalizedStringKey;
 
-					string version = string.IsNullOrEmpty(displayCurrentVersion) ? latestFirmware.FirmwareVersion.DotDecimal() : GetDatabaseLocalizedText(displayCurrentVersion);
+					string version = string.IsNullOrEmpty(latestVersionNameKey) ? latestFirmware.FirmwareVersion.DotDecimal() : GetDatabaseLocalizedText(latestVersionNameKey);
 
 					((SubtitleModel)section.ElementAt(1)).Subtitle = !string.IsNullOrWhiteSpace(latestFirmware.CRC)
 						? string.Format(GetLocalizedString(nameof(UpdateEndDevice.FirmwareVersionWithCRCParam)),
@@ -144,8 +144,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.MBR
 
 							if (crcCheckParameter != null)
 							{
-								var comboxReadCRCCmd = _comboxClient.GetValueByRecipe<ComboxValue>(crcCheckParameter?.ComRecipe?.ToComboxRecipe(), default);
-								var crcValue = (await comboxReadCRCCmd).Item1;
+								var crcValue = (await _comboxClient.GetValueByRecipe<ComboxValue>(crcCheckParameter?.ComRecipe?.ToComboxRecipe(), default)).Item1;
 
 								if (crcValue != null)
 								{

@@ -161,7 +161,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
             if (_parameter == null)
                 return;
 
-            var result = await _comboxClient.SetValueByRecipe(_parameter.ComRecipe.ToComboxRecipe(), 0, _cancellationTokenSource.Token);
+            var result = await _comboxClient.SetValueByRecipe(_parameter.ComRecipe.ToComboxRecipe(), endCombustionCheckValue, _cancellationTokenSource.Token);
             Logger.Logger.Log_Action(this, $"CombustionCheckViewModel: Set value: {endCombustionCheckValue} sent: {result}");
         }
 

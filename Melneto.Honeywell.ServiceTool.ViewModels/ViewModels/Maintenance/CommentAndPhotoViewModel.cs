@@ -156,8 +156,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
                 {
                     if (_deletedImages.Any())
                     {
-                        var m = _deletedImages.Pop();
-                        Images.Insert(0, m);
+                        var restoredImage = _deletedImages.Pop();
+                        Images.Insert(0, restoredImage);
                     }
 
                     if (_deletedImages.Any())
@@ -257,8 +257,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
         {
             if (await Mvx.IoCProvider.Resolve<IRuntimePermissionsService>().GetReadExternalStorage())
             {
-                var chosenPhoto = await _pictureChooserService.ChooseVideoFromLibrary();
-                await ProcessTakenOrChoosenPhoto(chosenPhoto);
+                var chosenVideo = await _pictureChooserService.ChooseVideoFromLibrary();
+                await ProcessTakenOrChoosenPhoto(chosenVideo);
             }
         }
 
@@ -335,8 +335,8 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
             var message = new NavigationBackMessage<Comment>(this, _commentModel);
             _messenger.Publish(message);
 
-            var m = new NavigationBackMessage<IEnumerable<ImageViewModel>>(this, Images);
-            _messenger.Publish(m);
+            var imagesMessage = new NavigationBackMessage<IEnumerable<ImageViewModel>>(this, Images);
+            _messenger.Publish(imagesMessage);
         }
 
         private async Task TakePhoto()

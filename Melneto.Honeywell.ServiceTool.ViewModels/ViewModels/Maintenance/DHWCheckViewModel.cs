@@ -31,22 +31,22 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
         private readonly MvxSubscriptionToken _loadToken;
         private List<ActionTextCellModel> _visibleCellsInternal;
         private WebViewChartCellModel chartCell;
-        private List<GraphLine> lines1;
+        private List<GraphLine> _lines;
         private string mainCaption;
         private string secondaryCaption;
         private ObservableFlatteningCollection<TitledCollection<BaseCellModel>, BaseCellModel> cellsVisible;
 
         private List<GraphLine> lines
         {
-            get => lines1;
+            get => _lines;
             set
             {
-                if (Equals(lines1, value))
+                if (Equals(_lines, value))
                 {
                     return;
                 }
 
-                lines1 = value;
+                _lines = value;
                 RaisePropertyChanged(() => lines);
             }
         }

@@ -67,7 +67,6 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
                 if (actions.Count > 0)
                 {
                     var action = actions.First();
-                    var sectionLog = this.sectionLog;
                     var parameter = (ActionInputParameterCellModel)ActionCellFactory.GetActionCell(new ActionParameterCellInitializer(action, DomainStorage, ParameterSectionType.Commissioning, sectionLog), true);
                     var graphInputParameter = new GraphSelectedParameter
                     {
@@ -84,7 +83,6 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
             this.Lines = new List<GraphLine>();
             foreach (var action in actions)
             {
-                var sectionLog = this.sectionLog;
                 var inputParameter = (ActionInputParameterCellModel)ActionCellFactory.GetActionCell(new ActionParameterCellInitializer(action, DomainStorage, ParameterSectionType.Commissioning, sectionLog), true);
                 if (graphParameterIds.Contains(inputParameter.Parameter.Id))
                 {
@@ -171,7 +169,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
                             type = "digital";
                         }
                         AddLine(
-                            (int)double.Parse(cell.Parameter.Id.ToString()), 
+                            cell.Parameter.Id, 
                             cell.Title,
                             cell.Unit,
                             type
@@ -179,7 +177,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.ViewModels.Maintenance
                     }
                 }
 
-                this.AddPoint((int)double.Parse(cell.Parameter.Id.ToString()), cell.CurrentValue.Value);
+                this.AddPoint(cell.Parameter.Id, cell.CurrentValue.Value);
                 
             }
         }

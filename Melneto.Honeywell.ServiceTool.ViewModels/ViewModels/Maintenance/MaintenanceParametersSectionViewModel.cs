@@ -260,7 +260,7 @@ public class  MaintenanceParametersSectionViewModel : SectionViewModel, IComboxC
             return null;
         }
 
-        var selectedParameterSet = defaultParameterSets.ElementAt((int) result.Value);
+        var selectedParameterSet = defaultParameterSets.ElementAt(result.Value);
 
         DefaultParameterSetId = selectedParameterSet.Id;
 

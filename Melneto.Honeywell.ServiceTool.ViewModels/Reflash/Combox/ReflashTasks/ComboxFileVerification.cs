@@ -31,12 +31,7 @@ namespace Melneto.Honeywell.ServiceTool.ViewModels.Reflash.Combox.ReflashTasks
             IUpdateLoadingDialog updateDialog = null;
 
 
-            var result =
-                await _userInteraction.ConfirmAsync(
-                    LocalizedStrings.GetString("ComboxFirmwareUpdateConfirmMessage"),
-                    LocalizedStrings.GetString("Install"),
-                    LocalizedStrings.GetString("Cancel"));
-            if (!result)
+            if (!await _userInteraction.ConfirmAsync(LocalizedStrings.GetString("ComboxFirmwareUpdateConfirmMessage"), LocalizedStrings.GetString("Install"), LocalizedStrings.GetString("Cancel")))
             {
                 throw new ReflashEndsException();
             }
