@@ -503,9 +503,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
         {
             try
             {
-                Stream fileTransferStream =
-                    await _comboxCommunicationProvider.DownloadFileAsStream(FileTransferType.LoggingFileCSV, cancellationToken);
-                return fileTransferStream;
+                return await _comboxCommunicationProvider.DownloadFileAsStream(FileTransferType.LoggingFileCSV, cancellationToken);
             }
             catch (TaskCanceledException)
             {

@@ -21,10 +21,10 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
                 }
 
                 Type dataType = SniffitsValueConverter.GetDataType(comboxRecipe);
-                int? cvv = dataType.IsSigned() ?
+                int? rawIntValue = dataType.IsSigned() ?
                     ResponseDataBase.ParseSignedHexValueFromString(rawValue, dataType) : ResponseDataBase.ParseHexValueFromString(rawValue);
 
-                return cvv.HasValue ? SniffitsValueConverter.ConvertFromRawToRealValue(cvv.Value, comboxRecipe) : 0;
+                return rawIntValue.HasValue ? SniffitsValueConverter.ConvertFromRawToRealValue(rawIntValue.Value, comboxRecipe) : 0;
             }
         }
 }

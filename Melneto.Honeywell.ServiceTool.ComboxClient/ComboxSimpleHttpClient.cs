@@ -106,9 +106,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
             httpClient.Timeout = TimeSpan.FromMilliseconds(FileTransferTimeout);
 
             var httpResponse = await httpClient.PostAsync(url, content, cancellationToken);
-            var responseStream = await httpResponse.Content.ReadAsStreamAsync();
-
-            return responseStream;
+            return await httpResponse.Content.ReadAsStreamAsync();
         }
 
         public static async Task<string> PostReadStringFromStreamAsync(string url, MultipartFormDataContent content, CancellationToken cancellationToken = default)
@@ -145,9 +143,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
                 var httpResponse = await httpClient.GetAsync(url, cancellationToken);
                 var json = await httpResponse.Content.ReadAsStringAsync();
 
-                var result = Deserialize<ComboxResponseMessage>(json);
-
-                return result;
+                return Deserialize<ComboxResponseMessage>(json);
             }
             catch (TaskCanceledException)
             {
@@ -166,9 +162,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
                 using var httpClient = CreateHttpClient();
                 var httpResponse = await httpClient.GetAsync(url, cancellationToken);
                 var json = await httpResponse.Content.ReadAsStringAsync();
-                var result = Deserialize<ComboxResponseDataMessage<T>>(json);
-
-                return result;
+                return Deserialize<ComboxResponseDataMessage<T>>(json);
             }
             catch (TaskCanceledException)
             {

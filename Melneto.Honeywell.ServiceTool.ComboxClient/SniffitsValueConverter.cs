@@ -145,9 +145,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
             var snifitConversionRule = GetSnifitConversionRule(recipe.Snifit);
 
 
-            int resultValue = (int)snifitConversionRule.ReverseScaleFunction(value);
-
-            return resultValue;
+            return (int)snifitConversionRule.ReverseScaleFunction(value);
         }
 
         /// <summary>
@@ -189,8 +187,7 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient
                 ? majorVersion / Math.Pow(10, (int)(Math.Log10(majorVersion) + 1))
                 : 0;
 
-            double finalVersion = minorVersion + fractional;
-            return finalVersion;
+            return minorVersion + fractional;
         }
     }
 }

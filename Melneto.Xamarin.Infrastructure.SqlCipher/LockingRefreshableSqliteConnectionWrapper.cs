@@ -75,11 +75,11 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
             }
         }
 
-        public T Find<T>(object privateKey) where T : class, new()
+        public T Find<T>(object primaryKey) where T : class, new()
         {
             lock (_locker)
             {
-                return GetConnection().Find<T>(privateKey);
+                return GetConnection().Find<T>(primaryKey);
             }
         }
 

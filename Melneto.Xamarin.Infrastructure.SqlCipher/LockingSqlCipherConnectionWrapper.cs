@@ -44,11 +44,11 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
             }
         }
 
-        public T Find<T>(object privateKey) where T : class, new()
+        public T Find<T>(object primaryKey) where T : class, new()
         {
             lock (_locker)
             {
-                return _connection.Find<T>(privateKey);
+                return _connection.Find<T>(primaryKey);
             }
         }
 

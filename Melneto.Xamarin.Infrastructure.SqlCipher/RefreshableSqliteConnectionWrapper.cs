@@ -58,9 +58,9 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
             return GetConnection().Find(predicate);
         }
 
-        public T Find<T>(object privateKey) where T : class, new()
+        public T Find<T>(object primaryKey) where T : class, new()
         {
-            return GetConnection().Find<T>(privateKey);
+            return GetConnection().Find<T>(primaryKey);
         }
 
         public void Insert(object obj)

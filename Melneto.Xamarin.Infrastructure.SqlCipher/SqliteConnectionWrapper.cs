@@ -33,9 +33,9 @@ namespace Melneto.Xamarin.Infrastructure.SqlCipher
             return _connection.Find(predicate);
         }
 
-        public T Find<T>(object privateKey) where T : class, new()
+        public T Find<T>(object primaryKey) where T : class, new()
         {
-            return _connection.Find<T>(privateKey);
+            return _connection.Find<T>(primaryKey);
         }
 
         public void Insert(object obj)

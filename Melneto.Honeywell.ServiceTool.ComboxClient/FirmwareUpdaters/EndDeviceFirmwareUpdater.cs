@@ -26,10 +26,10 @@ namespace Melneto.Honeywell.ServiceTool.ComboxClient.FirmwareUpdaters
         {
             var result = await _comboxCommunicationProvider.OverTheAirUpdateStatus(OverTheAirUpdateStatusAction.EndDeviceFirmwareUpdateStatus);
 
-            var status = result?.Data?.Status == OverTheAirUpdateProgressStatus.FirmwareUpdateSuccessful;
+            var success = result?.Data?.Status == OverTheAirUpdateProgressStatus.FirmwareUpdateSuccessful;
             var error = result?.Data?.Status.ToFirmwareUpdateError();
 
-            return new FirmwareUpdateStatus(status, error);
+            return new FirmwareUpdateStatus(success, error);
         }
 
         public async Task EndWarningInterface()

@@ -8,7 +8,7 @@ public interface ISqlConnection : IDisposable
     ISimpleQueryable<T> Table<T>() where T : class, new();
     IEnumerable<T> Query<T>(string queryText, params object[] args) where T : class, new();
     int Execute(string queryText, params object[] args);
-    T Find<T>(object privateKey) where T : class, new();
+    T Find<T>(object primaryKey) where T : class, new();
     T Find<T>(Expression<Func<T, bool>> predicate) where T : class, new();
     void Insert(object obj);
     void InsertRange(IEnumerable objects);
