@@ -43,10 +43,10 @@ public static class Logger
 
   public static void Log_Action(this object obj, string message, Dictionary<string, string>? extraData = null)
   {
-    string message2 = message;
+    string fullMessage = message;
     if (extraData != null && extraData.Any())
     {
-      System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(message2);
+      System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(fullMessage);
       stringBuilder.AppendLine();
       stringBuilder.AppendLine("ExtraData:");
       foreach (KeyValuePair<string, string> ed in extraData)
@@ -54,10 +54,10 @@ public static class Logger
         stringBuilder.AppendLine($"{ed.Key} : {ed.Value}");
       }
 
-      message2 = stringBuilder.ToString();
+      fullMessage = stringBuilder.ToString();
     }
 
-    Mvx.IoCProvider.Resolve<ILog>().Log($"Action({obj.GetType()}): {message2}");
+    Mvx.IoCProvider.Resolve<ILog>().Log($"Action({obj.GetType()}): {fullMessage}");
   }
 
   public static void Log_Exception(Exception ex, Dictionary<string, string>? extraData = null)

@@ -52,8 +52,8 @@ abstract class PDFCell
     protected double HeightForStringInCell(string s, PdfFont font, double width)
     {
         var originalHeight = PdfTextEngine.GetStringHeight(s, font, width);
-        var newHeight = PdfTextEngine.GetStringHeight("a", font, width); //коэффициент 1 строки, "a" - случайное слово
-        double lines = Math.Ceiling(originalHeight / newHeight); // округление
+        var lineHeight = PdfTextEngine.GetStringHeight("a", font, width); //коэффициент 1 строки, "a" - случайное слово
+        double lines = Math.Ceiling(originalHeight / lineHeight); // округление
         return originalHeight + 4 * lines; //+4
     }
 }

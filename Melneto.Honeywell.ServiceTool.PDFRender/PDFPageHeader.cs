@@ -45,7 +45,7 @@ sealed class PDFPageHeader : PDFCell
 		slo2.X = _location.X + imageWidth;
 		slo2.Y = _location.Y;
 		slo2.Height = 13;
-		slo2.Width = pageWidth - (_location.X + imageWidth) - 30;
+		slo2.Width = pageWidth - (_location.X + imageWidth) - defaultSideMargin;
 		_page.Graphics.DrawNullableString(_caption, headerBoldStyle, slo2);
 
 		//Text, part 2
@@ -54,7 +54,7 @@ sealed class PDFPageHeader : PDFCell
 		slo2.X = _location.X + imageWidth;
 		slo2.Y = slo2.Y + slo2.Height + 2;
 		slo2.Height = 15;
-		slo2.Width = pageWidth - (_location.X + imageWidth) - 30;
+		slo2.Width = pageWidth - (_location.X + imageWidth) - defaultSideMargin;
 		_page.Graphics.DrawNullableString(_date, headerStyle, slo2);
 	}
 }

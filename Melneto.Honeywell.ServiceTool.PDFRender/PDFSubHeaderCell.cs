@@ -27,7 +27,7 @@ sealed class PDFSubHeaderCell : PDFCell
 		slo2.X = curX;
 		slo2.Y = topGuide + 7;
 		slo2.Height = 16;
-		slo2.Width = pageWidth - curX - 30;
+		slo2.Width = pageWidth - curX - defaultSideMargin;
 		document.CurrentPage.Page.Graphics.DrawNullableString(_title, titleStyle, slo2);
 
 		//Header - end

@@ -58,8 +58,8 @@ class PDFTableSection : PDFCell
 	protected double HeightForStringInCellWithWordWrap(PDFTableCellModel model, PdfFont font, double width)
 	{
 		var originalHeight = PdfTextEngine.GetStringHeight(model.Value1, font, width);
-		var newHeight = PdfTextEngine.GetStringHeight("a", font, width); //коэффициент 1 строки, "a" - случайное слово
-		int lines = Convert.ToInt32(Math.Ceiling(originalHeight / newHeight)); // округление
+		var lineHeight = PdfTextEngine.GetStringHeight("a", font, width); //коэффициент 1 строки, "a" - случайное слово
+		int lines = Convert.ToInt32(Math.Ceiling(originalHeight / lineHeight)); // округление
 
 		if (lines == 1)
 		{

@@ -14,7 +14,7 @@ sealed class PDFTextCell : PDFCell
 
     internal override void Draw()
     {
-        double _cellWidth = pageWidth - document.CurrentPage.Frame.X - 30;
+        double _cellWidth = pageWidth - document.CurrentPage.Frame.X - defaultSideMargin;
         int _cellHeight = (int)HeightForStringInCell(_text, textStyle.Font, _cellWidth);
 
         HandleNewElementOfHeight(_cellHeight, document);

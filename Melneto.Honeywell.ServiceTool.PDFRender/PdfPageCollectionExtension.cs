@@ -8,8 +8,8 @@ static class PdfPageCollectionExtension
 	internal static PDFContainerPage AddWithHeaderAndFooter(this PdfPageCollection collection, string caption, string date)
 	{
 		PdfPage page = collection.Add();
-		page.Width = 595;
-		page.Height = 842;
+		page.Width = PDFConstants.pageWidth;
+		page.Height = PDFConstants.pageHeight;
 
 		PDFPageHeader header = new PDFPageHeader(new PDFRenderAssetsLoader(), page, caption, date);
 		PDFPageFooter footer = new PDFPageFooter(collection.Count, page);

@@ -43,8 +43,7 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
 				query += "WHERE (SELECT count(*) FROM ServiceReport WHERE IsComminsion == 1 AND ServiceReport.BoilerId == Boiler.Id) == 0";
 			}
 
-			var results = Context.DbConnection.Query<BoilerListDBO>(query, new object[] { });
-			return results;
+			return Context.DbConnection.Query<BoilerListDBO>(query, new object[] { });
 		}
 
 		public ICollection<BoilerBrand> GetBrands() {
@@ -59,9 +58,7 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
 			var ids = Context.BoilerTypes.Query().ToList().Select(x => x.BoilerBrandId).Distinct();
 			var query = $"SELECT * FROM {nameof(BoilerBrand)} WHERE Id IN ({IdsToQueryString(ids)})";
 
-			var brands = Context.BoilerBrands.Query(query).ToList();
-
-			return brands;
+			return Context.BoilerBrands.Query(query).ToList();
 		}
 
 		public BoilerType GetBoilerTypeById(int boilerTypeId) {
@@ -73,9 +70,7 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
 		}
 
 		public ICollection<Parameter> GetParametersForType(int boilerTypeId) {
-			var parameters = Context.Parameters.Query().Where(x => x.BoilerTypeMap.BoilerTypeId == boilerTypeId).ToList();
-
-			return parameters;
+			return Context.Parameters.Query().Where(x => x.BoilerTypeMap.BoilerTypeId == boilerTypeId).ToList();
 		}
 
 		public ICollection<DefaultParameterSet> GetDefaultParameterSetsForType(int boilerTypeId) {
@@ -95,15 +90,11 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
 		}
 
 		public ICollection<BoilerType> GetTypes() {
-			var types = Context.BoilerTypes.Query().ToList();
-
-			return types;
+			return Context.BoilerTypes.Query().ToList();
 		}
 
 		public ICollection<BoilerType> GetTypes(int brandId) {
-			var types = Context.BoilerTypes.Query().Where(bt => bt.BoilerBrandId.Equals(brandId)).ToList();
-
-			return types;
+			return Context.BoilerTypes.Query().Where(bt => bt.BoilerBrandId.Equals(brandId)).ToList();
 		}
 
 		public int SaveBoiler(Boiler boiler) {

@@ -30,13 +30,13 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
             Context.LoadChildren(selectedParams, x => x.Parameter);
             Context.LoadChildren(selectedParams, x => x.Action);
             
-            foreach (var mw in selectedParams)
+            foreach (var selectedParameter in selectedParams)
             {
-                Context.LoadChildren(mw.Parameter, ol => ol.ParameterValueEnum);
+                Context.LoadChildren(selectedParameter.Parameter, ol => ol.ParameterValueEnum);
 
-                if (mw.Parameter.ParameterValueEnum != null)
+                if (selectedParameter.Parameter.ParameterValueEnum != null)
                 {
-                    Context.LoadChildren(mw.Parameter.ParameterValueEnum, ol => ol.ParameterValueEnumChoices);
+                    Context.LoadChildren(selectedParameter.Parameter.ParameterValueEnum, ol => ol.ParameterValueEnumChoices);
                 }
             }
 
@@ -101,9 +101,7 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
         /// <inheritdoc />
         public IList<Action> GetActions(IList<int> actionIds)
         {
-            var actions = actionIds.Select(x => Context.Actions.GetOne(x)).ToList();
-
-            return actions;
+            return actionIds.Select(x => Context.Actions.GetOne(x)).ToList();
         }
     }
 }

@@ -48,9 +48,7 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
         /// <inheritdoc />
         public IList<Action> GetActions(IList<int> actionIds)
         {
-            var actions = actionIds.Select(x => Context.Actions.GetOne(x)).ToList();
-
-            return actions;
+            return actionIds.Select(x => Context.Actions.GetOne(x)).ToList();
         }
     }
 }

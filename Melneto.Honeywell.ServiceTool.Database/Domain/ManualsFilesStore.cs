@@ -11,14 +11,12 @@ namespace Melneto.Honeywell.ServiceTool.Database.Domain
     {
         public ManualFile GetManualFile(int id)
         {
-            var manualFile = Context.Manuals.GetOne(id);
-            return manualFile;
+            return Context.Manuals.GetOne(id);
         }
 
         public List<ManualFile> GetManualsList()
         {
-            var manualsList = Context.Manuals.Query().ToList();
-            return manualsList;
+            return Context.Manuals.Query().ToList();
         }
     }
 }

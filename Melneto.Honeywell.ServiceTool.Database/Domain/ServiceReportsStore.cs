@@ -103,8 +103,7 @@ public class ServiceReportsStore : StoreBase<IServiceToolDbContext>, IServiceRep
 
 	public Operation GetOperation(int operationId)
 	{
-		var operation = Context.Operations.GetOne(o => o.Id == operationId);
-		return operation;
+		return Context.Operations.GetOne(o => o.Id == operationId);
 	}
 
 	/// <summary>
@@ -213,12 +212,12 @@ public class ServiceReportsStore : StoreBase<IServiceToolDbContext>, IServiceRep
 					 $"WHERE ServiceReport.Id == {id}";
 		var result = Context.DbConnection.Query<ServiceReportOverviewDBO>(sql);
 
-		var result2 = result.FirstOrDefault();
-		if (result2 is null)
+		var overview = result.FirstOrDefault();
+		if (overview is null)
 			return null;
 
-		var parameterMaps = Context.ParameterBoilerTypeMaps.Query().Where(x => x.BoilerTypeId == result2.BoilerTypeId).ToList().Select(x => x.ParameterId);
-		result2.Parameters = Context.Parameters.Query().Where(x => parameterMaps.Contains(x.Id)).ToList().OrderBy(x => parameterMaps.ToList().IndexOf(x.Id)).ToList();
+		var parameterMaps = Context.ParameterBoilerTypeMaps.Query().Where(x => x.BoilerTypeId == overview.BoilerTypeId).ToList().Select(x => x.ParameterId);
+		overview.Parameters = Context.Parameters.Query().Where(x => parameterMaps.Contains(x.Id)).ToList().OrderBy(x => parameterMaps.ToList().IndexOf(x.Id)).ToList();
 
 		return result.FirstOrDefault();
 	}

@@ -146,10 +146,10 @@ namespace Melneto.Honeywell.ServiceTool.Database.Storage
                 var password = await LoadComboxPassword();
 
                 OnInitProcessChanged("DecryptingDatabase");
-                DateTime encryption = DateTime.Now;
+                DateTime decryptionStart = DateTime.Now;
                 var encryptedData = await LoadEncryptedData();
                 var initialData = _encryptionDecryptionProvider.DecryptAes(encryptedData, password);
-                Logger.Logger.Log_Action(this, "DB DECRYPTION: " + (DateTime.Now - encryption).TotalMilliseconds);
+                Logger.Logger.Log_Action(this, "DB DECRYPTION: " + (DateTime.Now - decryptionStart).TotalMilliseconds);
 
                 try
                 {

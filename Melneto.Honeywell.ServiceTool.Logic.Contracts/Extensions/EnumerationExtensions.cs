@@ -8,14 +8,14 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Extensions
         public static TAttr GetAttrValue<TAttr>(this object enumValue)
             where TAttr : Attribute
         {
-            var defaultValue = default(TAttr);
+            var attribute = default(TAttr);
             var memInfo = enumValue.GetType().GetRuntimeField(enumValue.ToString());
             if (memInfo != null)
             {
-                defaultValue = memInfo.GetCustomAttribute<TAttr>(false);
+                attribute = memInfo.GetCustomAttribute<TAttr>(false);
             }
 
-            return defaultValue;
+            return attribute;
         }
     }
 }

@@ -372,8 +372,8 @@ public class PDFReportService : IPDFReportService
 
 				case OperationType.Opentherm:
 					model.Header = GetDatabaseLocalizedText(item.Operation.LocalizedStringKey);
-					var result2 = await GetMaintenanceTable(item.SectionLogs);
-					model.Table = result2.Tables;
+					var maintenanceResult = await GetMaintenanceTable(item.SectionLogs);
+					model.Table = maintenanceResult.Tables;
 					break;
 
 				case OperationType.Newt:
@@ -465,8 +465,7 @@ public class PDFReportService : IPDFReportService
 				Header = GetLocalizedString("BoilerHistoryReadOut"),
 			};
 
-			var table = GetSnapshotTable([.. _boilerHistory]).First().table;
-			model.Table = table;
+			model.Table = GetSnapshotTable([.. _boilerHistory]).First().table;
 
 			result.Add(model);
 		}
@@ -685,8 +684,7 @@ public class PDFReportService : IPDFReportService
 	{
 		string path = _fileSystemService.GetPath(SystemFolderType.Temp, FileSystemNamesService.ReportsFolder);
 
-		string fullName = Path.Combine(path, fileName);
-		return fullName;
+		return Path.Combine(path, fileName);
 	}
 
 	public async Task<string> GetPDFReportUri(string fileName)

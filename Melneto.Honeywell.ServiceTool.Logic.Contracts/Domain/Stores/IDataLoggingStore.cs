@@ -14,7 +14,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Stores
 
         IList<ComRecipe> GetComRecipesForSelectedParameters(int operationLogId);
 
-        void CleanAndSaveSelectedParameters(int operationLogId, IEnumerable<DataLoggingSelectedParameter> parameterIdsToSave);
+        void CleanAndSaveSelectedParameters(int operationLogId, IEnumerable<DataLoggingSelectedParameter> parametersToSave);
 
         IList<Action> GetActions(IList<int> actionIds);
     }

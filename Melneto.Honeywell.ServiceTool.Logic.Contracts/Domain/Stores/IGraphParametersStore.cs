@@ -6,7 +6,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Stores
 {
     public interface IGraphParametersStore
     {
-        void CleanAndSaveSelectedParameters(int operationLogId, IEnumerable<GraphSelectedParameter> parameterIdsToSave);
+        void CleanAndSaveSelectedParameters(int operationLogId, IEnumerable<GraphSelectedParameter> parametersToSave);
 
         IList<Action> GetActions(IList<int> actionIds);
 

@@ -12,12 +12,12 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Providers
 
         private byte[] PerformCryptography(ICryptoTransform cryptoTransform, byte[] data)
         {
-            using (var cs = new MemoryStream())
-            using (var c = new CryptoStream(cs, cryptoTransform, CryptoStreamMode.Write))
+            using (var memoryStream = new MemoryStream())
+            using (var cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write))
             {
-                c.Write(data, 0, data.Length);
-                c.FlushFinalBlock();
-                return cs.ToArray();
+                cryptoStream.Write(data, 0, data.Length);
+                cryptoStream.FlushFinalBlock();
+                return memoryStream.ToArray();
             }
         }
 
@@ -31,9 +31,9 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Providers
                 aes.Key = CreateDerivedKey(password, byteLength);
                 aes.IV = CreateIv(byteLength);
 
-                var encryptor = aes.CreateDecryptor(aes.Key, aes.IV);
+                var decryptor = aes.CreateDecryptor(aes.Key, aes.IV);
 
-                return PerformCryptography(encryptor, data);
+                return PerformCryptography(decryptor, data);
             }
         }
 
@@ -68,9 +68,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Providers
                 aesAlg.IV = CreateIv(byteLength);
 
                 var decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV);
-                var resp = new CryptoStream(inputStream, decryptor, CryptoStreamMode.Read);
-
-                return resp;
+                return new CryptoStream(inputStream, decryptor, CryptoStreamMode.Read);
             }
         }
 
@@ -128,9 +126,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Providers
                 aesAlg.IV = CreateIv(byteLength);
 
                 var encryptor = aesAlg.CreateEncryptor(aesAlg.Key, aesAlg.IV);
-                var resp = new CryptoStream(inputStream, encryptor, CryptoStreamMode.Write);
-
-                return resp;
+                return new CryptoStream(inputStream, encryptor, CryptoStreamMode.Write);
             }
         }
 

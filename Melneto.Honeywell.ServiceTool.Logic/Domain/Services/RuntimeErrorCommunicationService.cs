@@ -94,9 +94,9 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
             if (historyRecipe.ErrorRecipe == null || historyRecipe.DurationRecipe == null) return null;
 
             var (errorValue, _) = await _comboxClient.GetValueByRecipe<ComboxValue>(historyRecipe.ErrorRecipe?.ToComboxRecipe(), cancellationToken);
-            var (durationValues, _) = await _comboxClient.GetValueByRecipe<ComboxValue>(historyRecipe.DurationRecipe?.ToComboxRecipe(), cancellationToken);
+            var (durationValue, _) = await _comboxClient.GetValueByRecipe<ComboxValue>(historyRecipe.DurationRecipe?.ToComboxRecipe(), cancellationToken);
 
-            if (errorValue == null || durationValues == null || errorValue.Value <= 0) return null;
+            if (errorValue == null || durationValue == null || errorValue.Value <= 0) return null;
 
             var errorCode = _domainStorage.ServiceReports.GetErrorCodeByCode(errorValue.Value.ToString(), boilerTypeId);
 
@@ -108,7 +108,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
                     DisplayedCode = errorCode.DisplayedCode,
                     Name = _databaseLocalizedStringService.GetLocalizedString(errorCode.ErrorNameLocalizedKey),
                     Description = _databaseLocalizedStringService.GetLocalizedString(errorCode.DescriptionLocalizedKey),
-                    Duration = TimeSpan.FromHours(durationValues.Value),
+                    Duration = TimeSpan.FromHours(durationValue.Value),
                     ErrorRecipe = historyRecipe.ErrorRecipe,
                     ManualId = errorCode.ManualId
                 };
@@ -121,7 +121,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
                     DisplayedCode = errorValue.Value.ToString(),
                     Name = LocalizedStrings.GetString("UnknownError"),
                     Description = string.Empty,
-                    Duration = TimeSpan.FromHours(durationValues.Value),
+                    Duration = TimeSpan.FromHours(durationValue.Value),
                     ErrorRecipe = historyRecipe.ErrorRecipe,
                     ManualId = errorCode?.ManualId
                 };

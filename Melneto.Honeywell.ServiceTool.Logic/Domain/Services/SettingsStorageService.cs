@@ -1,7 +1,7 @@
 using Melneto.Honeywell.ServiceTool.Localization;
 using Melneto.Honeywell.ServiceTool.Logger;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Objects;
-using newtownsoft = Newtonsoft.Json;
+using Newtonsoft.Json;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Domain.Services;
 using Melneto.Honeywell.ServiceTool.Logic.Contracts.Services;
 using System.Globalization;
@@ -121,9 +121,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
 
                     if(!string.IsNullOrEmpty(conf))
                     {
-                        var resp = newtownsoft.JsonConvert.DeserializeObject<DatabasePasswordConfiguration>(conf);
-
-                        return resp;
+                        return JsonConvert.DeserializeObject<DatabasePasswordConfiguration>(conf);
                     }
 
                     return null;
@@ -144,7 +142,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
                     return;
                 }
 
-                string val = newtownsoft.JsonConvert.SerializeObject(value);
+                string val = JsonConvert.SerializeObject(value);
                 _settings.AddOrUpdateValue(nameof(DatabasePasswordConfiguration), val);
             }
         }
@@ -158,9 +156,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
                     var conf = _settings.GetValue<string>(nameof(DatabasePasswordConfigurationBackup));
                     if (!string.IsNullOrEmpty(conf))
                     {
-                        var resp = newtownsoft.JsonConvert.DeserializeObject<DatabasePasswordConfiguration>(conf);
-
-                        return resp;
+                        return JsonConvert.DeserializeObject<DatabasePasswordConfiguration>(conf);
                     }
                     return null;
                 }
@@ -177,7 +173,7 @@ namespace Melneto.Honeywell.ServiceTool.Logic.Domain.Services
                     _settings.AddOrUpdateValue(nameof(DatabasePasswordConfigurationBackup), string.Empty);
                     return;
                 }
-                string val = newtownsoft.JsonConvert.SerializeObject(value);
+                string val = JsonConvert.SerializeObject(value);
                 _settings.AddOrUpdateValue(nameof(DatabasePasswordConfigurationBackup), val);
             }
         }
