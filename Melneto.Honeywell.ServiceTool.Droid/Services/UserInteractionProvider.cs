@@ -471,6 +471,7 @@ namespace Droid.Services
                         .SetView(contentView)
                         .SetPositiveButton(LocalizedStrings.GetString("Ok"), (o, e) =>
                         {
+                            comboxValue.Value = double.Parse(inputView.Text);
                             tcs.SetResult(new InputDialogResult
                             {
                                 Ok = true,
@@ -486,7 +487,7 @@ namespace Droid.Services
                         })
                         .Create();
 
-                    inc.Click += (sender, e) =>
+                    dec.Click += (sender, e) =>
                     {
                         if (double.TryParse(inputView.Text, out var value))
                         {
@@ -497,7 +498,7 @@ namespace Droid.Services
                         }
                     };
 
-                    dec.Click += (sender, e) =>
+                    inc.Click += (sender, e) =>
                     {
                         if (double.TryParse(inputView.Text, out var value))
                         {
@@ -512,7 +513,6 @@ namespace Droid.Services
                     {
                         if (double.TryParse(inputView.Text, out var currentValue))
                         {
-                            comboxValue.Value = currentValue;
                             var v = currentValue / comboxValue.Resolution - Math.Round(currentValue / comboxValue.Resolution, 0);
                             if (currentValue >= comboxValue.Minimum &&
                             currentValue <= comboxValue.Maximum && Math.Round(v, 10) == 0)

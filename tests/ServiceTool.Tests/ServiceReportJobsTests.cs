@@ -87,6 +87,13 @@ public class ServiceReportJobsTests
         await pick;
         var water = Assert.Single(groups.Cells.OfType<ActionInputParameterCellModel>());
         var input = await ValueDialog(groups.SelectCommand, water);
+        var shown = water.CurrentValue;
+        input.View.FindViewById<Button>(Resource.Id.button_Plus).PerformClick();
+        Assert.Equal("51", input.View.FindViewById<EditText>(Resource.Id.editText).Text); // 50 and its resolution
+        input.View.FindViewById<EditText>(Resource.Id.editText).Text = "58";
+        await AppHost.Tap("Cancel");
+        Assert.Equal(50, shown.Value); // a cancelled edit leaves the value read from the Combox
+        input = await ValueDialog(groups.SelectCommand, water);
         input.View.FindViewById<EditText>(Resource.Id.editText).Text = "70"; // above its 40..60
         await AppHost.Tap("OK");
         Assert.Contains(input, AndroidHost.Windows);
